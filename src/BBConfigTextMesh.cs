@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class BBConfigTextMesh : MonoBehaviour
+{
+    public string configKey;
+    public Color textColor;
+    public float maxWidth;
+    UnityEngine.TextMesh theMesh;
+
+    void Start()
+    {
+        theMesh = GetComponent(typeof(UnityEngine.TextMesh)) as UnityEngine.TextMesh;
+
+        theMesh.text = ConfigManager.instance.stringForKey(configKey);
+
+        theMesh.font.material.color = textColor;
+
+        Vector3 scaleDelta = transform.localScale;
+        // Shrinks the scale by 0.5 per step until the text fits maxWidth. A non-positive maxWidth
+        // can drive the scale negative and never end the loop.
+        while (GetComponent<Renderer>().bounds.size.x > maxWidth)
+        {
+            scaleDelta.x -= 0.5f;
+            scaleDelta.y -= 0.5f;
+            scaleDelta.z -= 0.5f;
+            transform.localScale = scaleDelta;
+        }
+        
+        FontController.SetLabelFont(theMesh);
+        if (BBNotificationServer.instance != null)
+        {
+            // Subscribes so the text is refreshed whenever any config layer changes.
+            BBNotificationServer.instance.addObserver(this.gameObject, "BBConfigDidUpdate");
+        }
+    }
+
+    public void BBConfigDidUpdate()
+    {
+        theMesh.text = ConfigManager.instance.stringForKey(configKey);
+    }
+}

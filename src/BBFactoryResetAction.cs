@@ -1,0 +1,78 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.IO;
+
+public class BBFactoryResetAction : ConsoleCommands
+{
+    
+	public void OnClick()
+	{
+        showWarning();
+    }
+
+
+	
+    public override void registerCommands()
+    {
+		System.Action<List<string>> factoryResetCommand = args =>
+		{
+			// Delayed so the console can finish handling the command before it is closed in
+			// showWarning.
+			Invoke("showWarning",.25f);
+		};
+		
+		
+		// Three aliases share one action.
+		commandParser.registerCommand("factoryreset", factoryResetCommand );
+		commandParser.registerCommand("reset", factoryResetCommand );
+		commandParser.registerCommand("fr", factoryResetCommand );
+		
+        
+    }
+	
+    private void showWarning()
+    {
+        Debug.Log("show warning");
+        if(commandParser!=null)
+        {
+            commandParser.parseCommand("close");
+        }
+        
+        PopupPanel.instance.SetPopupContents("This will sandblast your install, removing all settings and save files. As close to deleting and reinstalling as you can get.\nIt will also close the app, you will have to relaunch it.");
+        PopupPanel.instance.buttonCount = 2;
+        System.Action lambdaLetsDoIt = () =>
+        {
+            PlayerPrefs.DeleteAll();
+            
+            string filePath = BBSystemHelper.documentsDirectory();
+            // Only top-level files are deleted; subfolders and their contents remain.
+            string[] filePaths = Directory.GetFiles(filePath);
+            
+            foreach(string f in filePaths)
+            {
+                File.Delete(f);
+            }
+            
+            
+            
+            // Reloads the first scene so no state from deleted prefs lingers in memory.
+            Application.LoadLevel(0);
+        };
+        
+        // Cancel does nothing beyond closing the popup.
+        System.Action lambdaNoNoNo = () =>
+        {
+        };
+
+        
+        PopupPanel.instance.SetButtonLabel(0, "Lets do this" );
+        PopupPanel.instance.SetButtonAction(0, lambdaLetsDoIt );
+        
+        PopupPanel.instance.SetButtonLabel(1, "Um. no." );
+        PopupPanel.instance.SetButtonAction(1, lambdaNoNoNo );
+        
+
+        PopupPanel.instance.ShowPopup();
+
+    }
+}
