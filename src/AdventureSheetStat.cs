@@ -83,7 +83,7 @@ public class AdventureSheetStat : MonoBehaviour
     /// Only an int value sets _stat, but the label shows any value's ToString, so the two can
     /// disagree.
     /// </summary>
-    public void Setup(string title_key, object value, string max) {
+    public void Setup(string title_key, object value, string max = null) {
         if (!string.IsNullOrEmpty(title_key) && Title != null) {
             Title.SetLabelContentKey(title_key);
         }

@@ -736,7 +736,7 @@ public class BBGameController : MonoBehaviour
     }
 
     //Force sets an image atlas even if it simply replaces the atlas
-    public void SetImages(Book b, AssetBundleInfo a, bool loadAll = false)
+    public void SetImages(Book b, AssetBundleInfo a, bool loadAll = false, bool update_cloud = true)
     {
         if (b == null) b = instance.book;
 
@@ -752,7 +752,7 @@ public class BBGameController : MonoBehaviour
         }
 
         Debug.Log("setting images");
-        instance.Player.SetImageBundle(b.ID, a.BundleID);
+        if (update_cloud) instance.Player.SetImageBundle(b.ID, a.BundleID);
 
             AssetBundleMain.CheckTargetBundle(b, loadAll);
 

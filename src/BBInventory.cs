@@ -96,6 +96,10 @@ public class BBInventoryItem {
 		: this( anID, aType, aName, 1, 0 )
 	{
 	}
+    public BBInventoryItem(string anID, string aType, string aName, int qty)
+		: this( anID, aType, aName, qty, 0 )
+	{
+	}
     public BBInventoryItem(string anID, string aType, string aName, int qty, int newSlots)
 	{
 		gameID = anID;

@@ -48,7 +48,7 @@ public class PopupPanel : MonoBehaviour
 	public static PopupPanel instance = null;
 
 
-    public static void PopupSingleButton(string content, string buttonLabel, System.Action callback)
+    public static void PopupSingleButton(string content, string buttonLabel, System.Action callback = null)
     {
 
         // A popup already on screen loses its old buttons first, so earlier choices don't linger.
@@ -329,32 +329,32 @@ public class PopupPanel : MonoBehaviour
         ClearButtons();
 
     }
-    public void SetupTrade(BBInventoryItem item_in, int item_in_startvalue, System.Func<int, int> item_in_change, BBInventoryItem item_out, int item_out_startvalue, System.Func<int, int> item_out_change, System.Action success, System.Action cancel)
+    public void SetupTrade(BBInventoryItem item_in, int inMax, System.Func<int, int> getTradeOutMax, BBInventoryItem tradeOut, int itemCountOut, System.Func<int, int> tradeOutMax, System.Action acceptAction, System.Action cancelAction)
     {
 		Better.gameObject.SetActive(false);
-        Trader.SetupTradeIn(item_in, item_in_startvalue, item_in_change);
-        Trader.SetupTradeOut(item_out, item_out_startvalue, item_out_change);
+        Trader.SetupTradeIn(item_in, inMax, getTradeOutMax);
+        Trader.SetupTradeOut(tradeOut, itemCountOut, tradeOutMax);
 		
         // The placeholders get the items' current quantities, not the start values passed in.
         SetPopupContents(ConfigManager.Get<string>("trade title").
             Replace("<item in>", item_in.name).Replace("<item in qty>", item_in.quantity.ToString()).
-            Replace("<item out>", item_out.name).Replace("<item out qty>", item_out.quantity.ToString()));
+            Replace("<item out>", tradeOut.name).Replace("<item out qty>", tradeOut.quantity.ToString()));
 
 
 		Trader.gameObject.SetActive(true);
         ShowPopup();
 
         // Accept is button 0 and cancel is button 1, the same layout as SetupBet.
-        SetButton(0, ConfigManager.Get<string>("trade accept"), success);
-        SetButton(1, ConfigManager.Get<string>("trade cancel"), cancel);
+        SetButton(0, ConfigManager.Get<string>("trade accept"), acceptAction);
+        SetButton(1, ConfigManager.Get<string>("trade cancel"), cancelAction);
     }
 
 
-	public void SetupBet(BBInventoryItem item_in, int item_in_startvalue, System.Func<int, int> item_in_change, BBInventoryItem item_out, int item_out_startvalue, System.Func<int, int> item_out_change, System.Action success, System.Action cancel)
+	public void SetupBet(BBInventoryItem item_in, int inMax, System.Func<int, int> getTradeOutMax, BBInventoryItem tradeOut, int itemCountOut, System.Func<int, int> tradeOutMax, System.Action acceptAction, System.Action cancelAction)
     {
 		Trader.gameObject.SetActive(false);
-        Better.SetupTradeIn(item_in, item_in_startvalue, item_in_change);
-        Better.SetupTradeOut(item_out, item_out_startvalue, item_out_change);
+        Better.SetupTradeIn(item_in, inMax, getTradeOutMax);
+        Better.SetupTradeOut(tradeOut, itemCountOut, tradeOutMax);
 		
         SetPopupContents(ConfigManager.Get<string>("bet title"));
 
@@ -362,10 +362,14 @@ public class PopupPanel : MonoBehaviour
 		Better.gameObject.SetActive(true);
         ShowPopup();
 
-        SetButton(0, ConfigManager.Get<string>("bet accept"), success);
-        SetButton(1, ConfigManager.Get<string>("bet cancel"), cancel);
+        SetButton(0, ConfigManager.Get<string>("bet accept"), acceptAction);
+        SetButton(1, ConfigManager.Get<string>("bet cancel"), cancelAction);
     }
 
+
+    public enum Severity { Minor = 1, Fatal }
+
+    public static void PopupError(Severity severity, string content) { PopupError((int)severity, content); }
 
     public static void PopupError(int num, string content)
     {

@@ -170,7 +170,7 @@ public class StoryLink
     public void UpdateStateForCharacter(Character character)
     {
         bool freeReadActive = false;
-        if (PlayerPrefs.GetInt("BBFreeReadActive", 0) == 1) {
+        if (Data.Get<int>("BBFreeReadActive", 0) == 1) {
             freeReadActive = true;
         }
         if (ConfigManager.instance.boolForKey("freeReadModeActive")){
@@ -188,7 +188,7 @@ public class StoryLink
     public bool IsFreeRead()
     {
         bool freeReadActive = false;
-        if (PlayerPrefs.GetInt("BBFreeReadActive", 0) == 1) {
+        if (Data.Get<int>("BBFreeReadActive", 0) == 1) {
             freeReadActive = true;
         }
         if (ConfigManager.instance.boolForKey("freeReadModeActive")){

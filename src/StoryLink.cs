@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Tin;
 using Mercury;
-using Melnelia;
-using BB.Conversation.UI;
 
 public class RollLink : StoryLink
 {

@@ -352,7 +352,7 @@ namespace Mercury
                     File.Delete(BookLocalDirectory(id) + id + "_book");
                 if (files.Count > 0)
                 {
-                    string outputbook = BBSystemHelper.stringWithContentsOfFile(files[0], skipCache: true);
+                    string outputbook = BBSystemHelper.stringWithContentsOfFile(files[0], encrypt: false);
                     Tin.Data.WriteStringToFile(outputbook, BookLocalDirectory(id) + id + "_book", false);
                     CloudFile f = GetProcess(id);
                     f.text = outputbook;

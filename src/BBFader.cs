@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Lerps the material colour from startColor to endColor, then optionally removes the object.
 /// </summary>
-public class BBFade : MonoBehaviour {
+public class BBFader : MonoBehaviour {
 
     public bool fadeOnStart;
     public Color startColor = Color.grey;
@@ -22,10 +22,17 @@ public class BBFade : MonoBehaviour {
     }
 
     public void startFade() {
-        StartCoroutine(doFade(fadeDuration));
+        StartCoroutine(doFade(fadeDuration, startColor, endColor, destroyAfterFade));
     }
 
-    IEnumerator doFade(float duration) {
+    /// <summary>
+    /// The reverse fade, from endColor back to startColor.
+    /// </summary>
+    public void startFadeIn(bool destroy) {
+        StartCoroutine(doFade(fadeDuration, endColor, startColor, destroy));
+    }
+
+    IEnumerator doFade(float duration, Color startColor, Color endColor, bool destroyAfterFade) {
         float fStartTime = Time.time;
         float fLerpLength = duration;
         float fCurrLerp = (Time.time - fStartTime) / fLerpLength;

@@ -1,0 +1,7 @@
+public enum AssetStatus {
+	MISSING,
+	CHECKING,
+	DOWNLOADING,
+	DOWNLOADED,
+	READY
+}

@@ -1,0 +1,5 @@
+public enum BBLanguage {
+	ENGLISH,
+	FRENCH,
+	SPANISH
+}

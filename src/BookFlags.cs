@@ -1,0 +1,5 @@
+[System.Flags]
+public enum BookFlags {
+	None = 0,
+	FreeBook = 1
+}

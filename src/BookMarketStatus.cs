@@ -1,0 +1,7 @@
+public enum BookMarketStatus {
+	NONE,
+	NEW,
+	SALE,
+	NEEDS_UPDATE,
+	NEEDS_INSTALL
+}

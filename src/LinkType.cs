@@ -1,0 +1,13 @@
+public enum LinkType {
+	ARROW,
+	BLOCK,
+	SKILL,
+	COMBAT,
+	TRADE,
+	ROLL,
+	STAT,
+	RIDDLE,
+	ITEM,
+	KEY,
+	SECTION
+}

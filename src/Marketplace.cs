@@ -1,0 +1,8 @@
+public enum Marketplace {
+	APPLE,
+	GOOGLEPLAY,
+	AMAZON,
+	HUMBLE,
+	NOOK,
+	STEAM
+}

@@ -1,0 +1,7 @@
+public enum StatType {
+	None,
+	Stamina,
+	Skill,
+	Luck,
+	Fear
+}

@@ -1,0 +1,90 @@
+// Stand-in for Unity's Screen (UnityEngine): a fixed-size screen the host can resize.
+namespace UnityEngine
+{
+    public enum ScreenOrientation
+    {
+        Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5,
+        Landscape = 3
+    }
+
+    public enum DeviceOrientation
+    {
+        Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6
+    }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+
+        public override string ToString()
+        {
+            return width + " x " + height + " @ " + refreshRate + "Hz";
+        }
+    }
+
+    public sealed class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        static ScreenOrientation m_Orientation = ScreenOrientation.Portrait;
+
+        public static int width { get; internal set; } = 1080;
+        public static int height { get; internal set; } = 1920;
+        public static float dpi { get; internal set; } = 420f;
+        public static bool fullScreen { get; set; } = true;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static bool lockCursor { get; set; }
+
+        public static ScreenOrientation orientation
+        {
+            get { return m_Orientation; }
+            set
+            {
+                m_Orientation = value;
+                bool landscape = value == ScreenOrientation.LandscapeLeft || value == ScreenOrientation.LandscapeRight;
+                if (landscape != (width > height))
+                {
+                    int w = width;
+                    width = height;
+                    height = w;
+                }
+            }
+        }
+
+        public static Resolution currentResolution
+        {
+            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
+        }
+
+        public static Resolution[] resolutions
+        {
+            get { return new Resolution[] { currentResolution }; }
+        }
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+
+        internal static void Reset()
+        {
+            width = 1080;
+            height = 1920;
+            dpi = 420f;
+            fullScreen = true;
+            m_Orientation = ScreenOrientation.Portrait;
+        }
+    }
+}

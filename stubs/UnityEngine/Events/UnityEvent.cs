@@ -1,0 +1,43 @@
+// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): a plain listener list.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        public abstract void RemoveAllListeners();
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) { calls.Add(call); }
+        public void RemoveListener(UnityAction call) { calls.Remove(call); }
+        public override void RemoveAllListeners() { calls.Clear(); }
+
+        public void Invoke()
+        {
+            foreach (var call in calls.ToArray())
+                call();
+        }
+    }
+
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
+        public override void RemoveAllListeners() { calls.Clear(); }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (var call in calls.ToArray())
+                call(arg0);
+        }
+    }
+}
