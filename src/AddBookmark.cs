@@ -1,6 +1,4 @@
 using UnityEngine.SceneManagement;
-using BBWrap;
-using BBWrap.Character;
 using UnityEngine;
 
 public class AddBookmark : MonoBehaviour {

@@ -466,7 +466,7 @@ public class AssetBundleMain : MonoBehaviour {
 
 		// unload data bundles
 		foreach( var bundle in b.bookData.Bundles )
-			UnloadAssetBundle( bundle , String.Empty );
+			UnloadAssetBundle( bundle , string.Empty );
 
 		// reset data
 		b.bookData = null;

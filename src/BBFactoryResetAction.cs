@@ -52,6 +52,10 @@ public class BBFactoryResetAction : ConsoleCommands
             {
                 File.Delete(f);
             }
+            // What is still held in memory would otherwise be written back on quit.
+            BBGameController.clearCache();
+            Tin.Data.LoadDataBlocks();
+            BBGameController.instance.Player.LoadData();
             
             
             

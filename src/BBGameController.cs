@@ -8,13 +8,11 @@ using System.Linq;
 using LitJson;
 using GoKit;
 using Tin;
-using Smooth;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Mercury.Book;
 using Tin.Events;
 
-using MercuryBook = Mercury.Book.MercuryBook;
 using Facebook.Unity;
 
 #if UNITY_EDITOR

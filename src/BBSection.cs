@@ -5,9 +5,10 @@ using System.Collections;
 /// One numbered section of a book, parsed from its "section_n" token array. Every token is a table
 /// with a "type": text, layout and link tokens go to content in order, "config" tokens are kept for
 /// applyConfigs, and everything else goes to metaList for the character to apply. "filter" tokens
-/// go to both, so the layout and the character skip the same entries.
+/// go to both, so the layout and the character skip the same entries. A section is also a Hashtable,
+/// as sections were in the older engine.
 /// </summary>
-public class BBSection {
+public class BBSection : Hashtable {
 
 	public int sectionID;
 	public int displayID;
@@ -21,7 +22,7 @@ public class BBSection {
 
 	private Hashtable sectionMap;
 
-	public static readonly string[] layoutTypes = { "text", "parabreak", "linebreak", "image", "pagebreak", "forcePagebreak", "style", "align" };
+	static readonly string[] layoutTypes = { "text", "parabreak", "linebreak", "image", "pagebreak", "forcePagebreak", "style", "align" };
 
 	public BBSection(int anID, ArrayList theTokens, Hashtable theSectionMap, bool parse, bool useFilters) {
 		sectionID = anID;

@@ -8,6 +8,7 @@ using System.Linq;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Static helpers for local file paths, replace-on-write saves, JSON files, loose conversion of

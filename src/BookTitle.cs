@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 [RequireComponent(typeof(UnityEngine.UI.Image))]
 public class BookTitle : MonoBehaviour {

@@ -58,6 +58,7 @@ public class BookmarkGroupData
     /// </summary>
     public BookmarkSaveData LoadBookmark(string name)
     {
+        if (name == null) return null;
         BookmarkSaveData data = ParsedData[name] as BookmarkSaveData;
         return (data != null) ? data.Copy() : null;
     }

@@ -867,8 +867,8 @@ public class Character
                 Hashtable raws = item.action[ i ] as Hashtable;
                 // Action-driven items lose a unit only for onUseItem effects that doChunk reports
                 // as done.
-                if (raws.ContainsKey("cause") && String.Equals(
-                        raws["cause"] as String, "onUseItem"))
+                if (raws.ContainsKey("cause") && string.Equals(
+                        raws["cause"] as string, "onUseItem"))
                 {
                     Hashtable actor = raws[ "effect" ] as Hashtable;
                     if (MercuryMouseActions.doChunk(actor))

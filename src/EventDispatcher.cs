@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class EventDispatcher {
+public static partial class EventDispatcher {
 
 	
 	static List<EventListener> receivers = new List<EventListener>();

@@ -1,5 +1,4 @@
 using Tin.Events;
-using Tin.ObjectMaster;
 using UnityEngine;
 
 public class MenuButton : MonoBehaviour {

@@ -7,10 +7,8 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
 
-using PlacesDB;
 using AssetBundles;
 using Tin;
-using AdventureOptions;
 
 public class OptionsMenu : MonoBehaviour {
 

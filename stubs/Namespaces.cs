@@ -3,7 +3,6 @@ namespace UnityEngine { class _N {} }
 namespace UnityEngine.UI { class _N {} }
 namespace UnityEngine.Events { class _N {} }
 namespace UnityEngine.EventSystems { class _N {} }
-namespace UnityEngine.SceneManagement { class _N {} }
 namespace UnityEngine.Networking { class _N {} }
 namespace UnityEngine.Audio { class _N {} }
 namespace TMPro { class _N {} }

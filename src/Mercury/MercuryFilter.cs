@@ -449,7 +449,7 @@ namespace Mercury
 
                 // we want to check in the filter hashtable,
                 // OR fall back on GameController variables
-                int r = args.ContainsKey(theToken) ?  ParseInt(args[theToken]) : 0;
+                int r = args != null && args.ContainsKey(theToken) ?  ParseInt(args[theToken]) : 0;
                 if(r == 0)
                     r =  BBGameController.instance.character.InventoryItemQuantity(theToken);
                 // Config keys are looked up lower-cased, and only positive config values are used.

@@ -331,7 +331,7 @@ namespace Tin
         public string permission;
         public Action<string[]> handler;
 
-        public ConsoleCommand(string _command, string _help = "", string _permission = "")
+        public ConsoleCommand(string _command, string _help = "", string _permission = "", bool _extra = false)
         {
             command = _command;
             help = _help;

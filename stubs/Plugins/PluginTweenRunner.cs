@@ -23,7 +23,17 @@ internal class PluginTweenRunner : MonoBehaviour
     void Update()
     {
         foreach (Func<bool> step in steps.ToArray())
-            if (!step())
-                steps.Remove(step);
+        {
+            bool more = false;
+            try
+            {
+                more = step();
+            }
+            finally
+            {
+                if (!more)
+                    steps.Remove(step);
+            }
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Tin.Shape;
+using Curve = Tin.Shape.Curve;
 
 namespace Tin.Anim
 {

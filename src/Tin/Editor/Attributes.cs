@@ -29,4 +29,11 @@ namespace Tin.Editor
 		}
 		public bool Active{ get; set; }
 	}
+
+	/// <summary>
+	/// Marks a string field that holds a folder path.
+	/// </summary>
+	public class DropFolder : PropertyAttribute
+	{
+	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's GameObject (UnityEngine), for running the scripts outside the engine.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -16,7 +15,6 @@ namespace UnityEngine
         string m_Tag = "Untagged";
 
         public int layer { get; set; }
-        public bool isStatic { get; set; }
 
         public GameObject() : this("New Game Object")
         {
@@ -31,20 +29,18 @@ namespace UnityEngine
             Host.AddRoot(this);
         }
 
-        internal GameObject(GameObject original)
-        {
-            name = original.name;
-            hideFlags = original.hideFlags;
-            m_Active = original.m_Active;
-            m_Tag = original.m_Tag;
-            layer = original.layer;
-            isStatic = original.isStatic;
-        }
-
         public GameObject(string name, params Type[] components) : this(name)
         {
             foreach (Type type in components)
                 AddComponent(type);
+        }
+
+        internal GameObject(GameObject original)
+        {
+            name = original.name;
+            m_Active = original.m_Active;
+            m_Tag = original.m_Tag;
+            layer = original.layer;
         }
 
         public Transform transform
@@ -61,11 +57,6 @@ namespace UnityEngine
         {
             get { return m_Tag; }
             set { m_Tag = value; }
-        }
-
-        public Scene scene
-        {
-            get { return SceneManager.GetActiveScene(); }
         }
 
         public bool activeSelf
@@ -128,133 +119,38 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (c.GetType().Name == type)
-                    return c;
-            return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            GetComponents(found);
-            return found.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            foreach (Component c in components)
-                if (c is T)
-                    results.Add((T)(object)c);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> found = new List<Component>();
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c))
-                    found.Add(c);
-            return found.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (GameObject go in Host.Walk(transform, includeInactive))
+            foreach (GameObject go in Host.Walk(transform, false))
             {
-                Component c = go.GetComponent(type);
+                T c = go.GetComponent<T>();
                 if (c != null)
                     return c;
             }
-            return null;
+            return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
-            GetComponentsInChildren(includeInactive, found);
-            return found.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
             foreach (GameObject go in Host.Walk(transform, includeInactive))
                 foreach (Component c in go.components)
                     if (c is T)
-                        results.Add((T)(object)c);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> found = new List<Component>();
-            foreach (GameObject go in Host.Walk(transform, includeInactive))
-                found.AddRange(go.GetComponents(type));
+                        found.Add((T)(object)c);
             return found.ToArray();
         }
 
         public T GetComponentInParent<T>()
         {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
             for (Transform t = transform; t != null; t = t.parent)
             {
                 if (!t.gameObject.activeInHierarchy)
                     continue;
-                Component c = t.gameObject.GetComponent(type);
+                T c = t.gameObject.GetComponent<T>();
                 if (c != null)
                     return c;
             }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> found = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy)
-                    continue;
-                foreach (Component c in t.gameObject.components)
-                    if (c is T)
-                        found.Add((T)(object)c);
-            }
-            return found.ToArray();
+            return default(T);
         }
 
         public static GameObject Find(string name)
@@ -273,15 +169,6 @@ namespace UnityEngine
                 if (go.CompareTag(tag))
                     return go;
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in Host.AllActive())
-                if (go.CompareTag(tag))
-                    found.Add(go);
-            return found.ToArray();
         }
 
         public void SendMessage(string methodName)
@@ -327,30 +214,6 @@ namespace UnityEngine
                 received |= Host.Message(go, methodName, parameter);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            for (Transform t = transform; t != null; t = t.parent)
-                received |= Host.Message(t.gameObject, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 }

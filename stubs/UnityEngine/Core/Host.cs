@@ -12,7 +12,7 @@ namespace UnityEngine
         public static readonly List<string> Logs = new List<string>();
         public static bool LogToStderr = true;
         public static readonly List<string> OpenedUrls = new List<string>();
-        public static RuntimePlatform Platform = RuntimePlatform.Android;
+        public static RuntimePlatform Platform = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage Language = SystemLanguage.English;
         public static string DeviceId = "0123456789abcdef0123456789abcdef";
 

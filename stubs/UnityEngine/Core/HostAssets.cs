@@ -152,7 +152,9 @@ namespace UnityEngine
                 bool engine = EngineType(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (!engine && (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || !SerializableType(f.FieldType)))
+                    if (f.IsNotSerialized)
+                        continue;
+                    if (!engine && (f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || !SerializableType(f.FieldType)))
                         continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map, engine));
                 }

@@ -8,14 +8,11 @@ namespace UnityEngine
 {
     public static partial class Host
     {
-        enum Phase { Update, Fixed, EndOfFrame }
-
         class Invocation
         {
             public MonoBehaviour owner;
             public string methodName;
             public float time;
-            public float repeatRate;
         }
 
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -71,7 +68,7 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     exceptions.Add(e);
-                    Debug.LogException(e);
+                    WriteLog(LogType.Exception, e);
                     Finish(co);
                     return;
                 }
@@ -106,14 +103,10 @@ namespace UnityEngine
             }
         }
 
-        static bool Ready(Coroutine co, Phase phase)
+        static bool Ready(Coroutine co)
         {
             object w = co.waitingOn;
-            if (w is WaitForFixedUpdate)
-                return phase == Phase.Fixed;
-            if (w is WaitForEndOfFrame)
-                return phase == Phase.EndOfFrame;
-            if (phase != Phase.Update || co.yieldFrame >= Time.frameCount)
+            if (co.yieldFrame >= Time.frameCount)
                 return false;
             if (w is WaitForSeconds)
                 return Time.time >= co.resumeTime;
@@ -124,7 +117,7 @@ namespace UnityEngine
             return true;
         }
 
-        static void RunCoroutines(Phase phase)
+        static void RunCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
@@ -135,29 +128,23 @@ namespace UnityEngine
                     Finish(co);
                     continue;
                 }
-                if (Ready(co, phase))
+                if (Ready(co))
                     Advance(co);
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeatRate)
+        internal static void AddInvoke(MonoBehaviour owner, string methodName, float time)
         {
             Invocation inv = new Invocation();
             inv.owner = owner;
             inv.methodName = methodName;
             inv.time = Time.time + time;
-            inv.repeatRate = repeatRate;
             invocations.Add(inv);
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
+        static void CancelInvokes(MonoBehaviour owner)
         {
-            invocations.RemoveAll(i => i.owner == (object)owner && (methodName == null || i.methodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invocations.Exists(i => i.owner == (object)owner && i.methodName == methodName);
+            invocations.RemoveAll(i => i.owner == (object)owner);
         }
 
         static void RunInvokes()
@@ -171,10 +158,7 @@ namespace UnityEngine
                     invocations.Remove(inv);
                     continue;
                 }
-                if (inv.repeatRate > 0f)
-                    inv.time += inv.repeatRate;
-                else
-                    invocations.Remove(inv);
+                invocations.Remove(inv);
                 MethodInfo m = FindMethod(inv.owner.GetType(), inv.methodName, 0);
                 if (m == null)
                     Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.methodName + " couldn't be called.");

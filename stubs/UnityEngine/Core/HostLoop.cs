@@ -7,13 +7,7 @@ namespace UnityEngine
 {
     public static partial class Host
     {
-        class DelayedDestroy
-        {
-            public Object target;
-            public float time;
-        }
-
-        static readonly List<DelayedDestroy> destroyQueue = new List<DelayedDestroy>();
+        static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly List<Object> assets = new List<Object>();
         static bool inFrame;
 
@@ -31,6 +25,7 @@ namespace UnityEngine
             assets.Clear();
             exceptions.Clear();
             Logs.Clear();
+            OpenedUrls.Clear();
             Time.Reset();
             ResetInput();
             ResetScenes();
@@ -64,16 +59,14 @@ namespace UnityEngine
                 foreach (MonoBehaviour mb in behaviours)
                     if (mb.started && mb.onEnableCalled && !mb.destroyed)
                         Call(mb, "FixedUpdate");
-                RunCoroutines(Phase.Fixed);
                 foreach (MonoBehaviour mb in behaviours)
                     if (mb.started && mb.onEnableCalled && !mb.destroyed)
                         Call(mb, "Update");
                 RunInvokes();
-                RunCoroutines(Phase.Update);
+                RunCoroutines();
                 foreach (MonoBehaviour mb in behaviours)
                     if (mb.started && mb.onEnableCalled && !mb.destroyed)
                         Call(mb, "LateUpdate");
-                RunCoroutines(Phase.EndOfFrame);
                 RunDestroys();
                 RunSceneLoads();
             }
@@ -96,29 +89,31 @@ namespace UnityEngine
             return list;
         }
 
-        internal static void DestroyLater(Object obj, float t)
+        // Destroy takes effect at the end of the frame, as in Unity.
+        internal static void DestroyLater(Object obj)
         {
-            DelayedDestroy d = new DelayedDestroy();
-            d.target = obj;
-            d.time = Time.time + t;
-            destroyQueue.Add(d);
+            destroyQueue.Add(obj);
         }
 
         static void RunDestroys()
         {
-            foreach (DelayedDestroy d in destroyQueue.ToArray())
-                if (d.time <= Time.time)
-                {
-                    destroyQueue.Remove(d);
-                    if (d.target != null)
-                        DestroyNow(d.target);
-                }
+            Object[] queue = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (Object o in queue)
+                if (o != null)
+                    DestroyNow(o);
         }
 
         internal static void DestroyNow(Object obj)
         {
             if (obj.destroyed)
                 return;
+            GameObject owner = obj is Component ? ((Component)obj).gameObject : obj as GameObject;
+            if (owner != null && IsAsset(owner))
+            {
+                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                return;
+            }
             GameObject go = obj as GameObject;
             if (go != null)
             {
@@ -159,6 +154,14 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
+        static bool IsAsset(GameObject go)
+        {
+            Transform t = go.transform;
+            while (t.m_Parent != null)
+                t = t.m_Parent;
+            return t.gameObject.isAsset;
+        }
+
         static void Ending(Component c)
         {
             MonoBehaviour mb = c as MonoBehaviour;
@@ -170,7 +173,7 @@ namespace UnityEngine
                 Call(mb, "OnDisable");
             }
             StopCoroutines(mb, co => true);
-            CancelInvoke(mb, null);
+            CancelInvokes(mb);
             if (mb.awoken)
                 Call(mb, "OnDestroy");
         }

@@ -1,5 +1,4 @@
-// Stand-in for Unity's asset loading: files under src/Resources become TextAssets, blank media objects
-// or ScriptableObjects filled from JSON by field name; prefabs come from Host.RegisterPrefab.
+// Stand-in for Unity's asset loading: src/Resources files as TextAssets, media objects or JSON-filled ScriptableObjects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,7 +38,7 @@ namespace UnityEngine
             Type concrete = AssetType(file, type);
             if (concrete == null)
                 return null;
-            string key = path + "|" + concrete.FullName;
+            string key = file + "|" + concrete.FullName;
             Object asset;
             if (loaded.TryGetValue(key, out asset) && !asset.destroyed)
                 return asset;
@@ -91,11 +90,6 @@ namespace UnityEngine
             return Array.IndexOf(extensions, Path.GetExtension(file).ToLowerInvariant()) >= 0;
         }
 
-        static Type EngineType(string name)
-        {
-            return typeof(Object).Assembly.GetType("UnityEngine." + name);
-        }
-
         // The type of object the file loads as, for a request of the given type (null when it can't be one).
         static Type AssetType(string file, Type type)
         {
@@ -103,20 +97,22 @@ namespace UnityEngine
             if (HasExtension(file, textExtensions))
                 natural = typeof(TextAsset);
             else if (HasExtension(file, imageExtensions))
-                natural = EngineType("Texture2D");
+                natural = typeof(Texture2D);
             else if (HasExtension(file, audioExtensions))
-                natural = EngineType("AudioClip");
+                natural = typeof(AudioClip);
             else if (HasExtension(file, fontExtensions))
-                natural = EngineType("Font");
+                natural = typeof(Font);
             if (natural != null && type.IsAssignableFrom(natural))
                 return natural;
-            if (type.IsAbstract || type == typeof(Object) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+            if (natural == typeof(Texture2D) && type == typeof(Sprite))
+                return type;
+            if (natural != null && natural != typeof(TextAsset))
                 return null;
-            if (typeof(ScriptableObject).IsAssignableFrom(type))
-                return natural == null || natural == typeof(TextAsset) ? type : null;
-            if (typeof(TextAsset).IsAssignableFrom(type))
+            if (type.IsAbstract || type == typeof(Object) || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) || type == typeof(TextAsset))
                 return null;
-            return natural == null || natural == typeof(TextAsset) ? null : type;
+            if (natural == typeof(TextAsset) && !typeof(ScriptableObject).IsAssignableFrom(type))
+                return null;
+            return type;
         }
 
         static Object ReadAsset(string file, Type type)
@@ -130,6 +126,17 @@ namespace UnityEngine
                     FillObject(so, doc.RootElement);
                 return so;
             }
+            if (type == typeof(Texture2D) || type == typeof(Sprite))
+            {
+                Texture2D texture = new Texture2D(0, 0);
+                texture.LoadImage(File.ReadAllBytes(file));
+                texture.name = Path.GetFileNameWithoutExtension(file);
+                if (type == typeof(Texture2D))
+                    return texture;
+                return Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            }
+            if (type == typeof(AudioClip))
+                return AudioClip.Create(Path.GetFileNameWithoutExtension(file), 0, 1, 44100, false);
             return (Object)Activator.CreateInstance(type, true);
         }
 

@@ -11,7 +11,7 @@ namespace UnityEngine
         internal static readonly List<Transform> roots = new List<Transform>();
         internal static readonly List<Exception> exceptions = new List<Exception>();
         static int buildDepth;
-        static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
         // The live root objects of the scene, in hierarchy order.
         public static GameObject[] Roots
@@ -47,6 +47,12 @@ namespace UnityEngine
             if (buildDepth == 0)
                 foreach (Transform t in roots.ToArray())
                     RefreshHierarchy(t);
+        }
+
+        // True while a scene builder (or Host.Build) runs: what is wired then is the scene's saved state.
+        internal static bool Building
+        {
+            get { return buildDepth > 0; }
         }
 
         internal static void AddRoot(GameObject go)
@@ -137,10 +143,14 @@ namespace UnityEngine
                     ReplaceTransform(go, (Transform)Activator.CreateInstance(type, true));
                 return go.transform;
             }
+            if (type.IsAbstract)
+            {
+                Debug.LogError("Cannot add component of abstract type " + type.Name);
+                return null;
+            }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (t != null && go.GetComponent(t) == null)
-                        AddComponent(go, t);
+                if (go.GetComponent(rc.m_Type0) == null && !rc.m_Type0.IsAbstract)
+                    AddComponent(go, rc.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = go;
             go.components.Add(c);
@@ -232,14 +242,14 @@ namespace UnityEngine
             catch (TargetInvocationException e)
             {
                 exceptions.Add(e.InnerException);
-                Debug.LogException(e.InnerException);
+                WriteLog(LogType.Exception, e.InnerException);
                 return null;
             }
         }
 
         internal static MethodInfo FindMethod(Type type, string name, int maxArgs)
         {
-            string key = type.AssemblyQualifiedName + ":" + name + ":" + maxArgs;
+            var key = (type, name, maxArgs);
             MethodInfo found;
             if (methodCache.TryGetValue(key, out found))
                 return found;

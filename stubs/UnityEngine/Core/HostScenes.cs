@@ -17,7 +17,6 @@ namespace UnityEngine
         class SceneLoad
         {
             public Scene scene;
-            public LoadSceneMode mode;
             public AsyncOperation op;
             public int frame;
         }
@@ -48,11 +47,6 @@ namespace UnityEngine
             prefabs[path] = prefab;
         }
 
-        internal static int SceneCount
-        {
-            get { return scenes.Count; }
-        }
-
         internal static Scene SceneAt(int index)
         {
             foreach (SceneEntry e in scenes)
@@ -71,13 +65,12 @@ namespace UnityEngine
             return new Scene { m_Index = -1 };
         }
 
-        internal static void QueueScene(Scene scene, LoadSceneMode mode, AsyncOperation op)
+        internal static void QueueScene(Scene scene, AsyncOperation op)
         {
             if (!scene.valid)
                 return;
             SceneLoad load = new SceneLoad();
             load.scene = scene;
-            load.mode = mode;
             load.op = op;
             load.frame = Time.frameCount;
             if (op == null && !inFrame)
@@ -96,9 +89,6 @@ namespace UnityEngine
                 {
                     if (load.frame >= Time.frameCount)
                         continue;
-                    load.op.SetProgress(0.9f);
-                    if (!load.op.allowSceneActivation)
-                        continue;
                 }
                 sceneLoads.Remove(load);
                 LoadNow(load);
@@ -109,16 +99,12 @@ namespace UnityEngine
 
         static void LoadNow(SceneLoad load)
         {
-            Scene previous = SceneManager.active;
-            if (load.mode == LoadSceneMode.Single)
-                foreach (Transform t in roots.ToArray())
-                    if (!t.gameObject.keepOnLoad)
-                        DestroyNow(t.gameObject);
-            SceneEntry entry = scenes.Find(s => s.index == load.scene.m_Index);
-            Build(entry.build);
-            if (load.mode == LoadSceneMode.Single)
-                Time.levelLoadTime = Time.time;
-            SceneManager.Loaded(previous, load.scene, load.mode);
+            foreach (Transform t in roots.ToArray())
+                if (!t.gameObject.keepOnLoad)
+                    DestroyNow(t.gameObject);
+            SceneManager.active = load.scene;
+            Time.levelLoadTime = Time.time;
+            Build(scenes.Find(s => s.index == load.scene.m_Index).build);
         }
 
         static void ResetScenes()
@@ -126,7 +112,7 @@ namespace UnityEngine
             scenes.Clear();
             sceneLoads.Clear();
             prefabs.Clear();
-            SceneManager.Reset();
+            SceneManager.active = new Scene { m_Index = -1 };
         }
     }
 }

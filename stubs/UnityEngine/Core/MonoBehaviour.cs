@@ -1,5 +1,4 @@
 // Stand-in for Unity's MonoBehaviour (UnityEngine), for running the scripts outside the engine.
-using System;
 using System.Collections;
 using System.Reflection;
 
@@ -10,9 +9,6 @@ namespace UnityEngine
         internal bool awoken;
         internal bool onEnableCalled;
         internal bool started;
-        internal int addedFrame;
-
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -21,19 +17,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo method = Host.FindMethod(GetType(), methodName, value != null ? 1 : 0);
+            MethodInfo method = Host.FindMethod(GetType(), methodName, 0);
             if (method == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            IEnumerator routine = method.Invoke(this, method.GetParameters().Length == 1 ? new object[] { value } : null) as IEnumerator;
-            return Host.StartCoroutine(this, routine, methodName);
+            return Host.StartCoroutine(this, Host.Invoke(this, method, null) as IEnumerator, methodName);
         }
 
         public void StopCoroutine(IEnumerator routine)
@@ -51,34 +41,9 @@ namespace UnityEngine
             Host.StopCoroutines(this, c => c.methodName == methodName);
         }
 
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this, c => true);
-        }
-
         public void Invoke(string methodName, float time)
         {
-            Host.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Host.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Host.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Host.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Host.IsInvoking(this, methodName);
+            Host.AddInvoke(this, methodName, time);
         }
 
         public static void print(object message)

@@ -4,13 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
-    }
-
     public partial class Object
     {
         static int nextInstanceId;
@@ -36,8 +29,6 @@ namespace UnityEngine
                     m_Name = value ?? "";
             }
         }
-
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID()
         {
@@ -92,14 +83,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
             if (obj == null)
                 return;
-            Host.DestroyLater(obj, t);
+            Host.DestroyLater(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -109,29 +95,9 @@ namespace UnityEngine
             Host.DestroyNow(obj);
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             Host.KeepOnLoad(target);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Host.Clone(original, null, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Host.Clone(original, parent, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Host.Clone(original, parent, instantiateInWorldSpace);
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -149,29 +115,9 @@ namespace UnityEngine
             return (T)Host.Clone(original, parent, worldPositionStays);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Host.Clone(original, position, rotation, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Host.Clone(original, position, rotation, parent);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Host.Clone(original, position, rotation, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Host.Clone(original, position, rotation, parent);
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
         }
 
         public static Object FindObjectOfType(Type type)
@@ -187,11 +133,6 @@ namespace UnityEngine
             foreach (Object o in Host.FindLive(typeof(T)))
                 found.Add((T)o);
             return found.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Host.FindLive(type)).ToArray();
         }
     }
 }

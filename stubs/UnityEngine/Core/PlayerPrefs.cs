@@ -41,7 +41,7 @@ namespace UnityEngine
         static void Set(string key, string type, string value)
         {
             Prefs[key] = new string[] { type, value };
-            Save();
+            Write();
         }
 
         public static int GetInt(string key)
@@ -58,22 +58,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Set(key, "int", value.ToString(CultureInfo.InvariantCulture));
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            string v = Get(key, "float");
-            return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
         }
 
         public static string GetString(string key)
@@ -96,19 +80,13 @@ namespace UnityEngine
             return Prefs.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Prefs.Remove(key);
-            Save();
-        }
-
         public static void DeleteAll()
         {
             Prefs.Clear();
-            Save();
+            Write();
         }
 
-        public static void Save()
+        static void Write()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs));

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public class RectTransform : Transform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-
         Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         Vector2 m_AnchoredPosition = Vector2.zero;
@@ -33,12 +31,6 @@ namespace UnityEngine
         {
             get { return m_SizeDelta; }
             set { m_SizeDelta = value; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-            set { m_Pivot = value; }
         }
 
         public Vector2 offsetMin
@@ -72,27 +64,13 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 delta = m_SizeDelta;
-            delta[i] = size - ParentRect().size[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
-            m_SizeDelta = delta;
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
-        }
-
         // A root canvas covers the screen, as Unity's screen-space canvases do.
         bool ScreenDriven()
         {
-            return !(m_Parent is RectTransform) && m_GameObject != null && m_GameObject.GetComponent("Canvas") != null;
+            if (m_Parent is RectTransform || m_GameObject == null)
+                return false;
+            Canvas canvas = m_GameObject.GetComponent<Canvas>();
+            return canvas != null && canvas.renderMode != RenderMode.WorldSpace;
         }
 
         Rect ParentRect()

@@ -1,26 +1,18 @@
 // Stand-in for Unity's Screen (UnityEngine): a fixed-size screen the host can resize.
 namespace UnityEngine
 {
-    public enum ScreenOrientation
-    {
-        Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5,
-        Landscape = 3
-    }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
 
-    public enum DeviceOrientation
-    {
-        Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6
-    }
+    public enum DeviceOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
 
     public struct Resolution
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
 
         public override string ToString()
         {
-            return width + " x " + height + " @ " + refreshRate + "Hz";
+            return width + " x " + height + " @ 60Hz";
         }
     }
 
@@ -63,12 +55,17 @@ namespace UnityEngine
 
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
+            get { return new Resolution { width = width, height = height }; }
         }
 
         public static Resolution[] resolutions
         {
             get { return new Resolution[] { currentResolution }; }
+        }
+
+        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
+        {
+            SetResolution(width, height, fullscreen);
         }
 
         public static void SetResolution(int width, int height, bool fullscreen)

@@ -4,15 +4,23 @@ namespace UnityEngine
     public static class Time
     {
         internal static float levelLoadTime;
+        static double m_Time;
+        static double m_UnscaledTime;
 
-        public static float time { get; internal set; }
+        public static float time
+        {
+            get { return (float)m_Time; }
+        }
+
+        public static float realtimeSinceStartup
+        {
+            get { return (float)m_UnscaledTime; }
+        }
+
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static float timeSinceLevelLoad
         {
@@ -21,14 +29,12 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = 0f;
+            m_Time = 0;
+            m_UnscaledTime = 0;
             deltaTime = 0f;
-            unscaledTime = 0f;
             unscaledDeltaTime = 0f;
-            realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
-            fixedDeltaTime = 0.02f;
             levelLoadTime = 0f;
         }
 
@@ -36,10 +42,9 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
-            realtimeSinceStartup += dt;
+            m_UnscaledTime += (double)(decimal)dt;
             deltaTime = dt * timeScale;
-            time += deltaTime;
+            m_Time += (double)(decimal)dt * timeScale;
         }
     }
 }

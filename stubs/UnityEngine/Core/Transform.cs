@@ -15,17 +15,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.m_Parent != null)
-                    t = t.m_Parent;
-                return t;
-            }
-        }
-
         public int childCount
         {
             get { return children.Count; }
@@ -36,9 +25,11 @@ namespace UnityEngine
             return children[index];
         }
 
+        // Walks the children by index, as Unity's does: reparenting a child while iterating skips the next one.
         public IEnumerator GetEnumerator()
         {
-            return new List<Transform>(children).GetEnumerator();
+            for (int i = 0; i < children.Count; i++)
+                yield return children[i];
         }
 
         public void SetParent(Transform p)
@@ -95,25 +86,6 @@ namespace UnityEngine
                 t = next;
             }
             return t;
-        }
-
-        public Transform FindChild(string n)
-        {
-            return Find(n);
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-                if (t == p)
-                    return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in new List<Transform>(children))
-                c.SetParent(null, true);
         }
 
         public int GetSiblingIndex()

@@ -3,8 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class BaseEventData
     {
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData

@@ -1,42 +1,62 @@
-// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): a plain listener list.
+// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): listeners wired while the host builds a scene
+// or prefab stand for the inspector's persistent calls (copied by Instantiate); others are runtime listeners.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
-        public abstract void RemoveAllListeners();
-    }
-
-    public class UnityEvent : UnityEventBase
-    {
+        readonly List<UnityAction> persistent = new List<UnityAction>();
+        [NonSerialized]
         readonly List<UnityAction> calls = new List<UnityAction>();
 
-        public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public override void RemoveAllListeners() { calls.Clear(); }
+        public void AddListener(UnityAction call)
+        {
+            (Host.Building ? persistent : calls).Add(call);
+        }
+
+        // As Unity: only the runtime listeners go.
+        public void RemoveAllListeners()
+        {
+            calls.Clear();
+        }
 
         public void Invoke()
         {
-            foreach (var call in calls.ToArray())
+            foreach (UnityAction call in persistent.ToArray())
+                call();
+            foreach (UnityAction call in calls.ToArray())
                 call();
         }
     }
 
-    public abstract class UnityEvent<T0> : UnityEventBase
+    public abstract class UnityEvent<T0>
     {
+        readonly List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
+        [NonSerialized]
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
-        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public override void RemoveAllListeners() { calls.Clear(); }
+        public void AddListener(UnityAction<T0> call)
+        {
+            (Host.Building ? persistent : calls).Add(call);
+        }
+
+        // As Unity: only the runtime listeners go.
+        public void RemoveAllListeners()
+        {
+            calls.Clear();
+        }
 
         public void Invoke(T0 arg0)
         {
-            foreach (var call in calls.ToArray())
+            foreach (UnityAction<T0> call in persistent.ToArray())
+                call(arg0);
+            foreach (UnityAction<T0> call in calls.ToArray())
                 call(arg0);
         }
     }

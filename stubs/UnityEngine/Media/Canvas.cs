@@ -7,11 +7,12 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public int sortingOrder { get; set; }
+
+        internal static int updateCount;
 
         public static void ForceUpdateCanvases()
         {
+            updateCount++;
         }
     }
 
@@ -27,7 +28,6 @@ namespace UnityEngine
 
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     public sealed class CanvasRenderer : Component

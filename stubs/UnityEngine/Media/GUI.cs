@@ -85,6 +85,10 @@ namespace UnityEngine
         {
         }
 
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+        }
+
         public static void Box(Rect position, string text)
         {
         }

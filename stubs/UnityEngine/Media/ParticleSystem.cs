@@ -1,10 +1,9 @@
-// Stand-in for Unity's ParticleSystem (UnityEngine): nothing is drawn; it counts what it was asked to emit.
+// Stand-in for Unity's ParticleSystem (UnityEngine): nothing is drawn; it is alive while playing.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public int particleCount { get; private set; }
 
         public void Play()
         {
@@ -16,9 +15,13 @@ namespace UnityEngine
             isPlaying = false;
         }
 
+        public bool IsAlive(bool withChildren)
+        {
+            return isPlaying;
+        }
+
         public void Emit(int count)
         {
-            particleCount += count;
         }
     }
 }

@@ -7,8 +7,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public virtual int width { get { return 0; } }
+        public virtual int height { get { return 0; } }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
     }
@@ -24,39 +24,24 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            format = textureFormat;
             Resize(width, height);
         }
-
-        public TextureFormat format { get; private set; }
-
-        public byte[] rawData { get; private set; }
 
         public override int width
         {
             get { return w; }
-            set { Resize(value, h); }
         }
 
         public override int height
         {
             get { return h; }
-            set { Resize(w, value); }
         }
 
-        public bool Resize(int width, int height)
+        void Resize(int width, int height)
         {
             w = width;
             h = height;
             pixels = new Color[width * height];
-            return true;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, w - 1);
-            y = Mathf.Clamp(y, 0, h - 1);
-            return pixels[y * w + x];
         }
 
         public void SetPixel(int x, int y, Color color)
@@ -76,7 +61,6 @@ namespace UnityEngine
             int iw, ih;
             if (data == null || !ImageSize(data, out iw, out ih))
                 return false;
-            rawData = data;
             Resize(iw, ih);
             return true;
         }

@@ -11,6 +11,7 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         Color m_Color = Color.white;
+        [System.NonSerialized]
         Coroutine m_Fade;
 
         public virtual Color color
@@ -21,21 +22,9 @@ namespace UnityEngine.UI
 
         public virtual bool raycastTarget { get; set; } = true;
 
-        public virtual Material material { get; set; }
-
-        public virtual Texture mainTexture
-        {
-            get { return null; }
-        }
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
-        }
-
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
         }
 
         public CanvasRenderer canvasRenderer
@@ -47,36 +36,13 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void SetAllDirty()
+        public virtual void SetVerticesDirty()
         {
-            SetLayoutDirty();
-            SetVerticesDirty();
-            SetMaterialDirty();
         }
 
-        public virtual void SetLayoutDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
-
+        // As Unity's tween runner: the canvas renderer's alpha moves over time; an inactive graphic jumps to
+        // the end value and a new fade stops the old one.
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            Color from = canvasRenderer.GetColor();
-            Color to = from;
-            to.a = alpha;
-            Fade(from, to, duration, ignoreTimeScale);
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            Color from = canvasRenderer.GetColor();
-            Color to = targetColor;
-            if (!useAlpha)
-                to.a = from.a;
-            Fade(from, to, duration, ignoreTimeScale);
-        }
-
-        // As Unity's tween runner: an inactive graphic jumps to the end value; a new fade stops the old one.
-        void Fade(Color from, Color to, float duration, bool ignoreTimeScale)
         {
             if (m_Fade != null)
             {
@@ -85,22 +51,22 @@ namespace UnityEngine.UI
             }
             if (!gameObject.activeInHierarchy || duration <= 0f)
             {
-                canvasRenderer.SetColor(to);
+                canvasRenderer.SetAlpha(alpha);
                 return;
             }
-            m_Fade = StartCoroutine(FadeRoutine(from, to, duration, ignoreTimeScale));
+            m_Fade = StartCoroutine(FadeRoutine(canvasRenderer.GetAlpha(), alpha, duration, ignoreTimeScale));
         }
 
-        IEnumerator FadeRoutine(Color from, Color to, float duration, bool ignoreTimeScale)
+        IEnumerator FadeRoutine(float from, float to, float duration, bool ignoreTimeScale)
         {
             float elapsed = 0f;
             while (elapsed < duration)
             {
                 elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-                canvasRenderer.SetColor(Color.Lerp(from, to, Mathf.Clamp01(elapsed / duration)));
+                canvasRenderer.SetAlpha(Mathf.Lerp(from, to, Mathf.Clamp01(elapsed / duration)));
                 yield return null;
             }
-            canvasRenderer.SetColor(to);
+            canvasRenderer.SetAlpha(to);
             m_Fade = null;
         }
     }

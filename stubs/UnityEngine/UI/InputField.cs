@@ -15,9 +15,6 @@ namespace UnityEngine.UI
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
-
-        public Text textComponent { get; set; }
         public bool isFocused { get; private set; }
 
         public string text
@@ -29,8 +26,6 @@ namespace UnityEngine.UI
                 if (m_Text == v)
                     return;
                 m_Text = v;
-                if (textComponent != null)
-                    textComponent.text = v;
                 onValueChanged.Invoke(v);
             }
         }

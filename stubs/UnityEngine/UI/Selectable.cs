@@ -16,6 +16,7 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         bool m_Interactable = true;
+        Image m_Image;
 
         public bool interactable
         {
@@ -25,15 +26,14 @@ namespace UnityEngine.UI
 
         public SpriteState spriteState { get; set; }
 
-        public Graphic targetGraphic { get; set; }
-
+        // Unset, it is the Image beside it, as the editor sets up a new Selectable's target graphic.
         public Image image
         {
-            get { return targetGraphic != null ? targetGraphic as Image : GetComponent<Image>(); }
-            set { targetGraphic = value; }
+            get { return m_Image != null ? m_Image : GetComponent<Image>(); }
+            set { m_Image = value; }
         }
 
-        // As Unity: a CanvasGroup above with interactable off disables it, up to a group that ignores its parents.
+        // As Unity: a CanvasGroup above with interactable off disables it.
         public virtual bool IsInteractable()
         {
             if (!m_Interactable)
@@ -41,13 +41,8 @@ namespace UnityEngine.UI
             for (Transform t = transform; t != null; t = t.parent)
             {
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled)
-                {
-                    if (!group.interactable)
-                        return false;
-                    if (group.ignoreParentGroups)
-                        break;
-                }
+                if (group != null && group.enabled && !group.interactable)
+                    return false;
             }
             return true;
         }

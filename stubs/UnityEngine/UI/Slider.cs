@@ -27,11 +27,9 @@ namespace UnityEngine.UI
             set { m_MaxValue = value; Set(m_Value); }
         }
 
-        public bool wholeNumbers { get; set; }
-
         public float value
         {
-            get { return wholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value); }
         }
 
@@ -44,8 +42,6 @@ namespace UnityEngine.UI
         void Set(float input)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (wholeNumbers)
-                v = Mathf.Round(v);
             if (m_Value == v)
                 return;
             m_Value = v;

@@ -8,7 +8,7 @@ namespace UnityEngine.UI
         public virtual string text
         {
             get { return m_Text; }
-            set { m_Text = value ?? ""; SetAllDirty(); }
+            set { m_Text = value ?? ""; }
         }
 
         public Font font { get; set; }

@@ -16,20 +16,11 @@ namespace UnityEngine
         }
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+        public Vector3 size { get { return m_Extents * 2f; } }
         public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
 
-        public Vector3 min
-        {
-            get { return center - extents; }
-            set { SetMinMax(value, max); }
-        }
-
-        public Vector3 max
-        {
-            get { return center + extents; }
-            set { SetMinMax(min, value); }
-        }
+        public Vector3 min { get { return center - extents; } }
+        public Vector3 max { get { return center + extents; } }
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
@@ -40,25 +31,6 @@ namespace UnityEngine
         public void Encapsulate(Vector3 point)
         {
             SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        }
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public bool Intersects(Bounds bounds)
-        {
-            return min.x <= bounds.max.x && max.x >= bounds.min.x &&
-                min.y <= bounds.max.y && max.y >= bounds.min.y &&
-                min.z <= bounds.max.z && max.z >= bounds.min.z;
         }
 
         public static bool operator ==(Bounds lhs, Bounds rhs)

@@ -76,26 +76,9 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
-        public static Matrix4x4 identity
-        {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = 1f; m.m11 = 1f; m.m22 = 1f; m.m33 = 1f;
-                return m;
-            }
-        }
-
         public Vector4 GetColumn(int index)
         {
             return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        }
-
-        public Vector4 GetRow(int index)
-        {
-            return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
         }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -107,35 +90,12 @@ namespace UnityEngine
                 new Vector4(cz.x, cz.y, cz.z, 0f), new Vector4(pos.x, pos.y, pos.z, 1f));
         }
 
-        public Vector3 MultiplyPoint(Vector3 point)
-        {
-            Vector3 res;
-            res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            w = 1f / w;
-            res.x *= w;
-            res.y *= w;
-            res.z *= w;
-            return res;
-        }
-
         public Vector3 MultiplyPoint3x4(Vector3 point)
         {
             Vector3 res;
             res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
             res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
             res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            return res;
-        }
-
-        public Vector3 MultiplyVector(Vector3 vector)
-        {
-            Vector3 res;
-            res.x = m00 * vector.x + m01 * vector.y + m02 * vector.z;
-            res.y = m10 * vector.x + m11 * vector.y + m12 * vector.z;
-            res.z = m20 * vector.x + m21 * vector.y + m22 * vector.z;
             return res;
         }
 
@@ -152,64 +112,6 @@ namespace UnityEngine
                     res[r, c] = sum;
                 }
             }
-            return res;
-        }
-
-        public static Vector4 operator *(Matrix4x4 lhs, Vector4 vector)
-        {
-            Vector4 res;
-            res.x = lhs.m00 * vector.x + lhs.m01 * vector.y + lhs.m02 * vector.z + lhs.m03 * vector.w;
-            res.y = lhs.m10 * vector.x + lhs.m11 * vector.y + lhs.m12 * vector.z + lhs.m13 * vector.w;
-            res.z = lhs.m20 * vector.x + lhs.m21 * vector.y + lhs.m22 * vector.z + lhs.m23 * vector.w;
-            res.w = lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w;
-            return res;
-        }
-
-        public Matrix4x4 inverse { get { return Inverse(this); } }
-
-        // Gauss-Jordan with partial pivoting; a singular matrix gives zero, as Unity does.
-        public static Matrix4x4 Inverse(Matrix4x4 m)
-        {
-            double[,] a = new double[4, 8];
-            for (int r = 0; r < 4; r++)
-            {
-                for (int c = 0; c < 4; c++)
-                    a[r, c] = m[r, c];
-                a[r, r + 4] = 1.0;
-            }
-
-            for (int col = 0; col < 4; col++)
-            {
-                int pivot = col;
-                for (int r = col + 1; r < 4; r++)
-                    if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
-                if (Math.Abs(a[pivot, col]) < 1e-12) return zero;
-                if (pivot != col)
-                {
-                    for (int c = 0; c < 8; c++)
-                    {
-                        double t = a[col, c];
-                        a[col, c] = a[pivot, c];
-                        a[pivot, c] = t;
-                    }
-                }
-                double p = a[col, col];
-                for (int c = 0; c < 8; c++)
-                    a[col, c] /= p;
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == col) continue;
-                    double f = a[r, col];
-                    if (f == 0.0) continue;
-                    for (int c = 0; c < 8; c++)
-                        a[r, c] -= f * a[col, c];
-                }
-            }
-
-            Matrix4x4 res = new Matrix4x4();
-            for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    res[r, c] = (float)a[r, c + 4];
             return res;
         }
 

@@ -61,25 +61,14 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         }
 
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return IsEqualUsingDot(dot) ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion Normalize(Quaternion q)
+        static Quaternion Normalize(Quaternion q)
         {
             float mag = (float)Math.Sqrt(Dot(q, q));
             if (mag < Mathf.Epsilon) return identity;
             return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
         }
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            return LerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+        static Quaternion Nlerp(Quaternion a, Quaternion b, float t)
         {
             float sign = Dot(a, b) < 0f ? -1f : 1f;
             Quaternion r = new Quaternion(
@@ -92,11 +81,7 @@ namespace UnityEngine
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
-            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
+            t = Mathf.Clamp01(t);
             a = Normalize(a);
             b = Normalize(b);
             float dot = Dot(a, b);
@@ -105,7 +90,7 @@ namespace UnityEngine
                 b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
                 dot = -dot;
             }
-            if (dot > 0.9995f) return LerpUnclamped(a, b, t);
+            if (dot > 0.9995f) return Nlerp(a, b, t);
 
             double theta = Math.Acos(dot);
             double sinTheta = Math.Sin(theta);
@@ -193,7 +178,7 @@ namespace UnityEngine
             d = d % 360f;
             if (d < 0f) d += 360f;
             if (d >= 360f) d -= 360f;
-            return d;
+            return d + 0f;
         }
 
         public override bool Equals(object other)

@@ -5,11 +5,6 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
-
         // Inclusive at both ends.
         public static float value
         {
@@ -52,18 +47,6 @@ namespace UnityEngine
                     Vector3 v = insideUnitSphere;
                     float sqr = v.sqrMagnitude;
                     if (sqr > 0.0001f) return v / Mathf.Sqrt(sqr);
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
                 }
             }
         }

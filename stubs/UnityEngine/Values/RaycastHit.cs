@@ -3,9 +3,6 @@ namespace UnityEngine
 {
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; internal set; }
 
         public Transform transform

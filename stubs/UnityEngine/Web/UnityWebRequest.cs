@@ -7,10 +7,11 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>();
+        readonly string url, method;
         byte[] body;
         internal WebTransfer transfer;
 
-        public UnityWebRequest(string url, string method)
+        UnityWebRequest(string url, string method)
         {
             this.url = url;
             this.method = method;
@@ -30,10 +31,6 @@ namespace UnityEngine.Networking
                 request.requestHeaders[h.Key] = h.Value;
             return request;
         }
-
-        public string url { get; set; }
-
-        public string method { get; set; }
 
         public int timeout { get; set; }
 
@@ -61,15 +58,9 @@ namespace UnityEngine.Networking
             return SendWebRequest();
         }
 
-        public bool isDone { get { return transfer != null && transfer.done; } }
-
-        public float downloadProgress { get { return transfer == null ? -1f : transfer.progress; } }
+        internal bool isDone { get { return transfer != null && transfer.done; } }
 
         public long responseCode { get { return isDone ? transfer.responseCode : 0; } }
-
-        public bool isNetworkError { get { return isDone && transfer.networkError; } }
-
-        public bool isHttpError { get { return isDone && !transfer.networkError && transfer.responseCode >= 400; } }
 
         public string error
         {
@@ -93,11 +84,11 @@ namespace UnityEngine.Networking
             webRequest = request;
         }
 
-        public UnityWebRequest webRequest { get; private set; }
+        readonly UnityWebRequest webRequest;
 
         public override bool isDone { get { return webRequest.isDone; } }
 
-        public override float progress { get { return isDone ? 1f : Math.Max(0f, webRequest.downloadProgress); } }
+        public override float progress { get { return isDone ? 1f : webRequest.transfer.progress; } }
     }
 
     public class DownloadHandler
@@ -105,8 +96,6 @@ namespace UnityEngine.Networking
         internal WebTransfer transfer;
 
         bool done { get { return transfer != null && transfer.done; } }
-
-        public byte[] data { get { return done ? transfer.data : null; } }
 
         public string text { get { return done ? WebTransport.Decode(transfer.data) : null; } }
     }

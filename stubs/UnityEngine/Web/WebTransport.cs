@@ -19,7 +19,6 @@ namespace UnityEngine
         public string reason;
         public string error;
         public bool networkError;
-        public Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
     }
 
     internal static class WebTransport
@@ -72,7 +71,11 @@ namespace UnityEngine
 
         static void ReadFile(WebTransfer t, string url)
         {
-            string path = Uri.UnescapeDataString(url.Substring("file://".Length));
+            string path = url.Substring("file://".Length);
+            int query = path.IndexOfAny(new[] { '?', '#' });
+            if (query >= 0)
+                path = path.Substring(0, query);
+            path = Uri.UnescapeDataString(path);
             if (path.Length > 2 && path[0] == '/' && path[2] == ':')
                 path = path.Substring(1);
             try
@@ -110,10 +113,6 @@ namespace UnityEngine
                     }
                     using (var response = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cts.Token).ConfigureAwait(false))
                     {
-                        foreach (var h in response.Headers)
-                            t.responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                        foreach (var h in response.Content.Headers)
-                            t.responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
                         long? length = response.Content.Headers.ContentLength;
                         var buffer = new MemoryStream();
                         using (var stream = await response.Content.ReadAsStreamAsync(cts.Token).ConfigureAwait(false))
