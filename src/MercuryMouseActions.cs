@@ -35,7 +35,6 @@ public class MercuryMouseActions : MonoBehaviour {
 		if (string.IsNullOrEmpty(command) || !extraCommands.ContainsKey(command)) {
 			return false;
 		}
-		TIN.Bug("mercurymouse", "running " + command);
 		extraCommands[command](args);
 		return true;
 	}

@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro's TMP_Text and TextMeshProUGUI (TMPro): a fixed-width line model, so that textInfo, pages and overflow agree with the rect.
+// Stand-in for TextMesh Pro's TMP_Text and TextMeshProUGUI (TMPro): a fixed-width line model, so that textInfo's lines and pages agree with the rect.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -30,9 +30,6 @@ namespace TMPro
         Rect m_LaidOutRect;
         int m_HeldFrame = -1;
         int m_HeldCanvasUpdate;
-        bool m_Overflowing;
-        int m_FirstOverflow = -1;
-        float m_PreferredHeight;
 
         public virtual string text
         {
@@ -85,21 +82,6 @@ namespace TMPro
                     ForceMeshUpdate();
                 return m_TextInfo;
             }
-        }
-
-        public bool isTextOverflowing
-        {
-            get { TMP_TextInfo unused = textInfo; return m_Overflowing; }
-        }
-
-        public int firstOverflowCharacterIndex
-        {
-            get { TMP_TextInfo unused = textInfo; return m_FirstOverflow; }
-        }
-
-        public float preferredHeight
-        {
-            get { TMP_TextInfo unused = textInfo; return m_PreferredHeight; }
         }
 
         public override void SetVerticesDirty()
@@ -200,9 +182,6 @@ namespace TMPro
             info.Clear();
             Rect rect = LayoutRect();
             m_LaidOutRect = rect;
-            m_Overflowing = false;
-            m_FirstOverflow = -1;
-            m_PreferredHeight = 0f;
 
             List<Glyph> glyphs = Parse(source);
             int n = glyphs.Count;
@@ -274,7 +253,6 @@ namespace TMPro
             TMP_TextInfo.Fit(ref info.lineInfo, lineCount);
             info.characterCount = n;
             info.lineCount = lineCount;
-            info.pageCount = (lineCount - 1) / linesPerPage + 1;
 
             // Lines, with their offset for <align>.
             int g = 0;
@@ -316,7 +294,6 @@ namespace TMPro
                     ci.index = glyphs[k].index;
                     ci.lineNumber = l;
                     ci.pageNumber = l / linesPerPage;
-                    ci.isVisible = !char.IsWhiteSpace(glyphs[k].c);
                     ci.ascender = li.ascender;
                     ci.descender = li.descender;
                     ci.bottomLeft = new Vector3(x, li.descender, 0f);
@@ -335,18 +312,8 @@ namespace TMPro
                 while (last + 1 < n && IsWordChar(glyphs[last + 1].c))
                     last++;
                 TMP_TextInfo.Fit(ref info.wordInfo, info.wordCount);
-                info.wordInfo[info.wordCount++] = new TMP_WordInfo { firstCharacterIndex = k, lastCharacterIndex = last, characterCount = last - k + 1 };
+                info.wordInfo[info.wordCount++] = new TMP_WordInfo { firstCharacterIndex = k, characterCount = last - k + 1 };
                 info.lineInfo[line[k]].wordCount++;
-            }
-
-            float height = (lineCount - 1) * pitch + lineH;
-            m_PreferredHeight = height;
-            if (m_OverflowMode != TextOverflowModes.Page && height > areaH)
-            {
-                m_Overflowing = true;
-                for (int l = 0; l < lineCount && m_FirstOverflow < 0; l++)
-                    if (l * pitch + lineH > areaH && info.lineInfo[l].characterCount > 0)
-                        m_FirstOverflow = info.lineInfo[l].firstCharacterIndex;
             }
         }
     }

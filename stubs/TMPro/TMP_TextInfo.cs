@@ -26,7 +26,6 @@ namespace TMPro
         public int index;
         public int lineNumber;
         public int pageNumber;
-        public bool isVisible;
         public float ascender;
         public float descender;
         public Vector3 bottomLeft;
@@ -50,7 +49,6 @@ namespace TMPro
     public struct TMP_WordInfo
     {
         public int firstCharacterIndex;
-        public int lastCharacterIndex;
         public int characterCount;
     }
 
@@ -60,7 +58,6 @@ namespace TMPro
         public int characterCount;
         public int wordCount;
         public int lineCount;
-        public int pageCount;
         public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[8];
         public TMP_WordInfo[] wordInfo = new TMP_WordInfo[16];
         public TMP_LineInfo[] lineInfo = new TMP_LineInfo[2];
@@ -70,7 +67,6 @@ namespace TMPro
             characterCount = 0;
             wordCount = 0;
             lineCount = 0;
-            pageCount = 0;
         }
 
         internal static void Fit<T>(ref T[] array, int count)

@@ -12,10 +12,7 @@ namespace UnityEngine.EventSystems
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; }
         public Camera pressEventCamera { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class GUIContent
     {
         public string text { get; set; }
-        public string tooltip { get; set; }
 
         public GUIContent(string text)
         {
@@ -16,7 +15,6 @@ namespace UnityEngine
         public GUIContent(string text, string tooltip)
         {
             this.text = text;
-            this.tooltip = tooltip;
         }
     }
 

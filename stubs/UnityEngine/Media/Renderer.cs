@@ -8,12 +8,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial
-        {
-            get { return m_Shared; }
-            set { m_Shared = value; m_OwnMaterial = false; }
-        }
-
         // As Unity: reading material gives this renderer its own copy of the shared material.
         public Material material
         {
@@ -27,11 +21,6 @@ namespace UnityEngine
                 return m_Shared;
             }
             set { m_Shared = value; m_OwnMaterial = true; }
-        }
-
-        public bool isVisible
-        {
-            get { return enabled && gameObject.activeInHierarchy; }
         }
 
         // World box of what it draws: a sprite's rect in units, a TextMesh's lines at a fixed 0.65 x 1.3

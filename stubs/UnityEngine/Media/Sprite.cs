@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
@@ -18,7 +17,6 @@ namespace UnityEngine
             Sprite s = new Sprite();
             s.texture = texture;
             s.rect = rect;
-            s.pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             s.pixelsPerUnit = pixelsPerUnit;
             if (texture != null)
                 s.name = texture.name;

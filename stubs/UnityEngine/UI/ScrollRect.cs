@@ -7,19 +7,17 @@ namespace UnityEngine.UI
     {
         public RectTransform content { get; set; }
         public float scrollSensitivity { get; set; } = 1f;
-        public Vector2 velocity { get; set; }
-        public float horizontalNormalizedPosition { get; set; }
-        public float verticalNormalizedPosition { get; set; }
+        public Vector2 normalizedPosition { get; set; }
 
-        public Vector2 normalizedPosition
+        public float verticalNormalizedPosition
         {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
+            get { return normalizedPosition.y; }
+            set { normalizedPosition = new Vector2(normalizedPosition.x, value); }
         }
 
+        // Nothing scrolls by itself here, so there is no movement to stop.
         public virtual void StopMovement()
         {
-            velocity = Vector2.zero;
         }
     }
 }

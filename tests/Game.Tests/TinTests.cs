@@ -1,0 +1,109 @@
+using System.IO;
+using System.Linq;
+using Tin;
+using Tin.Events;
+using UnityEngine;
+using Xunit;
+
+public class TinTests
+{
+	static TextMesh OldConsole()
+	{
+		Host.Reset();
+		Host.Platform = RuntimePlatform.LinuxPlayer;
+		var go = new GameObject("Console");
+		var screen = go.AddComponent<TextMesh>();
+		var stdout = go.AddComponent<ConsolePixelBuffer>();
+		var parser = go.AddComponent<ConsoleCommandParser>();
+		parser.stdout = stdout;
+		var input = go.AddComponent<ConsoleInputBuffer>();
+		input.stdout = stdout;
+		input.commandParser = parser;
+		go.AddComponent<StandardCommands>();
+		go.AddComponent<TestCommands>();
+		Host.Step(2);
+		return screen;
+	}
+
+	[Fact]
+	public void OldConsoleAnswersHelpEchoAndUnknownWords()
+	{
+		var screen = OldConsole();
+		Host.TypeString("help\n");
+		Host.Step(2);
+		Assert.Contains("exit: this will close the console", screen.text);
+		Host.TypeString("echo 'hi there' you\n");
+		Host.TypeString("xyzzy\n");
+		Host.Step(3);
+		Assert.Contains("HI THERE YOU ", screen.text);
+		Assert.Contains("DO NOT UNDERSTAND: XYZZY", screen.text);
+	}
+
+	[Fact]
+	public void ConsoleRefusesACommandWithoutItsPermission()
+	{
+		ConsoleControl.permissions.Remove("debug");
+		var console = new ConsoleControl();
+		int runs = 0;
+		console.RegisterCommand("jumpto", args => runs++, "Jumps", "debug");
+		console.RunCommand("jumpto 3");
+		Assert.Equal(0, runs);
+		Assert.Contains("permission 'debug'", console.log.Last());
+		console.RunCommand("nosuch");
+		Assert.Contains("Unknown command 'nosuch'", console.log.Last());
+		ConsoleControl.permissions.Add("debug");
+		console.RunCommand("jumpto 3");
+		Assert.Equal(1, runs);
+	}
+
+	[Fact]
+	public void DataSettingSurvivesARestart()
+	{
+		Host.Reset();
+		Host.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+		Data.LoadDataBlocks();
+		Data.Set("library size", 0.75f);
+		Data.Set("splashscreen", "champions");
+		Data.SaveDataBlocks();
+		Data.Set("library size", 0.1f);
+		Data.LoadDataBlocks();
+		Assert.Equal(0.75f, Data.Get<float>("library size"));
+		Assert.Equal("champions", Data.Get<string>("splashscreen"));
+		Assert.DoesNotContain("champions", File.ReadAllText(Directory.GetFiles(Host.PersistentDataPath, "*", SearchOption.AllDirectories).Single()));
+	}
+
+	class Listener : MonoBehaviour
+	{
+		public int heard;
+		void BBUpdateFont() { heard++; }
+	}
+
+	[Fact]
+	public void NotificationReachesOnlyItsObservers()
+	{
+		Host.Reset();
+		var server = new GameObject("Notifications").AddComponent<BBNotificationServer>();
+		var observer = new GameObject("A").AddComponent<Listener>();
+		var other = new GameObject("B").AddComponent<Listener>();
+		Host.Step();
+		server.addObserver(observer.gameObject, "BBUpdateFont");
+		server.addObserver(other.gameObject, "BBSkinDidChange");
+		BBNotificationServer.instance.postNotification("BBUpdateFont");
+		Assert.Equal(1, observer.heard);
+		Assert.Equal(0, other.heard);
+	}
+
+	[Fact]
+	public void CombinedFlagsReachEachReceiverOnce()
+	{
+		int book = 0, global = 0;
+		var e = Tin.Events.EventDispatcher.AddEvent(EventFlag.Book.BookLoaded | EventFlag.Global.ReloadBook, () => book++);
+		var g = Tin.Events.EventDispatcher.AddEvent(EventFlag.Global.GameLoaded, () => global++);
+		global::EventDispatcher.Post(EventFlag.Global.ReloadBook);
+		Tin.Events.EventDispatcher.Post(EventFlag.Book.BookLoaded | EventFlag.Global.ReloadBook);
+		Assert.Equal(2, book);
+		Assert.Equal(0, global);
+		Tin.Events.EventDispatcher.RemoveReceiver(e);
+		Tin.Events.EventDispatcher.RemoveReceiver(g);
+	}
+}
