@@ -89,7 +89,7 @@ public static class Prefabs
 		GameObject player = Node("player", window);
 		options.Windows = Set(general, book, player);
 
-		options.Name = Node("Player Name", player.transform, 600, 60).AddComponent<TMP_InputField>();
+		options.Name = Node("PlayerName", player.transform, 600, 60).AddComponent<TMP_InputField>();
 		options.Name.onEndEdit.AddListener(options.EditName);
 		options.Portrait = Image("Portrait", player.transform);
 		Button("Previous Portrait", player.transform, "<", () => options.CyclePortrait(-1));

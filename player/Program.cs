@@ -12,7 +12,7 @@ public static class Program
 	{
 		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 		Start(Environment.GetEnvironmentVariable("BB_DATA"));
-		Console.WriteLine(Host.ScreenText());
+		Console.WriteLine(UI.ScreenText());
 		string line;
 		while (!Host.QuitRequested && (line = input.ReadLine()) != null)
 		{
@@ -41,27 +41,31 @@ public static class Program
 		Host.Step(1, FrameTime);
 	}
 
-	// One input line: click NAME | key KEYCODE | type NAME TEXT | text CHARS | wait SECONDS | screen | quit
+	// One input line: click NAME | key KEYCODE[+KEYCODE] | type NAME TEXT | text CHARS | wait SECONDS | screen | quit
 	public static string Run(string line)
 	{
 		string[] parts = line.Trim().Split(new[] { ' ' }, 2);
 		string rest = parts.Length > 1 ? parts[1] : string.Empty;
 		switch (parts[0])
 		{
-			case "click": Host.Click(rest); break;
-			case "key": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+			case "click": UI.Click(rest); break;
+			case "key":
+				// Keys joined by + go down together, as T+F1 for the console.
+				foreach (string key in rest.Split('+'))
+					Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key.Trim(), true));
+				break;
 			case "type":
 				string[] named = rest.Split(new[] { ' ' }, 2);
-				Host.Type(named[0], named.Length > 1 ? named[1] : string.Empty);
+				UI.Type(named[0], named.Length > 1 ? named[1] : string.Empty);
 				break;
 			case "text": Host.TypeString(rest + "\n"); break;
-			case "wait": Settle(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); return Host.ScreenText();
-			case "screen": return Host.ScreenText();
+			case "wait": Settle(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); return UI.ScreenText();
+			case "screen": return UI.ScreenText();
 			case "quit": Host.ApplicationQuit(); return "bye";
 			default: return "unknown input: " + parts[0];
 		}
 		Settle(2f);
-		return Host.ScreenText();
+		return UI.ScreenText();
 	}
 
 	public static void Settle(float seconds)

@@ -163,10 +163,10 @@ namespace TMPro
         }
 
         // The characters a reader sees, for the host's screen listing.
-        internal string PlainText()
+        internal static string PlainText(string text)
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            foreach (Glyph g in Parse(m_Text))
+            foreach (Glyph g in Parse(text))
                 sb.Append(g.c);
             return sb.ToString();
         }

@@ -107,7 +107,7 @@ namespace UnityEngine
 
         static object NewInstance(Type type)
         {
-            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null)
                 return Activator.CreateInstance(type, true);
             return RuntimeHelpers.GetUninitializedObject(type);
         }
@@ -181,6 +181,8 @@ namespace UnityEngine
                     object target;
                     if (part.Target is Object && map.TryGetValue(part.Target, out target))
                         piece = Delegate.CreateDelegate(part.GetType(), target, part.Method);
+                    else if (part.Target != null && part.Target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false))
+                        piece = Delegate.CreateDelegate(part.GetType(), CopyClosure(part.Target, map), part.Method);
                     result = Delegate.Combine(result, piece);
                 }
                 return result;
@@ -202,9 +204,9 @@ namespace UnityEngine
                     copy.Add(CopyValue(item, map, engine));
                 return copy;
             }
-            if (engine && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            if ((engine && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>)) || (value is IDictionary && SerializableClass(t)))
             {
-                IDictionary copy = (IDictionary)Activator.CreateInstance(t);
+                IDictionary copy = (IDictionary)NewInstance(t);
                 map[value] = copy;
                 foreach (DictionaryEntry e in (IDictionary)value)
                     copy[CopyValue(e.Key, map, engine)] = CopyValue(e.Value, map, engine);
@@ -218,6 +220,44 @@ namespace UnityEngine
                 return copy;
             }
             return value;
+        }
+    
+        // A lambda wired as a persistent call: its captured objects inside the copy point at the copies.
+        static object CopyClosure(object closure, Dictionary<object, object> map)
+        {
+            object copy;
+            if (map.TryGetValue(closure, out copy))
+                return copy;
+            copy = NewInstance(closure.GetType());
+            map[closure] = copy;
+            foreach (FieldInfo f in closure.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                f.SetValue(copy, CopyValue(f.GetValue(closure), map, false));
+            return copy;
+        }
+    
+        // Unity's serializer leaves no serialized field of a script null: strings, arrays, lists and
+        // serializable classes start empty.
+        static void FillSerialized(object o, int depth)
+        {
+            for (Type t = o.GetType(); t != null && !EngineType(t); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    Type ft = f.FieldType;
+                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || ft.IsValueType || f.GetValue(o) != null)
+                        continue;
+                    if (ft == typeof(string))
+                        f.SetValue(o, string.Empty);
+                    else if (ft.IsArray && SerializableType(ft))
+                        f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (typeof(Object).IsAssignableFrom(ft) || typeof(Delegate).IsAssignableFrom(ft) || !SerializableType(ft) || depth > 6)
+                        continue;
+                    else
+                    {
+                        object v = NewInstance(ft);
+                        f.SetValue(o, v);
+                        FillSerialized(v, depth + 1);
+                    }
+                }
         }
     }
 }

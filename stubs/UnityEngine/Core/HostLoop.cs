@@ -31,6 +31,7 @@ namespace UnityEngine
             ResetScenes();
             ResetResources();
             PlayerPrefs.Forget();
+            ResetBilling();
             QuitRequested = false;
         }
 

@@ -187,7 +187,15 @@ namespace UnityEngine
                     list.Add(item);
                 return list;
             }
-            object result = Activator.CreateInstance(type, true);
+            object result = NewInstance(type);
+            IDictionary dict = result as IDictionary;
+            if (dict != null && json.ValueKind == JsonValueKind.Object)
+            {
+                Type[] kv = DictionaryTypes(type);
+                foreach (JsonProperty e in json.EnumerateObject())
+                    dict.Add(Convert.ChangeType(e.Name, kv[0]), ReadValue(e.Value, kv[1]));
+                return result;
+            }
             FillObject(result, json);
             if (json.ValueKind == JsonValueKind.Object)
                 foreach (PropertyInfo p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
@@ -197,6 +205,14 @@ namespace UnityEngine
                         p.SetValue(result, ReadValue(value, p.PropertyType));
                 }
             return result;
+        }
+
+        static Type[] DictionaryTypes(Type type)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+                    return t.GetGenericArguments();
+            return new Type[] { typeof(string), typeof(object) };
         }
 
         static List<object> ReadList(JsonElement json, Type element)

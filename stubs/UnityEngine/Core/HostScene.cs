@@ -156,7 +156,10 @@ namespace UnityEngine
             go.components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null)
+            {
+                FillSerialized(mb, 0);
                 Lifecycle(mb);
+            }
             return c;
         }
 
