@@ -75,7 +75,8 @@ public static class Prefabs
 		TweeningPanel tweener = Panel(root.AddComponent<TweeningPanel>(), window = Node("Window", root.transform).transform);
 		window.gameObject.AddComponent<CanvasGroup>();
 		Field(options, "tweener", tweener);
-		Transform tabs = Node("Tabs", window).transform;
+		// The tabs are made in Init, when the tweened window is already off, so they sit beside it.
+		Transform tabs = Node("Tabs", root.transform).transform;
 		Field(options, "windowbutton_parent", tabs);
 		GameObject tab = Node("Tab", null, 200, 60);
 		tab.AddComponent<Image>();
@@ -135,9 +136,11 @@ public static class Prefabs
 		GameObject root = Node("BookButton", null, 300, 450);
 		root.AddComponent<Image>();
 		OpenBookButton book = root.AddComponent<OpenBookButton>();
-		root.AddComponent<Button>().onClick.AddListener(book.OnClick);
+		// The book itself takes the taps, on the shelf and where it opens.
 		Transform cover = Node("Book", root.transform, 300, 450).transform;
 		cover.gameObject.AddComponent<CanvasGroup>();
+		cover.gameObject.AddComponent<Image>();
+		cover.gameObject.AddComponent<Button>().onClick.AddListener(book.OnClick);
 		TweeningPanel tweener = Panel(root.AddComponent<TweeningPanel>(), cover, false, 0.3f);
 		tweener.Exit.State = true;
 		tweener.StartingState = State.None;
@@ -165,6 +168,7 @@ public static class Prefabs
 		Field(book, "BookStatus_Blurb", Label("Sash Text", status.transform, string.Empty, 150, 50));
 		Field(book, "Sashes", new List<Sprite> { BlankSprite("sash_update"), BlankSprite("sash_new"), BlankSprite("sash_sale"), BlankSprite("sash_install") });
 		GameObject flip = Button("Flip", cover, "Flip", book.FlipPage).gameObject;
+		flip.SetActive(false);
 		book.Buttons = Set(flip);
 		book.PriceObject = Node("Price", cover);
 		Label("Price Text", book.PriceObject.transform, string.Empty, 300, 60);

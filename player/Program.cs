@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -8,13 +9,15 @@ public static class Program
 {
 	const float FrameTime = 1f / 60f;
 
+	static bool quit;
+
 	public static int Main(string[] args)
 	{
 		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 		Start(Environment.GetEnvironmentVariable("BB_DATA"));
-		Console.WriteLine(UI.ScreenText());
+		Console.WriteLine(Host.ScreenText());
 		string line;
-		while (!Host.QuitRequested && (line = input.ReadLine()) != null)
+		while (!quit && !Host.QuitRequested && (line = input.ReadLine()) != null)
 		{
 			if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
@@ -24,31 +27,35 @@ public static class Program
 		return 0;
 	}
 
-	// Starts the program as the engine would: the first scene is built and its scripts wake.
+	// Starts the program as the engine would: the first scene is built and its scripts wake. The data
+	// folder (persistentDataPath) is kept between runs when given.
 	public static void Start(string dataPath)
 	{
 		Host.Reset();
 		Host.LogToStderr = Environment.GetEnvironmentVariable("BB_LOG") != null;
 		if (!string.IsNullOrEmpty(dataPath)) Host.PersistentDataPath = dataPath;
+		quit = false;
+		BBGameController.initialised = false; // as in a new process
 		Scenes.Register();
-		SceneManagementLoad(0);
-		Settle(10f);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+		// The user waits out the loading screen (the offline check alone takes 15 s).
+		for (int frame = 0; frame < 60 / FrameTime && !(BBGameController.initialised && !SceneLoader.IsRunning()); frame++)
+			Host.Step(1, FrameTime);
+		Settle(1f);
 	}
 
-	static void SceneManagementLoad(int index)
-	{
-		UnityEngine.SceneManagement.SceneManager.LoadScene(index);
-		Host.Step(1, FrameTime);
-	}
-
-	// One input line: click NAME | key KEYCODE[+KEYCODE] | type NAME TEXT | text CHARS | wait SECONDS | screen | quit
+	// One input line: click NAME | key KEY[+KEY] | type NAME TEXT | text CHARS | wait SECONDS | screen | quit.
+	// Returns what the screen shows after it.
 	public static string Run(string line)
 	{
 		string[] parts = line.Trim().Split(new[] { ' ' }, 2);
-		string rest = parts.Length > 1 ? parts[1] : string.Empty;
+		string rest = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+		string note = string.Empty;
 		switch (parts[0])
 		{
-			case "click": UI.Click(rest); break;
+			case "click":
+				if (!Host.Click(rest)) note = "nothing to click: " + rest + "\n";
+				break;
 			case "key":
 				// Keys joined by + go down together, as T+F1 for the console.
 				foreach (string key in rest.Split('+'))
@@ -56,16 +63,24 @@ public static class Program
 				break;
 			case "type":
 				string[] named = rest.Split(new[] { ' ' }, 2);
-				UI.Type(named[0], named.Length > 1 ? named[1] : string.Empty);
+				if (!Host.Type(named[0], named.Length > 1 ? named[1] : string.Empty)) note = "no field to type in: " + named[0] + "\n";
 				break;
-			case "text": Host.TypeString(rest + "\n"); break;
-			case "wait": Settle(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); return UI.ScreenText();
-			case "screen": return UI.ScreenText();
-			case "quit": Host.ApplicationQuit(); return "bye";
-			default: return "unknown input: " + parts[0];
+			case "text":
+				Host.TypeString(rest);
+				break;
+			case "wait":
+				Settle(float.Parse(rest, CultureInfo.InvariantCulture));
+				return Host.ScreenText();
+			case "screen":
+				return Host.ScreenText();
+			case "quit":
+				quit = true;
+				return "bye";
+			default:
+				return "unknown input: " + parts[0];
 		}
 		Settle(2f);
-		return UI.ScreenText();
+		return note + Host.ScreenText();
 	}
 
 	public static void Settle(float seconds)

@@ -29,8 +29,10 @@ public static class Scenes
 		root.AddComponent<IAPManager>();
 		root.AddComponent<BBSceneLoadController>();
 		root.AddComponent<ActionControl>();
+		root.AddComponent<AchievementController>();
 		game.Player = new PlayerData();
 		game.CheckForBookBundles = true;
+		game.InvLayout = Resources.Load<Mercury.Book.InventoryLayout>("Layouts/InventoryLayout");
 		game.OfflineBooks = new List<MercuryCloudBook>();
 
 		FontController fonts = root.AddComponent<FontController>();
@@ -74,9 +76,12 @@ public static class Scenes
 		Label("Loading Text", loading, "Loading...");
 		game._SceneLoader = loader;
 
+		new GameObject("Book Actions", typeof(FFHubGenericActions)).transform.SetParent(root.transform, false);
+
 		Sound(root.transform, game);
 		Dice(root.transform);
 		Console(canvas);
+		Extras.AddToMainScene(root);
 	}
 
 	static void Sound(Transform parent, BBGameController game)
@@ -153,6 +158,7 @@ public static class Scenes
 		creator.BookOpenTransform = (RectTransform)Node("Open Book", Node("Preview", canvas).transform, 600, 900).transform;
 		creator.sizeSlider = Slider("Book Size", canvas, creator.ChangeBookSize);
 		creator.sortingText = OldLabel("Sorting", canvas);
+		Extras.AddToLibrary(canvas);
 	}
 
 	static void GamePage()
@@ -198,5 +204,6 @@ public static class Scenes
 		Transform ribbon;
 		layout.sectionController.BookmarkTweener = Panel("Bookmark Ribbon", canvas, out ribbon);
 		Image("Ribbon", ribbon);
+		Extras.AddToGamePage(canvas);
 	}
 }

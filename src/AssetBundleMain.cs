@@ -860,7 +860,7 @@ public class AssetBundleMain : MonoBehaviour {
 		info.asset.Unload(true);
 
 		if(delete) {
-			string target_path = Tin.Data.DataDirectory(prefix) + info.BundleID;
+			string target_path = Tin.Data.DataDirectory(prefix) + info.BundleID + generic_suffix;
 
 			info.status = AssetStatus.MISSING;
 			info.progress = 0f;

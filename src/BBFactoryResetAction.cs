@@ -53,9 +53,9 @@ public class BBFactoryResetAction : ConsoleCommands
                 File.Delete(f);
             }
             // What is still held in memory would otherwise be written back on quit.
-            BBGameController.clearCache();
             Tin.Data.LoadDataBlocks();
             BBGameController.instance.Player.LoadData();
+            BBGameController.clearCache();
             
             
             

@@ -663,7 +663,7 @@ public class BBGameController : MonoBehaviour
         TIN.Bug("gamecontroller", "RELOAD MAIN BOOK -------------------------------------------->");
         BBGameController ctrl = instance;
         string lang = PlayerPrefs.GetString("au.com.privivel.language", "en");
-        Book tempBook = new Book(instance.bookName, false);
+        Book tempBook = CreateBookFromCloud(instance.book.bookData);
         TIN.Bug("gamecontroller", "cacheing book as " + instance.bookName);
     }
 

@@ -129,7 +129,7 @@ public class BBSystemHelper : MonoBehaviour
     
     public static bool saveStringToFile(string data, string filepath)
     {
-        return Tin.Data.WriteStringToFile(filepath, data, false, false);
+        return Tin.Data.WriteStringToFile(data, filepath, false, false);
     }
 
     public static string lastPathComponent(string filepath)

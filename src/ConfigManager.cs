@@ -345,6 +345,8 @@ public class ConfigManager : MonoBehaviour
 
     public void changeLanguage(string languageKey)
     {
+        PlayerPrefs.SetString("au.com.privivel.language", languageKey);
+        Mercury.MercuryCloud.SetLanguage(languageKey);
     }
 
     #endregion

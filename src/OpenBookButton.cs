@@ -362,11 +362,11 @@ public class OpenBookButton : MonoBehaviour
             if (AssetBundleMain.NetStatus
                 && IAPManager.activeInstance.HasProduct(bookData.GetPurchaseID())) {
                 purchasable = true;
-                PriceObject.GetComponentInChildren<TextMeshProUGUI>().text = IAPManager.activeInstance.GetFormattedPrice(bookData.GetPurchaseID());
+                PriceObject.GetComponentInChildren<TextMeshProUGUI>(true).text = IAPManager.activeInstance.GetFormattedPrice(bookData.GetPurchaseID());
             }
             else {
                 purchasable = false;
-                PriceObject.GetComponentInChildren<TextMeshProUGUI>().text = ConfigManager.Get<string>("purchase_locked");
+                PriceObject.GetComponentInChildren<TextMeshProUGUI>(true).text = ConfigManager.Get<string>("purchase_locked");
             }
 
             lockSprite.gameObject.SetActive(pageside && !bookData.IsPurchased());

@@ -57,9 +57,13 @@ public class TradePopup : MonoBehaviour
     }
 
     void StepTradeOut(int value) {
+        // Without a change function of its own, the received side moves with the given side.
+        if (outChange == null) {
+            ChangeTradeIn(value);
+            return;
+        }
         value = Mathf.Max(0, value);
-        if (outChange != null) value = outChange(value);
-        ChangeTradeOut(value);
+        ChangeTradeOut(outChange(value));
     }
 
     /// <summary>

@@ -144,10 +144,35 @@ namespace UnityEngine.Purchasing
 
         internal static readonly HashSet<string> bought = new HashSet<string>();
 
+        static BillingCallbacks callbacks;
+
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var store = new Store(listener, new ProductCollection(builder.products));
-            listener.OnInitialized(store, store);
+            Later(() => listener.OnInitialized(store, store));
+        }
+
+        // The service answers on a later frame, as the store's own callbacks do.
+        static void Later(Action answer)
+        {
+            if (callbacks == null)
+            {
+                var go = new GameObject("IAPUtil");
+                Object.DontDestroyOnLoad(go);
+                callbacks = go.AddComponent<BillingCallbacks>();
+            }
+            callbacks.pending.Enqueue(answer);
+        }
+
+        class BillingCallbacks : MonoBehaviour
+        {
+            internal readonly Queue<Action> pending = new Queue<Action>();
+
+            void Update()
+            {
+                while (pending.Count > 0)
+                    pending.Dequeue()();
+            }
         }
 
         class Store : IStoreController, IExtensionProvider, IAppleExtensions
@@ -165,7 +190,7 @@ namespace UnityEngine.Purchasing
             public void InitiatePurchase(string productId)
             {
                 Product product = products.WithID(productId);
-                listener.OnPurchaseFailed(product, product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined);
+                Later(() => listener.OnPurchaseFailed(product, product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined));
             }
 
             public T GetExtension<T>() where T : IStoreExtension
@@ -175,11 +200,14 @@ namespace UnityEngine.Purchasing
 
             public void RestoreTransactions(Action<bool> callback)
             {
-                foreach (Product p in products.all)
-                    if (bought.Contains(p.definition.id))
-                        listener.ProcessPurchase(new PurchaseEventArgs(p));
-                if (callback != null)
-                    callback(true);
+                Later(() =>
+                {
+                    foreach (Product p in products.all)
+                        if (bought.Contains(p.definition.id))
+                            listener.ProcessPurchase(new PurchaseEventArgs(p));
+                    if (callback != null)
+                        callback(true);
+                });
             }
         }
     }

@@ -261,7 +261,6 @@ namespace TMPro
                 TMP_LineInfo li = new TMP_LineInfo();
                 li.firstCharacterIndex = g;
                 int firstVisible = -1, lastVisible = -1;
-                int lineAlign = g < n ? glyphs[g].align : glyphs[n - 1].align;
                 while (g < n && line[g] == l)
                 {
                     if (!char.IsWhiteSpace(glyphs[g].c))
@@ -274,6 +273,8 @@ namespace TMPro
                 }
                 li.lastCharacterIndex = g - 1;
                 li.characterCount = g - li.firstCharacterIndex;
+                // As TextMesh Pro, a line takes the alignment in force at its end.
+                int lineAlign = glyphs[Mathf.Max(g - 1, 0)].align;
                 float top = yMax - (l % linesPerPage) * pitch;
                 li.lineHeight = lineH;
                 li.ascender = top;

@@ -5,9 +5,10 @@ namespace UnityEngine
 
     public static class Debug
     {
+        // The player runs as a release build.
         public static bool isDebugBuild
         {
-            get { return true; }
+            get { return false; }
         }
 
         public static void Log(object message)

@@ -119,9 +119,9 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            foreach (GameObject go in Host.Walk(transform, false))
+            foreach (GameObject go in Host.Walk(transform, includeInactive))
             {
                 T c = go.GetComponent<T>();
                 if (c != null)

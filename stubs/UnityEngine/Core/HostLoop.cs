@@ -68,6 +68,7 @@ namespace UnityEngine
                 foreach (MonoBehaviour mb in behaviours)
                     if (mb.started && mb.onEnableCalled && !mb.destroyed)
                         Call(mb, "LateUpdate");
+                GUIPass(behaviours);
                 RunDestroys();
                 RunSceneLoads();
             }

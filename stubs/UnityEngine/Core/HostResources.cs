@@ -124,6 +124,7 @@ namespace UnityEngine
                 ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
                 using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
                     FillObject(so, doc.RootElement);
+                FillSerialized(so, 0);
                 return so;
             }
             if (type == typeof(Texture2D) || type == typeof(Sprite))

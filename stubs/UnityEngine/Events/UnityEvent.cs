@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): listeners wired while the host builds a scene
-// or prefab stand for the inspector's persistent calls (copied by Instantiate); others are runtime listeners.
+// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction): listeners wired while the host builds stand for the inspector's persistent calls.
 using System;
 using System.Collections.Generic;
 
@@ -9,9 +8,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    // Listeners added while Host.Building are the persistent ones that Instantiate copies; the rest are runtime ones.
     public class UnityEvent
     {
-        readonly List<UnityAction> persistent = new List<UnityAction>();
+        List<UnityAction> persistent = new List<UnityAction>();
         [NonSerialized]
         readonly List<UnityAction> calls = new List<UnityAction>();
 
@@ -37,7 +37,7 @@ namespace UnityEngine.Events
 
     public abstract class UnityEvent<T0>
     {
-        readonly List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
+        List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
         [NonSerialized]
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (UnityEngine.GUI, GUISkin, GUIStyle, GUIContent): nothing is drawn; each call hands back the value it was given.
+// Stand-in for Unity's immediate-mode GUI (UnityEngine.GUI, GUISkin, GUIStyle, GUIContent): nothing is drawn; each pass records its controls for the screen, and a button the host clicked or a text area it typed into answers so.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -74,25 +74,73 @@ namespace UnityEngine
             set { s_Skin = value; }
         }
 
+        // What the last pass drew, for the screen; the clicks and typing the host handed to the next pass.
+        internal static readonly List<string> drawn = new List<string>();
+        internal static readonly List<string> clicks = new List<string>();
+        internal static readonly Dictionary<int, string> typed = new Dictionary<int, string>();
+        internal static int focus, cursor;
+        static int areas;
+
+        internal static void BeginPass()
+        {
+            drawn.Clear();
+            areas = 0;
+        }
+
+        internal static void EndPass()
+        {
+            clicks.Clear();
+            typed.Clear();
+        }
+
         public static bool Button(Rect position, string text)
         {
-            return false;
+            drawn.Add("[" + text + "]");
+            return clicks.Remove(text);
         }
 
         public static void Label(Rect position, string text)
         {
+            if (!string.IsNullOrEmpty(text))
+                drawn.Add(text);
         }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
+            Label(position, text);
         }
 
         public static void Box(Rect position, string text)
         {
+            Label(position, text);
         }
 
+        // A focused text area takes the frame's typed characters at its cursor: '\n' or the Return key is a new line, '\b' deletes back.
         public static string TextArea(Rect position, string text)
         {
+            int index = ++areas;
+            string value;
+            if (typed.TryGetValue(index, out value))
+                text = value;
+            text = text ?? "";
+            if (index == focus)
+            {
+                cursor = Mathf.Min(cursor, text.Length);
+                string keys = Input.inputString;
+                if (keys.IndexOf('\n') < 0 && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
+                    keys += "\n";
+                foreach (char c in keys)
+                {
+                    if (c == '\b')
+                    {
+                        if (cursor > 0)
+                            text = text.Remove(--cursor, 1);
+                    }
+                    else
+                        text = text.Insert(cursor++, c == '\r' ? "\n" : c.ToString());
+                }
+            }
+            drawn.Add("{TextArea" + index + "} " + text);
             return text;
         }
 

@@ -150,7 +150,7 @@ namespace UnityEngine
             Object asset;
             if (loaded.TryGetValue(cacheKey, out asset) && asset != null)
                 return asset;
-            asset = Host.ReadBundleAsset(StripExtension(Path.GetFileName(path)), data, concrete);
+            asset = Host.ReadBundleAsset(this, StripExtension(Path.GetFileName(path)), data, concrete);
             if (asset != null)
                 loaded[cacheKey] = asset;
             return asset;

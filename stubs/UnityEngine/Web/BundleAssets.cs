@@ -1,6 +1,8 @@
 // Stands in for Unity's reading of assets out of an AssetBundle: the bundle part of Host, sharing the
 // Resources loader's extension lists and its JSON-by-field-name filling of ScriptableObjects.
 using System;
+using System.Collections;
+using System.Reflection;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -31,7 +33,7 @@ namespace UnityEngine
             return null;
         }
 
-        internal static Object ReadBundleAsset(string name, byte[] data, Type type)
+        internal static Object ReadBundleAsset(AssetBundle bundle, string name, byte[] data, Type type)
         {
             Object asset;
             if (type == typeof(TextAsset))
@@ -46,18 +48,69 @@ namespace UnityEngine
             else if (type == typeof(AudioClip))
                 asset = ReadWave(name, data);
             else if (type == typeof(AssetBundleManifest))
-                asset = new AssetBundleManifest(WebTransport.Decode(data));
+                asset = new AssetBundleManifest();
             else
             {
                 ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
                 using (JsonDocument doc = JsonDocument.Parse(data, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+                {
                     FillObject(so, doc.RootElement);
+                    FillSerialized(so, 0);
+                    LinkBundleReferences(so, doc.RootElement, bundle, 0);
+                }
                 so.name = name;
                 AddAsset(so);
                 return so;
             }
             asset.name = name;
             return asset;
+        }
+
+        // FillObject looks string references up in Resources; Unity finds a bundle asset's references in
+        // its own bundle, so the references still empty after it are looked up in the bundle.
+        static void LinkBundleReferences(object target, JsonElement json, AssetBundle bundle, int depth)
+        {
+            if (json.ValueKind != JsonValueKind.Object || depth > 8)
+                return;
+            for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly)
+                        continue;
+                    if (!f.IsPublic && f.GetCustomAttribute(typeof(SerializeField)) == null && !target.GetType().IsValueType)
+                        continue;
+                    JsonElement value;
+                    if (!json.TryGetProperty(f.Name, out value))
+                        continue;
+                    object current = f.GetValue(target);
+                    object linked = LinkValue(current, value, f.FieldType, bundle, depth);
+                    if (linked != current || f.FieldType.IsValueType)
+                        f.SetValue(target, linked);
+                }
+        }
+
+        static object LinkValue(object current, JsonElement json, Type type, AssetBundle bundle, int depth)
+        {
+            if (typeof(Object).IsAssignableFrom(type))
+                return (current as Object) == null && json.ValueKind == JsonValueKind.String ? bundle.LoadAsset(json.GetString(), type) ?? current : current;
+            IList list = current as IList;
+            if (list != null && json.ValueKind == JsonValueKind.Array)
+            {
+                Type element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
+                int i = 0;
+                foreach (JsonElement item in json.EnumerateArray())
+                {
+                    if (i >= list.Count)
+                        break;
+                    object linked = LinkValue(list[i], item, element, bundle, depth + 1);
+                    if (linked != list[i] || element.IsValueType)
+                        list[i] = linked;
+                    i++;
+                }
+            }
+            else if (current != null && !type.IsPrimitive && !type.IsEnum && type != typeof(string))
+                LinkBundleReferences(current, json, bundle, depth + 1);
+            return current;
         }
 
         // The ScriptableObject type named by a .asset file's top-level "m_Script" (full or short name).

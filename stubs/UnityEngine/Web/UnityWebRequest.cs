@@ -32,8 +32,6 @@ namespace UnityEngine.Networking
             return request;
         }
 
-        public int timeout { get; set; }
-
         public DownloadHandler downloadHandler { get; set; }
 
         public void SetRequestHeader(string name, string value)
@@ -45,7 +43,7 @@ namespace UnityEngine.Networking
         {
             if (transfer == null)
             {
-                transfer = WebTransport.Start(url, method, body, requestHeaders, timeout);
+                transfer = WebTransport.Start(url, method, body, requestHeaders);
                 if (downloadHandler != null)
                     downloadHandler.transfer = transfer;
             }

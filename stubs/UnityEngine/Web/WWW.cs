@@ -12,13 +12,13 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            transfer = WebTransport.Start(url, "GET", null, null, 0);
+            transfer = WebTransport.Start(url, "GET", null, null);
         }
 
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            transfer = WebTransport.Start(url, "POST", form.data, form.headers, 0);
+            transfer = WebTransport.Start(url, "POST", form.data, form.headers);
         }
 
         public string url { get; private set; }

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using System.Diagnostics;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -24,9 +25,14 @@ namespace UnityEngine
     internal static class WebTransport
     {
         public const string StoreVariable = "BB_STORE_URL";
-        public const int DefaultTimeoutSeconds = 10;
+        // Unity's requests may wait without limit; here they end after this long so that none hangs offline.
+        public const int TimeoutSeconds = 10;
 
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        static readonly object gate = new object();
+        static readonly Stopwatch clock = Stopwatch.StartNew();
+        static int inFlight;
+        static double lastPaced;
 
         // http(s) urls go to the store base url with their own path and query when BB_STORE_URL is set.
         public static string Resolve(string url)
@@ -50,7 +56,7 @@ namespace UnityEngine
             return url != null && (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase));
         }
 
-        public static WebTransfer Start(string url, string method, byte[] body, IDictionary<string, string> headers, int timeoutSeconds)
+        public static WebTransfer Start(string url, string method, byte[] body, IDictionary<string, string> headers)
         {
             var t = new WebTransfer();
             if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
@@ -64,8 +70,10 @@ namespace UnityEngine
                 return t;
             }
             string target = Resolve(url);
-            int seconds = timeoutSeconds > 0 ? timeoutSeconds : DefaultTimeoutSeconds;
-            Task.Run(() => Send(t, target, method, body, headers == null ? null : new Dictionary<string, string>(headers), seconds));
+            lock (gate)
+                inFlight++;
+            WebPacer.Ensure();
+            Task.Run(() => Send(t, target, method, body, headers == null ? null : new Dictionary<string, string>(headers)));
             return t;
         }
 
@@ -89,9 +97,9 @@ namespace UnityEngine
             }
         }
 
-        static async Task Send(WebTransfer t, string url, string method, byte[] body, Dictionary<string, string> headers, int seconds)
+        static async Task Send(WebTransfer t, string url, string method, byte[] body, Dictionary<string, string> headers)
         {
-            using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(seconds)))
+            using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(TimeoutSeconds)))
             {
                 try
                 {
@@ -139,6 +147,33 @@ namespace UnityEngine
                 {
                     Finish(t, null, 0, null, "Cannot connect to destination host", true);
                 }
+                finally
+                {
+                    lock (gate)
+                    {
+                        inFlight--;
+                        Monitor.PulseAll(gate);
+                    }
+                }
+            }
+        }
+
+        // A Unity frame takes real time, so an answer comes within a bounded number of frames. Here
+        // Host.Step runs frames as fast as it can, so while a request is in flight a frame is held to
+        // at least dt of wall-clock time (or until no request is left in flight).
+        internal static void Pace(float dt)
+        {
+            lock (gate)
+            {
+                double deadline = lastPaced + dt;
+                while (inFlight > 0)
+                {
+                    double remaining = deadline - clock.Elapsed.TotalSeconds;
+                    if (remaining <= 0)
+                        break;
+                    Monitor.Wait(gate, TimeSpan.FromSeconds(remaining));
+                }
+                lastPaced = clock.Elapsed.TotalSeconds;
             }
         }
 
@@ -160,6 +195,29 @@ namespace UnityEngine
             t.networkError = networkError;
             t.progress = 1f;
             t.done = true;
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    // Calls WebTransport.Pace once a frame, from a hidden object kept across scene loads.
+    internal class WebPacer : MonoBehaviour
+    {
+        static WebPacer pacer;
+
+        internal static void Ensure()
+        {
+            if (pacer != null)
+                return;
+            GameObject go = new GameObject("[WebPacer]");
+            DontDestroyOnLoad(go);
+            pacer = go.AddComponent<WebPacer>();
+        }
+
+        void Update()
+        {
+            WebTransport.Pace(Time.unscaledDeltaTime);
         }
     }
 }

@@ -1,0 +1,108 @@
+using UnityEngine;
+using UnityEngine.UI;
+using static Build;
+
+// The objects of the remaining screens and tools (issue 9), added to the scenes that use them: the rules and
+// non-game books, the language choice, achievements, the dice wall, lightning and fades, the page flip
+// gestures and the IMGUI section editor.
+public static class Extras
+{
+	// At the end of the main scene, with its GameController root.
+	public static void AddToMainScene(GameObject root)
+	{
+		BBGameController game = root.GetComponent<BBGameController>();
+
+		BBControllerCreator creator = new GameObject("Controller Creator").AddComponent<BBControllerCreator>();
+		creator.supportedLanguages = new[] { BBLanguage.ENGLISH, BBLanguage.FRENCH };
+
+		Transform book = game.BookSubmenu.transform;
+		Button rules = Button("Rules Book", book, "Rules");
+		rules.onClick.AddListener(rules.gameObject.AddComponent<LoadRulesButton>().OnClick);
+		Button("Resume Game", book, "Resume", root.GetComponent<ActionControl>().ResumeBook);
+		Language("English", book, BBLanguage.ENGLISH);
+		Language("Francais", book, BBLanguage.FRENCH);
+
+		Button("Achievements", game.BottomMenu.Target, "Achievements").gameObject.AddComponent<AchievementsButton>();
+
+		root.GetComponentInChildren<BBDiceThrower>().retainerWall.AddComponent<BBDiceWall>();
+
+		GameObject camera = root.transform.Find("Main Camera").gameObject;
+		BBLightningEffect lightning = camera.AddComponent<BBLightningEffect>();
+		lightning.effect = camera.AddComponent<ImageEffectBase>();
+		lightning.effect.enabled = false;
+		lightning.thunder = camera.AddComponent<AudioSource>();
+	}
+
+	// A button that sends OnClick to its action, as the old UI's buttons did.
+	static void Language(string name, Transform parent, BBLanguage language)
+	{
+		Button b = Button(name, parent, name);
+		BBChangeLanguageAction action = b.gameObject.AddComponent<BBChangeLanguageAction>();
+		action.language = language;
+		b.onClick.AddListener(() => action.SendMessage("OnClick"));
+	}
+
+	// At the end of the library scene, with its canvas.
+	public static void AddToLibrary(Transform canvas)
+	{
+		Button rules = Button("Read the Rules", canvas, "How to Read");
+		LoadNonGameBookButton load = rules.gameObject.AddComponent<LoadNonGameBookButton>();
+		load.cloudBookSetup = Resources.Load<MercuryCloudBook>("Books/ffhub.rulebook");
+		rules.onClick.AddListener(load.OnClick);
+
+		GameObject title = new GameObject("Library Title");
+		title.transform.SetParent(canvas, false);
+		TextMesh text = title.AddComponent<TextMesh>();
+		text.text = "Library";
+		text.font = new Font();
+		text.font.material = title.GetComponent<MeshRenderer>().material;
+		title.AddComponent<BBFadeIn>();
+	}
+
+	// At the end of the game page scene, with its canvas.
+	public static void AddToGamePage(Transform canvas)
+	{
+		Node("Touch Controller", canvas).AddComponent<BBTouchController>();
+		GameObject nav = Node("Center Nav", canvas);
+		nav.AddComponent<BoxCollider>();
+		nav.AddComponent<BBCenterNavButton>();
+
+		Image black = Image("Black Fade", canvas);
+		black.color = Color.black;
+		TweenItemColor tween = black.gameObject.AddComponent<TweenItemColor>();
+		tween.shownColor = Color.black;
+		black.gameObject.AddComponent<BlackFade>().tween = tween;
+
+		GameObject editor = Node("Section Editor", canvas, false);
+		BBGUIController gui = editor.AddComponent<BBGUIController>();
+		gui.skin = ScriptableObject.CreateInstance<GUISkin>();
+		GameObject tagEditor = new GameObject("Tag Editor");
+		tagEditor.AddComponent<BBGUITagEditor>();
+		Host.RegisterPrefab("Prefabs/GUITagEditor", tagEditor);
+		BBGUISectionEditor sections = editor.AddComponent<BBGUISectionEditor>();
+		sections.tagEditorPrefab = tagEditor;
+		editor.AddComponent<BBGUIRawJSONView>().editor = sections;
+		BBGUIButton add = editor.AddComponent<BBGUIButton>();
+		add.widgetRect = new Rect(0.7f, 0.05f, 150, 40);
+		BBGUITextField note = editor.AddComponent<BBGUITextField>();
+		note.widgetRect = new Rect(0.7f, 0.12f, 0.2f, 0.05f);
+		note.stringContents = "Section 1";
+		Button("Edit Section", canvas, "Section Editor", () => editor.SetActive(!editor.activeSelf));
+	}
+
+	// On the map screen's content: drag to pan, wheel or pinch to zoom, snapping back inside the view.
+	public static void AddToMap(GameObject mapContent, Camera camera)
+	{
+		GameObject scale = mapContent.transform.parent.gameObject;
+		mapContent.AddComponent<BBMapScale>();
+		BBMapPan pan = mapContent.AddComponent<BBMapPan>();
+		pan.scaleObject = scale;
+		pan.scaleObject2 = mapContent;
+		pan.textureObj = mapContent;
+		pan.panCam = camera;
+		pan.upperLeft = Node("Map Upper Left", mapContent.transform);
+		pan.lowerRight = Node("Map Lower Right", mapContent.transform);
+		pan.upperLeft.transform.localPosition = new Vector3(-0.5f, 0.5f, 0);
+		pan.lowerRight.transform.localPosition = new Vector3(0.5f, -0.5f, 0);
+	}
+}

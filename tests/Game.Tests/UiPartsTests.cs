@@ -1,0 +1,142 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+using Tin.Editor.Tick;
+using Xunit;
+
+public class UiPartsTests
+{
+	static PopupLink Link(string record)
+	{
+		return (PopupLink)new BBSection(40, (ArrayList)BBJSONParser.JsonDecode("[" + record + "]"), null, true, false).links[0];
+	}
+
+	static string Quantities(TradePopup side)
+	{
+		return side.InQuantity.text + ":" + side.OutQuantity.text;
+	}
+
+	[Fact]
+	public void TradeQuantitiesStayWithinWhatIsHeldAndTheBet()
+	{
+		var game = SaveTests.Game();
+		game.character.pickupItemWithID("Gold", 3);
+		var trade = Link(@"{""type"": ""trade"", ""link"": ""Swap"", ""style"": ""custom"", ""requiredID"": ""Gold"", ""requiredQty"": 1, ""purchasedID"": ""Bread"", ""purchasedQty"": 1, ""maxAllowed"": 0}");
+		trade.DoPopup();
+		for (int i = 0; i < 5; i++) Host.Click("Trade Give More");
+		Assert.Equal("3:3", Quantities(PopupPanel.instance.Trader));
+		for (int i = 0; i < 5; i++) Host.Click("Trade Give Less");
+		Assert.Equal("0:0", Quantities(PopupPanel.instance.Trader));
+		Host.Click("Trade Get More");
+		Host.Click("Trade Get More");
+		Assert.Equal("2:2", Quantities(PopupPanel.instance.Trader));
+
+		PopupPanel.instance.Hide();
+		game.character.pickupItemWithID("Gold", 7);
+		var bet = Link(@"{""type"": ""trade"", ""link"": ""Wager"", ""style"": ""bet"", ""requiredID"": ""Gold"", ""requiredQty"": 2, ""purchasedID"": ""Gold"", ""maxBet"": ""4"", ""description"": ""Stake <Gold>.""}");
+		bet.DoPopup();
+		for (int i = 0; i < 6; i++) Host.Click("Bet Give More");
+		Assert.Equal("4", PopupPanel.instance.Better.InQuantity.text);
+		for (int i = 0; i < 6; i++) Host.Click("Bet Give Less");
+		Assert.Equal("2", PopupPanel.instance.Better.InQuantity.text);
+	}
+
+	[Fact]
+	public void StatsShowTheirConfiguredItemMaxColourAndBonus()
+	{
+		var game = SaveTests.Game();
+		var c = game.character;
+		c.pickupItemWithID("Stamina", 14);
+		c.pickupItemWithID("max_Stamina", 20);
+		c.pickupItemWithID("Skill", 9);
+		c.pickupItem(new BBInventoryItem(new Hashtable { { "gameID", "Blade" }, { "type", "melee" }, { "quantity", 1 }, { "stats", new Hashtable { { "Skill", 2 } } } }));
+		c.refreshStats();
+
+		// The inventory page: the key names the config entry holding the item ID.
+		var inventory = Build.Node("Stamina Stat", null).AddComponent<InventoryStat>();
+		inventory.value = Build.OldLabel("Value", inventory.transform);
+		inventory.Setup(new StatConfig { inventoryKey = "stamina gameID", maxKey = "max_Stamina", statColor = new Colour(Color.red) });
+		Assert.Equal("14/20", inventory.value.text);
+		Assert.Equal(Color.red, inventory.value.color);
+		c.dropItemWithID("Stamina", 4);
+		inventory.UpdateDisplay();
+		Assert.Equal("10/20", inventory.value.text);
+
+		// The combat panel: label from the config key, "/max" apart, text that is no number counts 0.
+		var combat = Build.Node("Skill Stat", null).AddComponent<UIStat>();
+		combat.Label = Build.Label("Label", combat.transform).gameObject.AddComponent<LocalisedTMP>();
+		combat.Value = Build.Label("Value", combat.transform);
+		combat.Max = Build.Label("Max", combat.transform);
+		combat.Setup(new StatConfig { inventoryKey = "Skill", labelKey = "trade accept", statType = StatType.Skill, statColor = new Colour(Color.red, false) });
+		combat.SetValue(7, 12);
+		Assert.Equal(ConfigManager.instance.stringForKey("trade accept") + " 7 /12", combat.Label.GetComponent<TMPro.TextMeshProUGUI>().text + " " + combat.Value.text + " " + combat.Max.text);
+		Assert.NotEqual(Color.red, combat.Value.color);
+		combat.UpdateValueAsInt(-3);
+		Assert.Equal(4, combat.value);
+		combat.Value.text = "?";
+		Assert.Equal(0, combat.value);
+
+		// The adventure sheet: the stat before its bonus, and the bonus apart.
+		var sheet = Build.Node("Sheet Stat", null).AddComponent<AdventureSheetStat>();
+		sheet.Title = Build.Label("Title", sheet.transform).gameObject.AddComponent<LocalisedTMP>();
+		sheet.Value = Build.Label("Value", sheet.transform);
+		sheet.AddedValue = Build.Label("Added", sheet.transform);
+		sheet.Setup(new Mercury.Book.InventoryLayout.StatConfig { inventoryKey = "Skill", maxKey = "", inventoryConfig = "trade accept" }, c);
+		sheet.UpdateDisplay();
+		Assert.Equal("9 +2", sheet.Value.text + " " + sheet.AddedValue.text);
+	}
+
+	[Fact]
+	public void OptionsStayInBoundsAndSurviveARestart()
+	{
+		SaveTests.Game();
+		var control = Build.Node("Font Size", null).AddComponent<FontSizeControl>();
+		control.sizeTMP = Build.Label("Size", control.transform);
+		var choice = Build.Node("Turn Speed", null).AddComponent<Tin.DataChoiceList>();
+		choice.DataKey = "turnspeed";
+		choice.TargetKeys = new[] { "turnspeed_slow", "turnspeed_mid", "turnspeed_fast" };
+		choice.Label = Build.Label("Speed", choice.transform).gameObject.AddComponent<LocalisedTMP>();
+		Host.Step(2);
+		for (int i = 0; i < 40; i++) control.PlusSize();
+		Assert.Equal("48", control.sizeTMP.text);
+		for (int i = 0; i < 40; i++) control.MinusSize();
+		Assert.Equal("20", control.sizeTMP.text);
+		control.PlusSize();
+		choice.Change(-1);
+		Assert.Equal("8", choice.Label.GetComponent<TMPro.TextMeshProUGUI>().text);
+		choice.Change(1);
+		choice.Change(1);
+		Program.Run("click Options");
+		OptionsMenu.instance.MusicSlider.value = 0.25f;
+		Program.Run("type PlayerName Ada");
+		Host.ApplicationQuit();
+
+		Program.Start(Host.PersistentDataPath);
+		Assert.Equal(21, FontController.GetFontSize());
+		Assert.Equal("turnspeed_mid", Tin.Data.Get<string>("turnspeed"));
+		Assert.Equal(0.25f, OptionsMenu.instance.MusicSlider.value);
+		Assert.Equal("Ada", BBGameController.instance.Player.PlayerName);
+		Assert.Contains("{PlayerName} Ada", Program.Run("click Options"));
+	}
+
+	[Fact]
+	public void APopupShowsItsTitleTextAndButtonsAndRunsTheChosenAction()
+	{
+		SaveTests.Game();
+		string chosen = null;
+		PopupPanel.PopupButtons("Which way?", new System.Collections.Generic.Dictionary<string, System.Action> { { "Left", () => chosen = "left" }, { "Right", () => chosen = "right" } });
+		string screen = Program.Run("screen");
+		Assert.Contains("Which way?\n[Popup Button 1] Left\n[Popup Button 2] Right", screen);
+		Assert.DoesNotContain("Popup Button 3", screen);
+		Program.Run("click Popup Button 2");
+		Assert.Equal("right", chosen);
+		Assert.DoesNotContain("Which way?", Program.Run("screen"));
+
+		PopupPanel.PopupError(PopupPanel.Severity.Fatal, "The book is broken.");
+		screen = Program.Run("screen");
+		Assert.Contains("The book is broken.", screen);
+		Assert.Contains("[Popup Button 1] " + ConfigManager.Get<string>("popup_ok"), screen);
+		Program.Run("click Popup Button 1");
+		Assert.DoesNotContain("The book is broken.", Program.Run("screen"));
+	}
+}
