@@ -11,6 +11,7 @@ public class BookRuleTests
 	static Character Reader()
 	{
 		Host.Reset();
+		MercuryMouseActions.outcome = null;
 		var root = new GameObject("GameController");
 		root.AddComponent<BBNotificationServer>();
 		root.AddComponent<ConfigManager>();

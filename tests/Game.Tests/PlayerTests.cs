@@ -1,0 +1,37 @@
+using System.IO;
+using Xunit;
+
+public class PlayerTests
+{
+	[Fact]
+	public void FirstRunOpensTheFreeBookFollowsALinkAndAnswersTheConsole()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		string library = Program.Run("screen");
+		Assert.Contains("The Lamp of Greyhill", library);
+		Assert.Contains("The Saltmarsh Toll", library);
+
+		Program.Run("click Kindle the lamp");
+		Assert.Contains("illustrations are not downloaded", Program.Run("click Kindle the lamp"));
+		Program.Run("click OK");
+		Program.Run("wait 5");
+		Program.Run("click Kindle the lamp");
+		string section1 = Program.Run("click Kindle the lamp");
+		Assert.Contains("has lost its light", section1);
+		Assert.Contains("[Link: turn to 2] (disabled)", section1);
+
+		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
+		{
+			Assert.Contains("your " + stat + " is", Program.Run("click Link: Roll for " + stat));
+			Program.Run("click Continue");
+		}
+		Assert.Contains("five gold pieces", Program.Run("click Link: turn to 2"));
+
+		Program.Run("key T+F1");
+		Program.Run("type ConsoleInput help");
+		Assert.Contains("echo: ", Program.Run("key Return"));
+		Assert.Contains("The Lamp of Greyhill", Program.Run("click Menu"));
+		Assert.Equal("bye", Program.Run("quit"));
+	}
+}
