@@ -81,6 +81,7 @@ public static class Scenes
 		Sound(root.transform, game);
 		Dice(root.transform);
 		Console(canvas);
+		OldConsole(root.transform);
 		Extras.AddToMainScene(root);
 	}
 
@@ -124,6 +125,22 @@ public static class Scenes
 		dice.retainerWall = new GameObject("Dice Wall");
 		dice.retainerWall.transform.SetParent(go.transform, false);
 		dice.RollColors = new Tin.Dictionaries.ColorSet();
+	}
+
+	// The older text console: typed characters (text ..., key Return) go to its parser.
+	static void OldConsole(Transform parent)
+	{
+		GameObject go = new GameObject("Old Console");
+		go.transform.SetParent(parent, false);
+		go.AddComponent<TextMesh>();
+		ConsolePixelBuffer stdout = go.AddComponent<ConsolePixelBuffer>();
+		ConsoleCommandParser parser = go.AddComponent<ConsoleCommandParser>();
+		parser.stdout = stdout;
+		ConsoleInputBuffer input = go.AddComponent<ConsoleInputBuffer>();
+		input.stdout = stdout;
+		input.commandParser = parser;
+		go.AddComponent<StandardCommands>();
+		go.AddComponent<TestCommands>();
 	}
 
 	static void Console(Transform canvas)

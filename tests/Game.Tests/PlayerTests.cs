@@ -34,4 +34,24 @@ public class PlayerTests
 		Assert.Contains("The Lamp of Greyhill", Program.Run("click Menu"));
 		Assert.Equal("bye", Program.Run("quit"));
 	}
+
+	[Fact]
+	public void BothConsolesAnswerFromTheStart()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		Program.Run("key T+F1");
+		Program.Run("type ConsoleInput nosuch");
+		Assert.Contains("Unknown command 'nosuch'", Program.Run("key Return"));
+		Program.Run("type ConsoleInput echo hi there");
+		Assert.Contains("hi there", Program.Run("key Return"));
+		Assert.DoesNotContain("[Console Close]", Program.Run("key T+F1"));
+
+		Program.Run("text help");
+		Assert.Contains("exit: this will close the console", Program.Run("key Return"));
+		Program.Run("text echo 'hi there' you");
+		Assert.Contains("HI THERE YOU ", Program.Run("key Return"));
+		Program.Run("text xyzzy");
+		Assert.Contains("DO NOT UNDERSTAND: XYZZY", Program.Run("key Return"));
+	}
 }

@@ -7,38 +7,6 @@ using Xunit;
 
 public class TinTests
 {
-	static TextMesh OldConsole()
-	{
-		Host.Reset();
-		Host.Platform = RuntimePlatform.LinuxPlayer;
-		var go = new GameObject("Console");
-		var screen = go.AddComponent<TextMesh>();
-		var stdout = go.AddComponent<ConsolePixelBuffer>();
-		var parser = go.AddComponent<ConsoleCommandParser>();
-		parser.stdout = stdout;
-		var input = go.AddComponent<ConsoleInputBuffer>();
-		input.stdout = stdout;
-		input.commandParser = parser;
-		go.AddComponent<StandardCommands>();
-		go.AddComponent<TestCommands>();
-		Host.Step(2);
-		return screen;
-	}
-
-	[Fact]
-	public void OldConsoleAnswersHelpEchoAndUnknownWords()
-	{
-		var screen = OldConsole();
-		Host.TypeString("help\n");
-		Host.Step(2);
-		Assert.Contains("exit: this will close the console", screen.text);
-		Host.TypeString("echo 'hi there' you\n");
-		Host.TypeString("xyzzy\n");
-		Host.Step(3);
-		Assert.Contains("HI THERE YOU ", screen.text);
-		Assert.Contains("DO NOT UNDERSTAND: XYZZY", screen.text);
-	}
-
 	[Fact]
 	public void ConsoleRefusesACommandWithoutItsPermission()
 	{

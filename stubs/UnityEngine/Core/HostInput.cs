@@ -9,10 +9,14 @@ namespace UnityEngine
         static readonly List<KeyCode> released = new List<KeyCode>();
         static string typed = "";
 
-        // The key goes down in the next frame and up in the frame after.
+        // The key goes down in the next frame and up in the frame after; Return and Backspace also type, as in Unity.
         public static void PressKey(KeyCode key)
         {
             pressed.Add(key);
+            if (key == KeyCode.Return || key == KeyCode.KeypadEnter)
+                typed += "\n";
+            else if (key == KeyCode.Backspace)
+                typed += "\b";
         }
 
         // The text is Input.inputString in the next frame.

@@ -5,6 +5,11 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
+        public static void InitState(int seed)
+        {
+            generator = new System.Random(seed);
+        }
+
         // Inclusive at both ends.
         public static float value
         {
