@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 using Tin;
 using Tin.Events;
 using Tin.Dictionaries;
@@ -40,14 +39,16 @@ public static class GameScreens
 		AdventureSheet sheet = Sheet(canvas);
 		Fight(canvas, sheet);
 		BookmarkList(canvas);
-		Button("Place Bookmark", canvas, "Bookmark", Node("Bookmark", canvas).AddComponent<AddBookmark>().OnClick);
-		Button("Go Back", canvas, "Back", Node("Back", canvas).AddComponent<GoBackButton>().OnClick);
+		Button bookmark = Button("Place Bookmark", canvas, "Bookmark");
+		bookmark.onClick.AddListener(bookmark.gameObject.AddComponent<AddBookmark>().OnClick);
+		Button back = Button("Go Back", canvas, "Back");
+		back.onClick.AddListener(back.gameObject.AddComponent<GoBackButton>().OnClick);
 	}
 
 	static AdventureSheet Sheet(Transform canvas)
 	{
 		Transform window;
-		TweeningPanel panel = Panel("Adventure Sheet", canvas, out window);
+		TweeningPanel panel = Panel("Character Sheet", canvas, out window);
 		panel.ToggleTriggers = EventFlag.Book.ViewAdventureSheet;
 		panel.Exit.UITriggers = EventFlag.UI.HideAll;
 		AdventureSheet sheet = panel.gameObject.AddComponent<AdventureSheet>();

@@ -25,6 +25,7 @@ public static class Prefabs
 		Host.RegisterPrefab("Prefabs/Die", Die = MakeDie());
 		GameObject shadow = new GameObject("DieShadow");
 		Host.RegisterPrefab("Prefabs/DieShadow", Shadow = shadow);
+		MenuScreens.MakePrefabs();
 	}
 
 	static GameObject Popup()
@@ -122,12 +123,13 @@ public static class Prefabs
 		bar.ProgressImage = Image("Progress", bar.transform);
 		bar.DownloadImage = Image("Download", bar.transform);
 		bar.BarParent = Node("Bar", bar.transform);
-		bar.arrows = new List<GameObject>();
-		Button("Previous Illustrations", bar.transform, "<", () => options.CycleBundle(-1));
-		Button("Next Illustrations", bar.transform, ">", () => options.CycleBundle(1));
+		bar.arrows = new List<GameObject> {
+			Button("Previous Illustrations", bar.transform, "<", () => options.CycleBundle(-1)).gameObject,
+			Button("Next Illustrations", bar.transform, ">", () => options.CycleBundle(1)).gameObject };
 		Button("Download Illustrations", bar.transform, "Download", bar.ClickProgress);
 		Field(options, "BundlePrefab", bar);
 		Button("Close Options", window, "Close", options.HideWindows);
+		MenuScreens.AddToOptions(options);
 		return root;
 	}
 

@@ -36,6 +36,7 @@ public static class Program
 		if (!string.IsNullOrEmpty(dataPath)) Host.PersistentDataPath = dataPath;
 		quit = false;
 		BBGameController.initialised = false; // as in a new process
+		BBGameController.LoadedBooks.Clear();
 		Scenes.Register();
 		UnityEngine.SceneManagement.SceneManager.LoadScene(0);
 		// The user waits out the loading screen (the offline check alone takes 15 s).
@@ -44,7 +45,7 @@ public static class Program
 		Settle(1f);
 	}
 
-	// One input line: click NAME | key KEY[+KEY] | type NAME TEXT | text CHARS | wait SECONDS | screen | quit.
+	// One input line: click NAME | key KEY[+KEY] | type NAME TEXT (or a slider's NAME VALUE) | text CHARS | wait SECONDS | screen | quit.
 	// Returns what the screen shows after it.
 	public static string Run(string line)
 	{
@@ -63,7 +64,7 @@ public static class Program
 				break;
 			case "type":
 				string[] named = rest.Split(new[] { ' ' }, 2);
-				if (!Host.Type(named[0], named.Length > 1 ? named[1] : string.Empty)) note = "no field to type in: " + named[0] + "\n";
+				if (!Host.Type(named[0], named.Length > 1 ? named[1] : string.Empty) && !MenuScreens.Slide(rest)) note = "no field to type in: " + named[0] + "\n";
 				break;
 			case "text":
 				Host.TypeString(rest);

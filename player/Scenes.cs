@@ -36,8 +36,8 @@ public static class Scenes
 		game.OfflineBooks = new List<MercuryCloudBook>();
 
 		FontController fonts = root.AddComponent<FontController>();
-		fonts.TinFonts = new[] { new TinFont { fontKey = "regular" } };
-		fonts.fontSets = new[] { new BBFontSet { fontKey = "regular" } };
+		fonts.TinFonts = new[] { new TinFont { fontKey = "regular", fontAsset = ScriptableObject.CreateInstance<TMP_FontAsset>() }, new TinFont { fontKey = "classic", fontAsset = ScriptableObject.CreateInstance<TMP_FontAsset>() } };
+		fonts.fontSets = new[] { new BBFontSet { fontKey = "regular" }, new BBFontSet { fontKey = "classic" } };
 		fonts.fontSetsLOW = fonts.fontSets;
 
 		Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
@@ -54,7 +54,7 @@ public static class Scenes
 		ResourceMaster resources = root.AddComponent<ResourceMaster>();
 		game._ResourceMaster = resources;
 		resources.ObjectsOnInit = new[] {
-			new ResourceMaster.TinInitialiser { Name = "Options", ResourceDirectory = "Prefabs/Options", Parent = canvas, InitialiseMessage = "Init" },
+			new ResourceMaster.TinInitialiser { Name = "Options Menu", ResourceDirectory = "Prefabs/Options", Parent = canvas, InitialiseMessage = "Init" },
 			new ResourceMaster.TinInitialiser { Name = "Popup", ResourceDirectory = "Prefabs/Popup", Parent = canvas, InitialiseMessage = "Init" },
 		};
 		resources.Portraits = new[] { BlankSprite("portrait1"), BlankSprite("portrait2"), BlankSprite("portrait3") };
@@ -83,6 +83,8 @@ public static class Scenes
 		Console(canvas);
 		OldConsole(root.transform);
 		Extras.AddToMainScene(root);
+		GameScreens.AddToMainScene(root);
+		MenuScreens.AddToMainScene(root);
 	}
 
 	static void Sound(Transform parent, BBGameController game)
@@ -91,7 +93,7 @@ public static class Scenes
 		go.transform.SetParent(parent, false);
 		BBSoundFX sound = go.AddComponent<BBSoundFX>();
 		game.SoundFX = sound;
-		sound.AmbientTracks = new[] { new BBSoundFX.SoundContainer { name = "Tavern Tales" } };
+		sound.AmbientTracks = new[] { new BBSoundFX.SoundContainer { name = "Tavern Tales" }, new BBSoundFX.SoundContainer { name = "Dark Forest" } };
 		sound.FX = new List<BBSoundFX.SoundContainer>();
 		foreach (string name in new[] { "openbook", "closebook", "buybook" })
 			sound.FX.Add(new BBSoundFX.SoundContainer { name = name });
@@ -176,6 +178,7 @@ public static class Scenes
 		creator.sizeSlider = Slider("Book Size", canvas, creator.ChangeBookSize);
 		creator.sortingText = OldLabel("Sorting", canvas);
 		Extras.AddToLibrary(canvas);
+		GameScreens.AddToLibrary(canvas);
 	}
 
 	static void GamePage()
@@ -222,5 +225,7 @@ public static class Scenes
 		layout.sectionController.BookmarkTweener = Panel("Bookmark Ribbon", canvas, out ribbon);
 		Image("Ribbon", ribbon);
 		Extras.AddToGamePage(canvas);
+		GameScreens.AddToGamePage(canvas);
+		MenuScreens.AddToGamePage(canvas);
 	}
 }

@@ -860,7 +860,7 @@ public class CombatController : MonoBehaviour {
         // Luck follows the usual rule of rolling two dice and passing when the total is at or
         // under the Luck stat, for example 5+3=8 against Luck 9. Which sheet value is compared is
         // up to CompareRollRoutine.
-        StartCoroutine(enemySheet.CompareRollRoutine(rolledResults, "Luck", delegate(int a, int b) { return a <= b;}, Lucky, Unlucky));
+        StartCoroutine(enemySheet.CompareRollRoutine(rolledResults, "luck", delegate(int a, int b) { return a <= b;}, Lucky, Unlucky));
     }
 
     public void Lucky () {

@@ -21,7 +21,7 @@ public class LocalisedTMP : MonoBehaviour {
 		SetLabelContentKey(stringKey);
 		BBUpdateFont();
 		BBNotificationServer.instance.addObserver(this.gameObject, "BBUpdateFont");
-		BBNotificationServer.instance.addObserver(this.gameObject, "ConfigDidUpdate");
+		BBNotificationServer.instance.addObserver(this.gameObject, "BBConfigDidUpdate", ConfigDidUpdate);
 	}
 
 	public void BBUpdateFont() {

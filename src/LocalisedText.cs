@@ -22,7 +22,7 @@ public class LocalisedText : MonoBehaviour {
 		SetLabelContentKey(stringKey);
 		BBUpdateFont();
 		BBNotificationServer.instance.addObserver(this.gameObject, "BBUpdateFont");
-		BBNotificationServer.instance.addObserver(this.gameObject, "ConfigDidUpdate");
+		BBNotificationServer.instance.addObserver(this.gameObject, "BBConfigDidUpdate", ConfigDidUpdate);
 	}
 	
 	public void BBUpdateFont() {

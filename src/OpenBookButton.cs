@@ -552,8 +552,8 @@ public class OpenBookButton : MonoBehaviour
         };
         purchasedialogopt[ConfigManager.Get<string>("purchase_warning_no")] = () => {
         };
-        PopupPanel.instance.SetPopupTitle(book.bookData.Title);
         PopupPanel.PopupButtons(ConfigManager.Get<string>("purchase_warning"), purchasedialogopt);
+        PopupPanel.instance.SetPopupTitle(book.bookData.Title);
     }
     
     public void BookPurchased(string config) {

@@ -60,6 +60,7 @@ public class OptionsMenu : MonoBehaviour {
 		// Passed by ref, so GetPortrait may change the stored sprite number along with returning
 		// the sprite.
 		Portrait.sprite = ResourceMaster.GetPortrait(ref BBGameController.instance.Player.SpriteNumber);
+		curr_portrait = BBGameController.instance.Player.SpriteNumber;
 
 		// VOLUME SLIDERS
 		MusicSlider.normalizedValue = Data.Get<float>("Music_volume", 0);

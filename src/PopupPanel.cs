@@ -375,8 +375,8 @@ public class PopupPanel : MonoBehaviour
     {
         TIN.LogError(num, ": ", content);
 
-        instance.SetPopupTitle("Error " + num);
-
         PopupSingleButton(content, ConfigManager.Get<string>("popup_ok"),null);
+
+        instance.SetPopupTitle("Error " + num);
     }
 }

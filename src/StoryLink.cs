@@ -325,7 +325,7 @@ public class RollLink : StoryLink
 	public override void Finish ()
 	{
 		//override this function with any behaviours you want to perform when the user continues from this link
-		if (comparison_value == "Luck") {
+		if (string.Equals(comparison_value, "Luck", System.StringComparison.OrdinalIgnoreCase)) {
 			BBGameController.instance.character.dropItemWithID(comparison_value, 1);
 
 		}

@@ -15,17 +15,29 @@ public static class Store
 	public static void Up()
 	{
 		if (url == null || (server != null && server.HasExited))
-		{
-			int port = FreePort();
-			string folder = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "stubs", "Store"));
-			server = Process.Start(new ProcessStartInfo("python3", $"-m http.server --bind 127.0.0.1 {port} --directory \"{folder}\"")
-				{ RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false });
-			AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch { } };
-			url = "http://127.0.0.1:" + port;
-			for (int i = 0; i < 100 && !Listening(port); i++)
-				System.Threading.Thread.Sleep(50);
-		}
+			url = Serve(Path.GetFullPath(Path.Combine(Application.dataPath, "..", "stubs", "Store")), out server);
 		Environment.SetEnvironmentVariable("BB_STORE_URL", url);
+	}
+
+	// A second store on another folder (a changed copy of stubs/Store), until Up() or Down().
+	public static void Up(string folder)
+	{
+		Environment.SetEnvironmentVariable("BB_STORE_URL", Serve(folder, out _));
+	}
+
+	static string Serve(string folder, out Process process)
+	{
+		int port = FreePort();
+		var started = Process.Start(new ProcessStartInfo("python3", $"-m http.server --bind 127.0.0.1 {port} --directory \"{folder}\"")
+			{ RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false });
+		// its request log is read away, so that a full pipe never stops the server
+		started.BeginOutputReadLine();
+		started.BeginErrorReadLine();
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { started.Kill(); } catch { } };
+		for (int i = 0; i < 100 && !Listening(port); i++)
+			System.Threading.Thread.Sleep(50);
+		process = started;
+		return "http://127.0.0.1:" + port;
 	}
 
 	// Requests then go to a closed port on this machine: the store is down.

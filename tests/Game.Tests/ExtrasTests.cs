@@ -1,0 +1,117 @@
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The remaining screens and tools (issue 9), through the start as a user works them.
+public class ExtrasTests
+{
+	// A first run; the player's record may grant the console's debug commands, as a tester's does.
+	static void Start(bool debug = false)
+	{
+		Store.Up();
+		string data = Directory.CreateTempSubdirectory().FullName;
+		if (debug) File.WriteAllText(Path.Combine(data, "player.json"), "{\"permissions\":[\"debug\"]}");
+		Program.Start(data);
+	}
+
+	// Opens the free sample book at its first section, downloading its illustrations on the way.
+	static string OpenGreyhill()
+	{
+		Program.Run("click Kindle the lamp");
+		Program.Run("click Kindle the lamp");
+		Program.Run("click OK");
+		Program.Run("wait 5");
+		Program.Run("click Kindle the lamp");
+		return Program.Run("click Kindle the lamp");
+	}
+
+	static string Console(string command)
+	{
+		Program.Run("key T+F1");
+		Program.Run("type ConsoleInput " + command);
+		Program.Run("key Return");
+		return Program.Run("key T+F1");
+	}
+
+	[Fact]
+	public void TheRulesBookOpensOverTheGameAndResumeGoesBack()
+	{
+		Start();
+		Assert.Contains("has lost its light", OpenGreyhill());
+		string rules = Program.Run("click Rules Book");
+		Assert.Contains("little book tells you how an adventure is read.", rules);
+		Assert.DoesNotContain("has lost its light", rules);
+		string game = Program.Run("click Resume Game");
+		Assert.Contains("has lost its light", game);
+		Assert.Equal("greyhill", BBGameController.instance.book.ID);
+	}
+
+	[Fact]
+	public void TheNonGameBookOpensFromTheLibraryAndItsDifficultyLinkStoresTheChoice()
+	{
+		Start();
+		Assert.Contains("[Link: Choosing your difficulty]", Program.Run("click Read the Rules"));
+		Assert.Equal("ffhub.rulebook", BBGameController.instance.book.ID);
+		Program.Run("click Link: Choosing your difficulty");
+		string page = Program.Run("click Link: Classic");
+		Assert.Equal("DifficultyLevelClassic", PlayerPrefs.GetString("BBCharacterCreateDifficulty"));
+		Assert.Contains("a new adventure you may choose how hard it will be.", page);
+	}
+
+	[Fact]
+	public void ChangingTheLanguageReloadsTheBookUnderItsLanguageName()
+	{
+		Start();
+		Program.Run("click Read the Rules");
+		Program.Run("click Francais");
+		Assert.Equal("fr", PlayerPrefs.GetString("au.com.privivel.language"));
+		Assert.Equal("fr_ffhub.rulebook", BBGameController.LoadedBooks["ffhub.rulebook"].bookName);
+		Assert.Contains("petit livre explique comment se lit une aventure.", Program.Run("click Read the Rules"));
+
+		Program.Run("click English");
+		Assert.Equal("en", PlayerPrefs.GetString("au.com.privivel.language"));
+		Assert.Contains("little book tells you how an adventure is read.", Program.Run("click Read the Rules"));
+	}
+
+	[Fact]
+	public void AnAchievementIsRecordedWhenItsItemIsPickedUp()
+	{
+		Start(debug: true);
+		OpenGreyhill();
+		Assert.Contains("a hand lantern", Console("jumpto 2"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Lantern"));
+		Assert.False(PlayerPrefs.HasKey("SilverKey"));
+		Assert.Contains("Earned: Lantern", Host.Logs);
+		Program.Run("click Achievements");
+		Assert.DoesNotContain(Host.Logs, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void VictoryEndsTheBookAutosavesAndGoesBackToTheLibrary()
+	{
+		Start(debug: true);
+		OpenGreyhill();
+		Console("jumpto 12");
+		string library = Program.Run("click Link: Return to Greyhill in triumph.");
+		Assert.Contains("[Book] The Lamp of Greyhill", library);
+		Assert.Contains("[Read the Rules]", library);
+		Hashtable saved = BBGameController.instance.Player.LoadBookmark("greyhill", null).character;
+		Assert.Equal(12, System.Convert.ToInt32(saved["sectionID"]));
+		Assert.True(((Hashtable)saved["inventory"]).ContainsKey("BBCharacterIsDead"));
+	}
+
+	[Fact]
+	public void TheSectionEditorSplitsAChunkAtTheTypedNewLine()
+	{
+		Start();
+		Program.Run("click Read the Rules");
+		Assert.Contains("{TextArea2} Read on about: ", Program.Run("click Edit Section"));
+		Program.Run("click TextArea2");
+		Program.Run("text A new first line");
+		Program.Run("key Return");
+		string editor = Program.Run("wait 1");
+		Assert.Contains("{TextArea2} A new first line\n", editor);
+		Assert.Contains("{TextArea3} Read on about: \n", editor);
+	}
+}

@@ -1,0 +1,124 @@
+using System.IO;
+using Xunit;
+
+// The game screens of the open sample book, through the start as a user works them.
+public class GameScreensTests
+{
+	// A first run that opens the sample book and rolls the three stats, then turns to the section.
+	static Character Open(int section)
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		UnityEngine.Random.InitState(7);
+		Program.Run("click Kindle the lamp");
+		Program.Run("click Kindle the lamp");
+		Program.Run("click OK");
+		Program.Run("wait 5");
+		Program.Run("click Kindle the lamp");
+		Program.Run("click Kindle the lamp");
+		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
+		{
+			Program.Run("click Link: Roll for " + stat);
+			Program.Run("click Continue");
+		}
+		BBMasterLayout.instance.jumpToSection(section);
+		Program.Settle(1);
+		return BBGameController.instance.character;
+	}
+
+	// Attacks until the fight's end shows.
+	static string Fight()
+	{
+		string screen = Program.Run("click Link: Fight the rat");
+		for (int i = 0; i < 60 && !screen.Contains("[Popup Button 1]"); i++)
+			screen = Program.Run(screen.Contains("[Attack]") ? "click Attack" : "wait 1");
+		return screen;
+	}
+
+	[Fact]
+	public void AFightWonOpensTheWinningLink()
+	{
+		Character character = Open(5);
+		character.InventoryItem("skill").resetQuantity(20);
+		Assert.Contains("You have won the fight.", Fight());
+		string page = Program.Run("click Continue");
+		Assert.Contains("[Link: turn to 6]\n", page);
+		Assert.Contains("[Link: turn to 11] (disabled)", page);
+		Assert.True(character.carryingItem("ratFightWIN"));
+	}
+
+	[Fact]
+	public void AFightLostEndsTheAdventureAndTheBookOffersTheLastBookmark()
+	{
+		Character character = Open(5);
+		Program.Run("click Place Bookmark");
+		Program.Run("click OK");
+		character.InventoryItem("skill").resetQuantity(0);
+		character.InventoryItem("stamina").resetQuantity(2);
+		Assert.Contains("You have been defeated.", Fight());
+		Program.Run("click Continue");
+		Program.Run("click Link: turn to 11");
+		Assert.Contains("[Book] The Lamp of Greyhill", Program.Run("click Link: Your adventure ends here."));
+		Assert.True(BBGameController.instance.character.isDead());
+
+		Program.Run("click Kindle the lamp");
+		string choice = Program.Run("click Kindle the lamp");
+		Assert.Contains("Your adventure is over. Go back to your last bookmark, or start again?", choice);
+		string page = Program.Run("click Last bookmark");
+		Assert.Contains("[Link: Fight the rat]\n", page);
+		Assert.False(BBGameController.instance.character.isDead());
+		Assert.Equal(5, BBGameController.instance.character.currentSectionID);
+	}
+
+	[Fact]
+	public void TheAdventureSheetShowsStatsAndItemsAndUsingBreadHeals()
+	{
+		Character character = Open(6);
+		Program.Run("click Link: Take the bread");
+		Program.Run("click Take it");
+		int stamina = character.InventoryItemQuantity("stamina");
+		string sheet = Program.Run("click Adventure Sheet");
+		Assert.Contains("Stamina\n" + stamina + "\n", sheet);
+		Assert.Contains("Backpack\n[Inventory Item(Clone)] Travel Bread\n", sheet);
+		Assert.Contains("Use Travel Bread?", Program.Run("click Travel Bread"));
+		sheet = Program.Run("click Use");
+		Assert.Equal(stamina + 4, character.InventoryItemQuantity("stamina"));
+		Assert.Contains("Stamina\n" + (stamina + 4) + "\n", sheet);
+		Assert.DoesNotContain("Travel Bread", sheet);
+	}
+
+	[Fact]
+	public void TheKeyIsBoughtForTheGoldChosenInTheTrade()
+	{
+		Character character = Open(6);
+		int gold = character.InventoryItemQuantity("Gold");
+		Program.Run("click Link: Buy the key");
+		Program.Run("click Trade Give More");
+		Program.Run("click Trade Give More");
+		string trade = Program.Run("click Trade Give Less");
+		Assert.Contains("Gold Pieces\n1\n", trade);
+		Assert.Contains("Silver Key\n1\n", trade);
+		Assert.Contains("[Link: turn to 7]\n", Program.Run("click Popup Button 1"));
+		Assert.Equal(gold - 1, character.InventoryItemQuantity("Gold"));
+		Assert.Equal(1, character.InventoryItemQuantity("SilverKey"));
+	}
+
+	[Fact]
+	public void ABookmarkPlacedIsListedAndLoadedAndBackGoesOneStep()
+	{
+		Open(6);
+		Assert.Contains("Your place is marked.", Program.Run("click Place Bookmark"));
+		Program.Run("click OK");
+		Program.Run("click Link: turn to 8");
+		Assert.Contains("Go back one step?", Program.Run("click Go Back"));
+		Assert.Contains("[Link: Buy the key]", Program.Run("click Popup Button 1"));
+		Assert.Equal(6, BBGameController.instance.character.currentSectionID);
+
+		Program.Run("click Link: turn to 8");
+		string list = Program.Run("click Bookmarks");
+		Assert.Contains("[Bookmark(Clone)] Section 6", list);
+		Program.Run("click Section 6");
+		Assert.Contains("[Link: Buy the key]", Program.Run("click Use"));
+		Assert.Equal(6, BBGameController.instance.character.currentSectionID);
+	}
+}

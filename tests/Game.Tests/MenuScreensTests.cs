@@ -1,0 +1,98 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The menu screens from the start: options, map, gallery and popups.
+public class MenuScreensTests
+{
+	// The sample book opened from the library and read to section 2, the gate: a map position and a plate.
+	static void ToTheGate()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		Program.Run("click The Lamp of Greyhill");
+		Program.Run("click The Lamp of Greyhill");
+		Program.Run("click OK");
+		Program.Run("wait 5");
+		Program.Run("click The Lamp of Greyhill");
+		Program.Run("click The Lamp of Greyhill");
+		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
+		{
+			Program.Run("click Link: Roll for " + stat);
+			Program.Run("click Continue");
+		}
+		Program.Run("click Link: turn to 2");
+	}
+
+	[Fact]
+	public void OptionsChosenOnTheScreenSurviveARestart()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		string before = Program.Run("click Options");
+		Assert.Contains("Modern", before);
+		Assert.Contains("Tavern Tales", before);
+		Assert.Contains("[Free Read] Free read: off", before);
+		Program.Run("click Next Font");
+		Program.Run("click Next Ambience");
+		Program.Run("click Free Read");
+		Program.Run("click Quick Dice");
+		Program.Run("click Player");
+		Program.Run("click Next Portrait");
+		Host.ApplicationQuit();
+
+		Program.Start(Host.PersistentDataPath);
+		Program.Run("click Options");
+		string after = Program.Run("click General");
+		Assert.Contains("Classic", after);
+		Assert.Contains("Dark Forest", after);
+		Assert.Contains("[Free Read] Free read: on", after);
+		Assert.Contains("[Quick Dice] Quick dice: on", after);
+		Assert.Equal("portrait2", OptionsMenu.instance.Portrait.sprite.name);
+		Program.Run("click Player");
+		Program.Run("click Next Portrait");
+		Assert.Equal("portrait3", OptionsMenu.instance.Portrait.sprite.name);
+	}
+
+	[Fact]
+	public void TheMapShowsTheVisitedLocationsAndMarksTheCurrentOne()
+	{
+		ToTheGate();
+		string map = Program.Run("click Map");
+		Assert.Contains("gate\nYou are here\n[Close Map] Close", map);
+		Assert.DoesNotContain("tunnel", map);
+		var locations = Object.FindObjectsOfType<MapLocation>();
+		var here = GameObject.Find("You Are Here(Clone)");
+		Assert.Equal(locations.Single(l => l.id == "gate").transform.position, here.transform.position);
+		Assert.DoesNotContain("You are here", Program.Run("click Close Map"));
+	}
+
+	[Fact]
+	public void TheGalleryShowsTheImagesSeenAndHidesTheOthers()
+	{
+		ToTheGate();
+		string gallery = Program.Run("click View Gallery");
+		Assert.Contains("[Gallery Image(Clone)]\n[Gallery Image(Clone)] ?\n", gallery);
+		Assert.Contains("[Close Image] Close", Program.Run("click Gallery Image(Clone)"));
+		Assert.NotNull(BBGameController.Gallery.fullscreen.texture);
+	}
+
+	[Fact]
+	public void APopupShowsItsTitleAndRunsTheChosenAction()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		Program.Run("click The Saltmarsh Toll");
+		Assert.Contains("The Saltmarsh Toll\nBuy this book?\n[Popup Button 1] Buy\n[Popup Button 2] Not now", Program.Run("click The Saltmarsh Toll"));
+		Assert.DoesNotContain("Buy this book?", Program.Run("click Not now"));
+
+		Program.Run("click Options");
+		Assert.Contains("Quit the game?\n[Popup Button 1] OK\n[Popup Button 2] Cancel", Program.Run("click Quit"));
+		Assert.DoesNotContain("Quit the game?", Program.Run("click Cancel"));
+		Assert.False(Host.QuitRequested);
+		Program.Run("click Quit");
+		Program.Run("click OK");
+		Assert.True(Host.QuitRequested);
+	}
+}
