@@ -5,8 +5,9 @@ using UnityEngine;
 /// </summary>
 public class BBSceneLoadController : MonoBehaviour
 {
+    // The library (scene 1) gets its books once loaded, as BBGameController.MainMenu loads it.
     public void loadLevelInBackground(int level) {
-        BBGameController.instance._SceneLoader.StartAsyncLoad(level);
+        BBGameController.instance._SceneLoader.StartAsyncLoad(level, level == 1 ? BBGameController.instance.WaitForBookCreation() : null);
     }
 
     public void loadLevelInBackground(string level) {

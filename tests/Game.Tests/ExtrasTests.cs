@@ -64,7 +64,7 @@ public class ExtrasTests
 	{
 		Start();
 		Program.Run("click Read the Rules");
-		Program.Run("click Francais");
+		Assert.Contains("The Lamp of Greyhill", Program.Run("click Francais"));
 		Assert.Equal("fr", PlayerPrefs.GetString("au.com.privivel.language"));
 		Assert.Equal("fr_ffhub.rulebook", BBGameController.LoadedBooks["ffhub.rulebook"].bookName);
 		Assert.Contains("petit livre explique comment se lit une aventure.", Program.Run("click Read the Rules"));
