@@ -69,7 +69,10 @@ public class StoreTests
 		Store.Up(store);
 		string library = Start(data);
 		Assert.EndsWith("UPDATE", Shelf(library, Greyhill));
+		// a book still at its version has no sash, nor has one that is not bought
 		Assert.DoesNotContain("UPDATE", Shelf(library, Rules));
+		Assert.DoesNotContain("NEW!", Shelf(library, Rules));
+		Assert.DoesNotContain("UPDATE", Shelf(library, Saltmarsh));
 
 		Program.Run("click " + Greyhill);
 		Assert.Contains("A new version of this book", Program.Run("click " + Greyhill));
@@ -90,6 +93,9 @@ public class StoreTests
 		Assert.Contains("Error 0: NOT CONNECTED TO INTERNET", string.Join("\n", Host.Logs));
 		foreach (string title in new[] { Greyhill, Saltmarsh, Rules })
 			Assert.Contains(title, library);
+		Program.Run("click " + Greyhill);
+		Assert.Contains("illustrations are not downloaded yet, and you are offline", Program.Run("click " + Greyhill));
+		Program.Run("click OK");
 		Program.Run("click " + Saltmarsh);
 		Assert.Contains("You are offline", Program.Run("click " + Saltmarsh));
 		Store.Up();
@@ -183,8 +189,8 @@ public class StoreTests
 		Store.Up();
 		Assert.Contains("Error 0: NOT CONNECTED TO INTERNET", string.Join("\n", Host.Logs));
 		Assert.Equal(AssetBundleMain.offline_permissions.OrderBy(id => id), AssetBundleMain.S3Manifests.Keys.Cast<string>().OrderBy(id => id));
-		// none of them has a bundle on disk or in StreamingAssets: the library is empty
-		Assert.DoesNotContain("[Book]", library);
+		Assert.DoesNotContain(Greyhill, library);
+		Assert.DoesNotContain(Saltmarsh, library);
 	}
 
 	[Fact]
