@@ -37,6 +37,7 @@ public static class Program
 		quit = false;
 		BBGameController.initialised = false; // as in a new process
 		BBGameController.LoadedBooks.Clear();
+		MercuryMouseActions.outcome = null;
 		Scenes.Register();
 		UnityEngine.SceneManagement.SceneManager.LoadScene(0);
 		// The user waits out the loading screen (the offline check alone takes 15 s).

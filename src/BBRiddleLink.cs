@@ -105,7 +105,7 @@ public class BBRiddleLink : PopupLink {
 			// Keeps the popup open after a guess so that the result popup can follow.
 			PopupPanel.IgnoreHide = true;
 
-		} , "", ConfigManager.instance.stringForKey("riddle question"), ConfigManager.instance.stringForKey("riddle guess"));
+		} , question, ConfigManager.instance.stringForKey("riddle question"), ConfigManager.instance.stringForKey("riddle guess"));
 		PopupPanel.instance.ShowPopup();
 		PopupPanel.IgnoreHide = true;
 	}

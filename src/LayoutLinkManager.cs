@@ -133,7 +133,11 @@ public class LayoutLinkManager : MonoBehaviour
       }
     }
 
-    StoryLinkAction linkAction = NextAvailableButton();
+    // A section laid out again gets the buttons its links had, so a roll still pending on one
+    // finishes its own link.
+    StoryLinkAction linkAction = unusedButtons.Find(b => b.storyLink == link);
+    if (linkAction != null) unusedButtons.Remove(linkAction);
+    else linkAction = NextAvailableButton();
 
 
     links[link] = linkAction;

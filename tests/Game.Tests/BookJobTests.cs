@@ -1,11 +1,18 @@
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
+// The jobs of the book model, through the program as the player starts it. The books come from the
+// store stand-in named by BB_STORE_URL, as .ci/run serves it.
 public class BookJobTests
 {
+	static Character Hero => BBGameController.instance.character;
+
 	static string Open(int seed)
 	{
+		Store.Up();
 		Program.Start(Directory.CreateTempSubdirectory().FullName);
 		Random.InitState(seed);
 		Program.Run("click The Lamp of Greyhill");
@@ -13,28 +20,154 @@ public class BookJobTests
 		return Program.Run("click Later");
 	}
 
+	// The console's jumpto, for a section the dice would take long to reach.
 	static string Jump(int section)
 	{
 		BBMasterLayout.instance.jumpToSection(section);
 		return Program.Run("wait 2");
 	}
 
-	[Fact]
-	public void Scratch()
+	static string Click(string what) => Program.Run("click " + what);
+
+	static int Rolled(string screen) => int.Parse(Regex.Match(screen, @"You rolled (\d+)").Groups[1].Value);
+
+	static void Shows(string screen, string link, bool open)
 	{
-		var log = new System.Text.StringBuilder();
-		log.AppendLine(Open(1));
-		var hero = BBGameController.instance.character;
-		hero.pickupItemWithID("skill", 20);
-		hero.pickupItemWithID("stamina", 20);
-		log.AppendLine(Jump(5));
-		var sk = BBGameController.instance.character.InventoryItem("skill");
-		log.AppendLine("ITEM " + sk.quantity + " " + sk.preBonusQuantity + " " + sk.type + " keys " + string.Join(",", System.Linq.Enumerable.Select(BBGameController.instance.book.bookData._InventoryLayout.Stats, x => x.inventoryKey)));
-		log.AppendLine("SAME " + (hero == BBGameController.instance.character) + " " + BBGameController.instance.character.InventoryItemQuantity("Skill"));
-		foreach (string line in new[] { "click Link: Fight the rat", "click Attack", "wait 3", "click Attack", "wait 3", "click Attack", "wait 3", "click Attack", "wait 3", "click Continue", "wait 2" })
-			log.AppendLine("> " + line + "\n" + Program.Run(line));
-		log.AppendLine("WIN " + hero.InventoryItemQuantity("ratFightWIN") + " st " + hero.InventoryItemQuantity("stamina"));
-		foreach (var e in Host.Exceptions) log.AppendLine("EXC " + e);
-		File.WriteAllText("/tmp/booktests-scratch.txt", log.ToString());
+		Assert.Contains("[Link: " + link + "]" + (open ? "\n" : " (disabled)"), screen);
+	}
+
+	[Fact]
+	public void SampleBookOpensAtItsFirstSectionAndALinkLeadsOnWithTheCharacterChanged()
+	{
+		string screen = Open(1);
+		Assert.Contains("Before you set out, take stock of yourself.", screen);
+		Shows(screen, "turn to 2", false);
+		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
+		{
+			screen = Click("Link: Roll for " + stat);
+			Assert.Contains("your " + stat + " is " + Hero.InventoryItemQuantity(stat.ToLower()) + ".", screen);
+			screen = Click("Continue");
+		}
+		Shows(screen, "turn to 2", true);
+		Assert.InRange(Hero.InventoryItemQuantity("skill"), 7, 12);
+		Assert.InRange(Hero.InventoryItemQuantity("stamina"), 14, 24);
+		screen = Click("Link: turn to 2");
+		Assert.Contains("The path climbs between bramble hedges", screen);
+		Assert.DoesNotContain("take stock of yourself", screen);
+		Assert.Equal(2, Hero.currentSectionID);
+		Assert.Equal("gate", Hero.mapPosition);
+		Assert.Equal(new[] { 5, 1, 1, 1 }, new[] { "Gold", "Rope", "Lantern", "Sword" }.Select(Hero.InventoryItemQuantity));
+		Shows(screen, "turn to 3", false);
+		Shows(screen, "turn to 4", false);
+	}
+
+	[Fact]
+	public void EachKindOfRollLinkResolvesFromTheDice()
+	{
+		Open(2);
+		Hero.pickupItemWithID("skill", 8);
+		Hero.pickupItemWithID("stamina", 18);
+		Hero.pickupItemWithID("luck", 9);
+
+		Jump(2);
+		int roll = Rolled(Click("Link: Test your Skill"));
+		string screen = Click("Continue");
+		Shows(screen, "Test your Skill", false);
+		Shows(screen, "turn to 3", roll <= 8);
+		Shows(screen, "turn to 4", roll > 8);
+
+		Jump(4);
+		int stamina = Hero.InventoryItemQuantity("stamina");
+		roll = Rolled(Click("Link: Roll one die"));
+		screen = Click("Continue");
+		Assert.Equal(stamina - roll, Hero.InventoryItemQuantity("stamina"));
+		Shows(screen, "turn to 5", true);
+		Shows(screen, "turn to 11", false);
+
+		Jump(8);
+		bool found = Click("Link: Search the rubble").Contains("You find two gold pieces among the stones.");
+		Click("Continue");
+		Assert.Equal(found ? 7 : 5, Hero.InventoryItemQuantity("Gold"));
+		Assert.InRange(Hero.InventoryItemQuantity("rubble"), found ? 4 : 1, found ? 6 : 3);
+		Assert.Contains("Roll the dice to see how you fare.", Click("Link: Test your Skill"));
+		roll = Rolled(Click("Roll"));
+		screen = Click("Continue");
+		Shows(screen, "turn to 9", roll <= 8);
+		Shows(screen, "turn to 10", roll > 8);
+
+		Jump(10);
+		roll = Rolled(Click("Link: Roll two dice"));
+		screen = Click("Continue");
+		Assert.Equal(roll, Hero.InventoryItemQuantity("bladeRoll"));
+		Shows(screen, "turn to 11", roll <= 6);
+		Shows(screen, "turn to 9", roll >= 7);
+
+		// Last, as it fails: the roll's reflow hands the pooled buttons round, so Continue finishes
+		// whichever link the rolling button then holds and the Luck point is not paid.
+		Jump(3);
+		roll = Rolled(Click("Link: Test your Luck"));
+		screen = Click("Continue");
+		Shows(screen, "turn to 5", roll <= 9);
+		Shows(screen, "turn to 4", roll > 9);
+		Assert.Equal(8, Hero.InventoryItemQuantity("luck"));
+	}
+
+	static string FightTheRat(int skill, int stamina)
+	{
+		Open(3);
+		Hero.pickupItemWithID("skill", skill);
+		Hero.pickupItemWithID("stamina", stamina);
+		Hero.pickupItemWithID("luck", 1);
+		Jump(5);
+		string screen = Click("Link: Fight the rat");
+		Assert.Contains("Prepare to fight!", screen);
+		for (int round = 0; round < 40 && !screen.Contains("[Popup Button 1] Continue"); round++)
+			screen = Program.Run("click Attack") + Program.Run("wait 2");
+		return screen;
+	}
+
+	[Fact]
+	public void FightRunsToAWinAndToALoss()
+	{
+		Assert.Contains("You have won the fight.", FightTheRat(20, 20));
+		string screen = Click("Continue");
+		Shows(screen, "turn to 6", true);
+		Shows(screen, "turn to 11", false);
+		Assert.Equal(1, Hero.InventoryItemQuantity("ratFightWIN"));
+		Assert.InRange(Hero.InventoryItemQuantity("stamina"), 1, 20);
+
+		Assert.Contains("You have been defeated.", FightTheRat(1, 2));
+		screen = Click("Continue");
+		Shows(screen, "turn to 6", false);
+		Shows(screen, "turn to 11", true);
+		Assert.Equal(0, Hero.InventoryItemQuantity("stamina"));
+	}
+
+	[Fact]
+	public void PedlarsScriptPaysOutAndTheDoorRiddleResolves()
+	{
+		Open(4);
+		Hero.pickupItemWithID("luck", 9);
+		Hero.pickupItemWithID("Rope", 1);
+		Hero.pickupItemWithID("Gold", 3);
+		string screen = Jump(6);
+		Assert.Equal(5, Hero.InventoryItemQuantity("Gold"));
+		Assert.False(Hero.carryingItem("Rope"));
+		Shows(screen, "turn to 7", false);
+
+		Hero.pickupItemWithID("SilverKey", 1);
+		Jump(7);
+		Assert.False(Hero.carryingItem("SilverKey"));
+		Click("Link: Answer the riddle");
+		Program.Run("type Input lamp");
+		Assert.Contains("That is not the answer. Try again.", Click("Popup Button 1"));
+		Click("Popup Button 1");
+		Assert.Contains("Your lantern makes me.", Click("Link: Answer the riddle"));
+		Program.Run("type Input Shadow");
+		Assert.Contains("That is the answer.", Click("Popup Button 1"));
+		screen = Click("Popup Button 1");
+		Assert.Equal(2, Hero.InventoryItemQuantity("doorRiddlePASS"));
+		Shows(screen, "turn to 9", true);
+		Shows(screen, "turn to 8", false);
 	}
 }
