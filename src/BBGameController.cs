@@ -6,7 +6,6 @@ using System.Linq;
 
 
 using LitJson;
-using GoKit;
 using Tin;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -5,7 +5,7 @@ import json, os, struct, zlib, zipfile, io, shutil
 
 ROOT = os.getcwd()
 STORE = os.path.join(ROOT, 'stubs', 'Store')
-SUFFIX = '_android'          # AssetBundleMain.generic_suffix for TinConfigs' platform (None -> Android)
+SUFFIX = '_standalonelinux'  # AssetBundleMain.generic_suffix for TinConfigs' platform (Linux)
 STAMP = (2020, 1, 1, 0, 0, 0)
 
 def crypt(text):

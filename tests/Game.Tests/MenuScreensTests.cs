@@ -56,6 +56,24 @@ public class MenuScreensTests
 	}
 
 	[Fact]
+	public void TheResolutionChosenSurvivesARestart()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		Assert.Contains("1920 x 1080 @ 60Hz\n[Lower Resolution] <", Program.Run("click Options"));
+		Program.Run("click Lower Resolution");
+		Assert.Contains("1366 x 768 @ 60Hz", Program.Run("click Lower Resolution"));
+		Program.Run("click Apply Resolution");
+		Assert.Equal(new Vector2(1366, 768), new Vector2(Screen.width, Screen.height));
+		Host.ApplicationQuit();
+
+		Program.Start(Host.PersistentDataPath);
+		Assert.Contains("1366 x 768 @ 60Hz", Program.Run("click Options"));
+		Program.Run("click Apply Resolution");
+		Assert.Equal(new Vector2(1366, 768), new Vector2(Screen.width, Screen.height));
+	}
+
+	[Fact]
 	public void TheMapShowsTheVisitedLocationsAndMarksTheCurrentOne()
 	{
 		ToTheGate();

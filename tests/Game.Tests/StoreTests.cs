@@ -36,7 +36,7 @@ public class StoreTests
 		string library = Start();
 		foreach (string title in new[] { Greyhill, Saltmarsh, Rules })
 			Assert.EndsWith("NEW!", Shelf(library, title));
-		Assert.True(File.Exists(Data("greyhill/greyhill_bundle_android")));
+		Assert.True(File.Exists(Data("greyhill/greyhill_bundle_standalonelinux")));
 		Assert.True(File.Exists(Data("greyhill/greyhill_book")));
 		// the store holds saltmarsh's book file only zipped: the plain one answers 404 and the zip is fetched
 		Assert.True(File.Exists(Data("saltmarsh/saltmarsh_book")));
@@ -110,7 +110,7 @@ public class StoreTests
 		Assert.Contains("illustrations are not downloaded yet", Program.Run("click " + Greyhill));
 		Program.Run("click OK");
 		Program.Run("wait 3");
-		Assert.True(File.Exists(Data("greyhill/greyhill_plates_android")));
+		Assert.True(File.Exists(Data("greyhill/greyhill_plates_standalonelinux")));
 		Program.Run("click " + Greyhill);
 		Assert.Contains("has lost its light", Program.Run("click " + Greyhill));
 	}
@@ -128,7 +128,7 @@ public class StoreTests
 		Program.Run("click " + Greyhill);
 		Program.Run("click Options");
 		Program.Run("click Book");
-		string plates = Data("greyhill/greyhill_plates_android");
+		string plates = Data("greyhill/greyhill_plates_standalonelinux");
 		Assert.Contains("Delete the Plates illustrations", Program.Run("click Download Illustrations"));
 		Program.Run("click OK");
 		Assert.False(File.Exists(plates));

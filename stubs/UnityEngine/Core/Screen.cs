@@ -58,9 +58,18 @@ namespace UnityEngine
             get { return new Resolution { width = width, height = height }; }
         }
 
+        // The display modes of a desktop monitor and the current size, ascending as Unity lists them.
         public static Resolution[] resolutions
         {
-            get { return new Resolution[] { currentResolution }; }
+            get
+            {
+                var modes = new System.Collections.Generic.List<Resolution>();
+                foreach (int[] m in new[] { new[] { 1024, 768 }, new[] { 1280, 720 }, new[] { 1280, 1024 }, new[] { 1366, 768 }, new[] { 1600, 900 }, new[] { 1920, 1080 } })
+                    modes.Add(new Resolution { width = m[0], height = m[1] });
+                if (!modes.Contains(currentResolution)) modes.Add(currentResolution);
+                modes.Sort((a, b) => a.width != b.width ? a.width.CompareTo(b.width) : a.height.CompareTo(b.height));
+                return modes.ToArray();
+            }
         }
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
