@@ -90,18 +90,26 @@ public static class Extras
 		Button("Edit Section", canvas, "Section Editor", () => editor.SetActive(!editor.activeSelf));
 	}
 
-	// On the map screen's content: drag to pan, wheel or pinch to zoom, snapping back inside the view.
-	public static void AddToMap(GameObject mapContent, Camera camera)
+	// On the map screen's content: drag to pan, wheel or pinch to zoom, snapping back inside the view. The pan centres
+	// the map on the world's origin, so the map view sits there under its own camera, a unit a pixel, and the corners
+	// mark the content's texture.
+	public static void AddToMap(GameObject mapContent)
 	{
 		GameObject scale = mapContent.transform.parent.gameObject;
+		scale.transform.position = Vector3.zero;
+		Camera camera = new GameObject("Map Camera").AddComponent<Camera>();
+		camera.orthographicSize = Screen.height / 2f;
+		camera.enabled = false;
 		mapContent.AddComponent<BBMapScale>();
 		BBMapPan pan = mapContent.AddComponent<BBMapPan>();
 		pan.scaleObject = scale;
 		pan.scaleObject2 = mapContent;
-		pan.textureObj = mapContent;
+		pan.textureObj = Node("Map Texture", mapContent.transform);
+		Vector2 size = ((RectTransform)mapContent.transform).sizeDelta;
+		pan.textureObj.transform.localScale = new Vector3(size.x, size.y, 1);
 		pan.panCam = camera;
-		pan.upperLeft = Node("Map Upper Left", mapContent.transform);
-		pan.lowerRight = Node("Map Lower Right", mapContent.transform);
+		pan.upperLeft = Node("Map Upper Left", pan.textureObj.transform);
+		pan.lowerRight = Node("Map Lower Right", pan.textureObj.transform);
 		pan.upperLeft.transform.localPosition = new Vector3(-0.5f, 0.5f, 0);
 		pan.lowerRight.transform.localPosition = new Vector3(0.5f, -0.5f, 0);
 	}

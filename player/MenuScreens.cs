@@ -186,7 +186,7 @@ public static class MenuScreens
 		Host.RegisterPrefab("Prefabs/YouAreHere", marker);
 		map.youAreHerePrefab = marker;
 		Button("Close Map", window, "Close", () => map.panel.visible = false);
-		Extras.AddToMap(content, Camera.main);
+		Extras.AddToMap(content);
 	}
 
 	// `type NAME VALUE` on a slider: the handle dragged to that value.

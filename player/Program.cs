@@ -46,7 +46,8 @@ public static class Program
 		Settle(1f);
 	}
 
-	// One input line: click NAME | key KEY[+KEY] | type NAME TEXT (or a slider's NAME VALUE) | text CHARS | wait SECONDS | screen | quit.
+	// One input line: click NAME | key KEY[+KEY] | type NAME TEXT (or a slider's NAME VALUE) | text CHARS | drag X1 Y1 X2 Y2 |
+	// scroll AMOUNT | wait SECONDS | screen | quit.
 	// Returns what the screen shows after it.
 	public static string Run(string line)
 	{
@@ -69,6 +70,14 @@ public static class Program
 				break;
 			case "text":
 				Host.TypeString(rest);
+				break;
+			case "drag":
+				// Screen pixels, origin bottom-left; the mouse moves over 20 frames.
+				float[] p = Array.ConvertAll(rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), v => float.Parse(v, CultureInfo.InvariantCulture));
+				Host.Drag(new Vector2(p[0], p[1]), new Vector2(p[2], p[3]), 20);
+				break;
+			case "scroll":
+				Host.Scroll(float.Parse(rest, CultureInfo.InvariantCulture));
 				break;
 			case "wait":
 				Settle(float.Parse(rest, CultureInfo.InvariantCulture));

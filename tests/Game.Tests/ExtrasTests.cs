@@ -114,4 +114,19 @@ public class ExtrasTests
 		Assert.Contains("{TextArea2} A new first line\n", editor);
 		Assert.Contains("{TextArea3} Read on about: \n", editor);
 	}
+
+	[Fact]
+	public void TheWheelZoomsTheMapAndADragPansIt()
+	{
+		Start();
+		OpenGreyhill();
+		Program.Run("click Map");
+		Transform content = GameObject.Find("Map Content").transform;
+		Program.Run("scroll 1.5");
+		Assert.Equal(2.5f, content.localScale.x, 3);
+		Program.Run("drag 300 900 500 1100");
+		// 200 pixels at scale 2.5: the map stays under the pointer.
+		Assert.Equal(80f, content.localPosition.x, 3);
+		Assert.Equal(80f, content.localPosition.y, 3);
+	}
 }

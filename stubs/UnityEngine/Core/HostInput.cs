@@ -1,4 +1,4 @@
-// Stand-in for the Unity player's input feed: keys, text and taps handed to Input frame by frame.
+// Stand-in for the Unity player's input feed: keys, text, taps, drags and the wheel handed to Input frame by frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +8,8 @@ namespace UnityEngine
         static readonly List<KeyCode> pressed = new List<KeyCode>();
         static readonly List<KeyCode> released = new List<KeyCode>();
         static string typed = "";
+        static readonly Queue<Vector3> path = new Queue<Vector3>();
+        static float scroll;
 
         // The key goes down in the next frame and up in the frame after; Return and Backspace also type, as in Unity.
         public static void PressKey(KeyCode key)
@@ -32,6 +34,20 @@ namespace UnityEngine
             pressed.Add(KeyCode.Mouse0);
         }
 
+        // The mouse goes down at from in the next frame, moves to to over that many frames, and goes up in the frame after.
+        public static void Drag(Vector2 from, Vector2 to, int frames)
+        {
+            for (int i = 0; i <= frames; i++)
+                path.Enqueue(Vector2.Lerp(from, to, (float)i / Mathf.Max(frames, 1)));
+            pressed.Add(KeyCode.Mouse0);
+        }
+
+        // The amount is Input.GetAxis("Mouse ScrollWheel") in the next frame.
+        public static void Scroll(float amount)
+        {
+            scroll += amount;
+        }
+
         public static void SetScreen(int width, int height)
         {
             Screen.SetResolution(width, height, true);
@@ -43,11 +59,14 @@ namespace UnityEngine
             pressed.Clear();
             released.Clear();
             typed = "";
+            path.Clear();
+            scroll = 0;
             Input.held.Clear();
             Input.down.Clear();
             Input.up.Clear();
             Input.touchList.Clear();
             Input.inputString = "";
+            Input.scrollWheel = 0;
             Input.mousePosition = Vector3.zero;
             Screen.Reset();
         }
@@ -56,12 +75,14 @@ namespace UnityEngine
         {
             Input.down.Clear();
             Input.up.Clear();
-            foreach (KeyCode key in released)
+            // A dragged button stays held until its path is walked.
+            released.RemoveAll(key =>
             {
+                if (key == KeyCode.Mouse0 && path.Count > 0) return false;
                 Input.held.Remove(key);
                 Input.up.Add(key);
-            }
-            released.Clear();
+                return true;
+            });
             foreach (KeyCode key in pressed)
             {
                 Input.held.Add(key);
@@ -71,6 +92,9 @@ namespace UnityEngine
             pressed.Clear();
             Input.inputString = typed;
             typed = "";
+            if (path.Count > 0) Input.mousePosition = path.Dequeue();
+            Input.scrollWheel = scroll;
+            scroll = 0;
         }
     }
 }

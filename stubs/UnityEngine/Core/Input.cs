@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (UnityEngine): keys, text and taps the host hands in frame by frame.
+// Stand-in for Unity's Input (UnityEngine): keys, text, taps, drags and the wheel the host hands in frame by frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -24,6 +24,7 @@ namespace UnityEngine
         public static string inputString { get; internal set; } = "";
         public static Vector3 mousePosition { get; internal set; }
         public static Vector3 acceleration { get; internal set; }
+        internal static float scrollWheel;
 
         public static bool GetKey(KeyCode key)
         {
@@ -57,7 +58,7 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName)
         {
-            return 0f;
+            return axisName == "Mouse ScrollWheel" ? scrollWheel : 0f;
         }
 
         public static int touchCount
