@@ -187,6 +187,7 @@ public class Book {
 			}, (o) => {
 				if(o == null || o.NoData()) return;
 				bookVersion = o.manifest;
+				Tin.Data.WriteStringToFile(o.manifest, o.manifest_path, true);
 			});
 
 			yield return null;

@@ -38,6 +38,8 @@ public class StoreTests
 			Assert.EndsWith("NEW!", Shelf(library, title));
 		Assert.True(File.Exists(Data("greyhill/greyhill_bundle_standalonelinux")));
 		Assert.True(File.Exists(Data("greyhill/greyhill_book")));
+		// the book file's manifest is kept, so the next start does not fetch the same edition again
+		Assert.Equal("2_greyhill_book", Mercury.MercuryCloud.CheckForLocalManifest("greyhill"));
 		// the store holds saltmarsh's book file only zipped: the plain one answers 404 and the zip is fetched
 		Assert.True(File.Exists(Data("saltmarsh/saltmarsh_book")));
 		Book saltmarsh = BBGameController.LoadedBooks["saltmarsh"];
