@@ -62,10 +62,29 @@ public static class Extras
 	// At the end of the game page scene, with its canvas.
 	public static void AddToGamePage(Transform canvas)
 	{
-		Node("Touch Controller", canvas).AddComponent<BBTouchController>();
+		// The strip lies in front of the main camera, the middle three fifths of its view high; BBCenterNavButton
+		// stretches it to the screen's width.
+		BBTouchController touch = Node("Touch Controller", canvas).AddComponent<BBTouchController>();
 		GameObject nav = Node("Center Nav", canvas);
-		nav.AddComponent<BoxCollider>();
+		nav.transform.position = Camera.main.transform.position + Vector3.forward;
+		nav.AddComponent<BoxCollider>().size = new Vector3(1, Camera.main.orthographicSize * 1.2f, 1);
 		nav.AddComponent<BBCenterNavButton>();
+		touch.cameras = new[] { Camera.main };
+		touch.cullingMask = 1 << nav.layer;
+
+		// The page buttons slide out of sight and back on a tap of the strip; the flip buttons are the bottom bar.
+		BBButtonSlider slider = canvas.gameObject.AddComponent<BBButtonSlider>();
+		Transform previous = canvas.Find("Previous Page");
+		slider.bottomButtons = Node("Page Buttons", canvas);
+		slider.bottomButtons.transform.SetSiblingIndex(previous.GetSiblingIndex());
+		slider.bottomButtons.transform.localPosition = new Vector3(0, -Screen.height / 2f + 100, 0);
+		previous.SetParent(slider.bottomButtons.transform, false);
+		canvas.Find("Next Page").SetParent(slider.bottomButtons.transform, false);
+		slider.topButtons = Node("Top Buttons", canvas);
+		slider.topButtons.transform.localPosition = new Vector3(0, Screen.height / 2f - 100, 0);
+		slider.cheatButtons = Node("Cheat Buttons", canvas);
+		slider.bottomButtonsNonGame = Node("Non-Game Page Buttons", canvas);
+		slider.pageMarker = canvas.Find("Page Counter").gameObject;
 
 		Image black = Image("Black Fade", canvas);
 		black.color = Color.black;

@@ -129,4 +129,19 @@ public class ExtrasTests
 		Assert.Equal(80f, content.localPosition.x, 3);
 		Assert.Equal(80f, content.localPosition.y, 3);
 	}
+
+	[Fact]
+	public void ATapOnThePageCentreShowsThePageButtonsAndARollHidesThem()
+	{
+		Start();
+		OpenGreyhill();
+		Transform bar = GameObject.Find("Page Buttons").transform;
+		float parked = bar.position.y;
+		Program.Run("drag 540 960 540 960");
+		Program.Run("wait 1");
+		Assert.Equal(parked + 150f, bar.position.y, 3);
+		Program.Run("click Link: Roll for Skill");
+		Program.Run("wait 1");
+		Assert.Equal(parked, bar.position.y, 3);
+	}
 }

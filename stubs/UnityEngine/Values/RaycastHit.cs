@@ -4,6 +4,8 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
 
         public Transform transform
         {
