@@ -15,17 +15,6 @@ public class ExtrasTests
 		Program.Start(data);
 	}
 
-	// Opens the free sample book at its first section, downloading its illustrations on the way.
-	static string OpenGreyhill()
-	{
-		Program.Run("click Kindle the lamp");
-		Program.Run("click Kindle the lamp");
-		Program.Run("click OK");
-		Program.Run("wait 5");
-		Program.Run("click Kindle the lamp");
-		return Program.Run("click Kindle the lamp");
-	}
-
 	static string Console(string command)
 	{
 		Program.Run("key T+F1");
@@ -38,7 +27,7 @@ public class ExtrasTests
 	public void TheRulesBookOpensOverTheGameAndResumeGoesBack()
 	{
 		Start();
-		Assert.Contains("has lost its light", OpenGreyhill());
+		Assert.Contains("has lost its light", Greyhill.Open());
 		string rules = Program.Run("click Rules Book");
 		Assert.Contains("little book tells you how an adventure is read.", rules);
 		Assert.DoesNotContain("has lost its light", rules);
@@ -78,7 +67,7 @@ public class ExtrasTests
 	public void AnAchievementIsRecordedWhenItsItemIsPickedUp()
 	{
 		Start(debug: true);
-		OpenGreyhill();
+		Greyhill.Open();
 		Assert.Contains("a hand lantern", Console("jumpto 2"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Lantern"));
 		Assert.False(PlayerPrefs.HasKey("SilverKey"));
@@ -91,7 +80,7 @@ public class ExtrasTests
 	public void VictoryEndsTheBookAutosavesAndGoesBackToTheLibrary()
 	{
 		Start(debug: true);
-		OpenGreyhill();
+		Greyhill.Open();
 		Console("jumpto 12");
 		string library = Program.Run("click Link: Return to Greyhill in triumph.");
 		Assert.Contains("[Book] The Lamp of Greyhill", library);
@@ -119,7 +108,7 @@ public class ExtrasTests
 	public void TheWheelZoomsTheMapAndADragPansIt()
 	{
 		Start();
-		OpenGreyhill();
+		Greyhill.Open();
 		Program.Run("click Map");
 		Transform content = GameObject.Find("Map Content").transform;
 		Program.Run("scroll 1.5");
@@ -134,7 +123,7 @@ public class ExtrasTests
 	public void ATapOnThePageCentreShowsThePageButtonsAndARollHidesThem()
 	{
 		Start();
-		OpenGreyhill();
+		Greyhill.Open();
 		Transform bar = GameObject.Find("Page Buttons").transform;
 		float parked = bar.position.y;
 		Program.Run("drag 540 960 540 960");

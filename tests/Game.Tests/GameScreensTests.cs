@@ -10,17 +10,8 @@ public class GameScreensTests
 		Store.Up();
 		Program.Start(Directory.CreateTempSubdirectory().FullName);
 		UnityEngine.Random.InitState(7);
-		Program.Run("click Kindle the lamp");
-		Program.Run("click Kindle the lamp");
-		Program.Run("click OK");
-		Program.Run("wait 5");
-		Program.Run("click Kindle the lamp");
-		Program.Run("click Kindle the lamp");
-		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
-		{
-			Program.Run("click Link: Roll for " + stat);
-			Program.Run("click Continue");
-		}
+		Greyhill.Open();
+		Greyhill.RollStats();
 		BBMasterLayout.instance.jumpToSection(section);
 		Program.Settle(1);
 		return BBGameController.instance.character;

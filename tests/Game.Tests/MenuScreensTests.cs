@@ -11,17 +11,8 @@ public class MenuScreensTests
 	{
 		Store.Up();
 		Program.Start(Directory.CreateTempSubdirectory().FullName);
-		Program.Run("click The Lamp of Greyhill");
-		Program.Run("click The Lamp of Greyhill");
-		Program.Run("click OK");
-		Program.Run("wait 5");
-		Program.Run("click The Lamp of Greyhill");
-		Program.Run("click The Lamp of Greyhill");
-		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
-		{
-			Program.Run("click Link: Roll for " + stat);
-			Program.Run("click Continue");
-		}
+		Greyhill.Open();
+		Greyhill.RollStats();
 		Program.Run("click Link: turn to 2");
 	}
 
