@@ -141,10 +141,9 @@ namespace UnityEngine
             return (Object)Activator.CreateInstance(type, true);
         }
 
-        static void FillObject(object target, JsonElement json)
+        // The fields an asset's JSON fills: public or [SerializeField] ones (every field of a struct).
+        static IEnumerable<FieldInfo> SerializedFields(object target)
         {
-            if (json.ValueKind != JsonValueKind.Object)
-                return;
             for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
@@ -152,10 +151,20 @@ namespace UnityEngine
                         continue;
                     if (!f.IsPublic && f.GetCustomAttribute(typeof(SerializeField)) == null && !target.GetType().IsValueType)
                         continue;
-                    JsonElement value;
-                    if (json.TryGetProperty(f.Name, out value))
-                        f.SetValue(target, ReadValue(value, f.FieldType));
+                    yield return f;
                 }
+        }
+
+        static void FillObject(object target, JsonElement json)
+        {
+            if (json.ValueKind != JsonValueKind.Object)
+                return;
+            foreach (FieldInfo f in SerializedFields(target))
+            {
+                JsonElement value;
+                if (json.TryGetProperty(f.Name, out value))
+                    f.SetValue(target, ReadValue(value, f.FieldType));
+            }
         }
 
         static object ReadValue(JsonElement json, Type type)

@@ -72,21 +72,16 @@ namespace UnityEngine
         {
             if (json.ValueKind != JsonValueKind.Object || depth > 8)
                 return;
-            for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    if (f.IsNotSerialized || f.IsInitOnly)
-                        continue;
-                    if (!f.IsPublic && f.GetCustomAttribute(typeof(SerializeField)) == null && !target.GetType().IsValueType)
-                        continue;
-                    JsonElement value;
-                    if (!json.TryGetProperty(f.Name, out value))
-                        continue;
-                    object current = f.GetValue(target);
-                    object linked = LinkValue(current, value, f.FieldType, bundle, depth);
-                    if (linked != current || f.FieldType.IsValueType)
-                        f.SetValue(target, linked);
-                }
+            foreach (FieldInfo f in SerializedFields(target))
+            {
+                JsonElement value;
+                if (!json.TryGetProperty(f.Name, out value))
+                    continue;
+                object current = f.GetValue(target);
+                object linked = LinkValue(current, value, f.FieldType, bundle, depth);
+                if (linked != current || f.FieldType.IsValueType)
+                    f.SetValue(target, linked);
+            }
         }
 
         static object LinkValue(object current, JsonElement json, Type type, AssetBundle bundle, int depth)
