@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using static Build;
 
-// The objects of the remaining screens and tools (issue 9), added to the scenes that use them: the rules and
+// The objects of the other screens and tools, added to the scenes that use them: the rules and
 // non-game books, the language choice, achievements, the dice wall, lightning and fades, the page flip
 // gestures and the IMGUI section editor.
 public static class Extras

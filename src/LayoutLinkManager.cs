@@ -123,8 +123,7 @@ public class LayoutLinkManager : MonoBehaviour
   {
     link.UpdateStateForCharacter(gameController.character);
 
-    // A link that already has a button gets the same one back; a null entry is replaced with a
-    // fresh button.
+    // A link that already has a button gets the same one back.
     if (links.ContainsKey(link))
     {
       if (links[link] != null)

@@ -164,7 +164,7 @@ public class StoryLink
 	}
 
     /// <summary>
-    /// Free-read, from either the player pref or the config, shows every link as active with its
+    /// Free-read, from either the stored setting or the config, shows every link as active with its
     /// normal type.
     /// </summary>
     public void UpdateStateForCharacter(Character character)

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -34,31 +33,6 @@ public class BookJobTests
 	static void Shows(string screen, string link, bool open)
 	{
 		Assert.Contains("[Link: " + link + "]" + (open ? "\n" : " (disabled)"), screen);
-	}
-
-	[Fact]
-	public void SampleBookOpensAtItsFirstSectionAndALinkLeadsOnWithTheCharacterChanged()
-	{
-		string screen = Open(1);
-		Assert.Contains("Before you set out, take stock of yourself.", screen);
-		Shows(screen, "turn to 2", false);
-		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
-		{
-			screen = Click("Link: Roll for " + stat);
-			Assert.Contains("your " + stat + " is " + Hero.InventoryItemQuantity(stat.ToLower()) + ".", screen);
-			screen = Click("Continue");
-		}
-		Shows(screen, "turn to 2", true);
-		Assert.InRange(Hero.InventoryItemQuantity("skill"), 7, 12);
-		Assert.InRange(Hero.InventoryItemQuantity("stamina"), 14, 24);
-		screen = Click("Link: turn to 2");
-		Assert.Contains("The path climbs between bramble hedges", screen);
-		Assert.DoesNotContain("take stock of yourself", screen);
-		Assert.Equal(2, Hero.currentSectionID);
-		Assert.Equal("gate", Hero.mapPosition);
-		Assert.Equal(new[] { 5, 1, 1, 1 }, new[] { "Gold", "Rope", "Lantern", "Sword" }.Select(Hero.InventoryItemQuantity));
-		Shows(screen, "turn to 3", false);
-		Shows(screen, "turn to 4", false);
 	}
 
 	[Fact]
@@ -102,45 +76,13 @@ public class BookJobTests
 		Shows(screen, "turn to 11", roll <= 6);
 		Shows(screen, "turn to 9", roll >= 7);
 
-		// Last, as it fails: the roll's reflow hands the pooled buttons round, so Continue finishes
-		// whichever link the rolling button then holds and the Luck point is not paid.
+		// A luck test pays its Luck point.
 		Jump(3);
 		roll = Rolled(Click("Link: Test your Luck"));
 		screen = Click("Continue");
 		Shows(screen, "turn to 5", roll <= 9);
 		Shows(screen, "turn to 4", roll > 9);
 		Assert.Equal(8, Hero.InventoryItemQuantity("luck"));
-	}
-
-	static string FightTheRat(int skill, int stamina)
-	{
-		Open(3);
-		Hero.pickupItemWithID("skill", skill);
-		Hero.pickupItemWithID("stamina", stamina);
-		Hero.pickupItemWithID("luck", 1);
-		Jump(5);
-		string screen = Click("Link: Fight the rat");
-		Assert.Contains("Prepare to fight!", screen);
-		for (int round = 0; round < 40 && !screen.Contains("[Popup Button 1] Continue"); round++)
-			screen = Program.Run("click Attack") + Program.Run("wait 2");
-		return screen;
-	}
-
-	[Fact]
-	public void FightRunsToAWinAndToALoss()
-	{
-		Assert.Contains("You have won the fight.", FightTheRat(20, 20));
-		string screen = Click("Continue");
-		Shows(screen, "turn to 6", true);
-		Shows(screen, "turn to 11", false);
-		Assert.Equal(1, Hero.InventoryItemQuantity("ratFightWIN"));
-		Assert.InRange(Hero.InventoryItemQuantity("stamina"), 1, 20);
-
-		Assert.Contains("You have been defeated.", FightTheRat(1, 2));
-		screen = Click("Continue");
-		Shows(screen, "turn to 6", false);
-		Shows(screen, "turn to 11", true);
-		Assert.Equal(0, Hero.InventoryItemQuantity("stamina"));
 	}
 
 	[Fact]

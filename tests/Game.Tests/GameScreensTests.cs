@@ -47,7 +47,8 @@ public class GameScreensTests
 		character.InventoryItem("skill").resetQuantity(0);
 		character.InventoryItem("stamina").resetQuantity(2);
 		Assert.Contains("You have been defeated.", Fight());
-		Program.Run("click Continue");
+		Assert.Contains("[Link: turn to 6] (disabled)", Program.Run("click Continue"));
+		Assert.Equal(0, character.InventoryItemQuantity("stamina"));
 		Program.Run("click Link: turn to 11");
 		Assert.Contains("[Book] The Lamp of Greyhill", Program.Run("click Link: Your adventure ends here."));
 		Assert.True(BBGameController.instance.character.isDead());

@@ -25,13 +25,24 @@ public class MenuScreensTests
 		Assert.Contains("Modern", before);
 		Assert.Contains("Tavern Tales", before);
 		Assert.Contains("[Free Read] Free read: off", before);
+		// The text size stays within its bounds.
+		var size = (FontSizeControl)Object.FindObjectOfType(typeof(FontSizeControl));
+		for (int i = 0; i < 40; i++) size.PlusSize();
+		Assert.Equal("48", size.sizeTMP.text);
+		for (int i = 0; i < 40; i++) size.MinusSize();
+		Assert.Equal("20", size.sizeTMP.text);
+		Program.Run("click Larger Text");
 		Program.Run("click Next Font");
 		Program.Run("click Next Ambience");
 		Program.Run("click Free Read");
 		Program.Run("click Quick Dice");
+		OptionsMenu.instance.MusicSlider.value = 0.25f;
 		Program.Run("click Player");
 		Program.Run("click Next Portrait");
+		Program.Run("type PlayerName Ada");
 		Host.ApplicationQuit();
+		// The settings are not kept as plain text.
+		Assert.DoesNotContain(Directory.GetFiles(Host.PersistentDataPath, "*", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("Quick Dice"));
 
 		Program.Start(Host.PersistentDataPath);
 		Program.Run("click Options");
@@ -40,8 +51,10 @@ public class MenuScreensTests
 		Assert.Contains("Dark Forest", after);
 		Assert.Contains("[Free Read] Free read: on", after);
 		Assert.Contains("[Quick Dice] Quick dice: on", after);
+		Assert.Equal(21, FontController.GetFontSize());
+		Assert.Equal(0.25f, OptionsMenu.instance.MusicSlider.value);
 		Assert.Equal("portrait2", OptionsMenu.instance.Portrait.sprite.name);
-		Program.Run("click Player");
+		Assert.Contains("{PlayerName} Ada", Program.Run("click Player"));
 		Program.Run("click Next Portrait");
 		Assert.Equal("portrait3", OptionsMenu.instance.Portrait.sprite.name);
 	}
@@ -93,8 +106,14 @@ public class MenuScreensTests
 		Store.Up();
 		Program.Start(Directory.CreateTempSubdirectory().FullName);
 		Program.Run("click The Saltmarsh Toll");
-		Assert.Contains("The Saltmarsh Toll\nBuy this book?\n[Popup Button 1] Buy\n[Popup Button 2] Not now", Program.Run("click The Saltmarsh Toll"));
+		string buy = Program.Run("click The Saltmarsh Toll");
+		Assert.Contains("The Saltmarsh Toll\nBuy this book?\n[Popup Button 1] Buy\n[Popup Button 2] Not now", buy);
+		Assert.DoesNotContain("Popup Button 3", buy);
 		Assert.DoesNotContain("Buy this book?", Program.Run("click Not now"));
+
+		PopupPanel.PopupError(PopupPanel.Severity.Fatal, "The book is broken.");
+		Assert.Contains("The book is broken.\n[Popup Button 1] " + ConfigManager.Get<string>("popup_ok"), Program.Run("screen"));
+		Assert.DoesNotContain("The book is broken.", Program.Run("click Popup Button 1"));
 
 		Program.Run("click Options");
 		Assert.Contains("Quit the game?\n[Popup Button 1] OK\n[Popup Button 2] Cancel", Program.Run("click Quit"));

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class PlayerTests
@@ -21,12 +22,22 @@ public class PlayerTests
 		Assert.Contains("has lost its light", section1);
 		Assert.Contains("[Link: turn to 2] (disabled)", section1);
 
+		Character hero = BBGameController.instance.character;
 		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
 		{
-			Assert.Contains("your " + stat + " is", Program.Run("click Link: Roll for " + stat));
+			string rolled = Program.Run("click Link: Roll for " + stat);
+			Assert.Contains("your " + stat + " is " + hero.InventoryItemQuantity(stat.ToLower()) + ".", rolled);
 			Program.Run("click Continue");
 		}
-		Assert.Contains("five gold pieces", Program.Run("click Link: turn to 2"));
+		Assert.InRange(hero.InventoryItemQuantity("skill"), 7, 12);
+		Assert.InRange(hero.InventoryItemQuantity("stamina"), 14, 24);
+		string section2 = Program.Run("click Link: turn to 2");
+		Assert.Contains("five gold pieces", section2);
+		Assert.DoesNotContain("has lost its light", section2);
+		Assert.Contains("[Link: turn to 3] (disabled)", section2);
+		Assert.Equal(2, hero.currentSectionID);
+		Assert.Equal("gate", hero.mapPosition);
+		Assert.Equal(new[] { 5, 1, 1, 1 }, new[] { "Gold", "Rope", "Lantern", "Sword" }.Select(hero.InventoryItemQuantity));
 
 		Program.Run("key T+F1");
 		Program.Run("type ConsoleInput help");

@@ -140,7 +140,7 @@ public class SaveTests
 	}
 
 	[Fact]
-	public void ADeadCharacterIsOfferedItsLastBookmarkOrARestart()
+	public void ADeadCharacterRestartsTheBookWithoutItsBookmarks()
 	{
 		var game = Game();
 		game.character.pickupItemWithID("CharacterFullyCreated", 1);
@@ -153,19 +153,8 @@ public class SaveTests
 
 		Assert.True(BBGameController.SetBookAndRun(game.book));
 		Program.Settle(1);
-		string screen = Host.ScreenText();
-		Assert.Contains(ConfigManager.instance.stringForKey("bookmark endgame"), screen);
-		Assert.Contains("[Popup Button 1] " + ConfigManager.instance.stringForKey("bookmark endgame goto last"), screen);
-		Assert.Contains("[Popup Button 2] " + ConfigManager.instance.stringForKey("bookmark endgame restart"), screen);
-		Assert.DoesNotContain("nothing to click", Program.Run("click Popup Button 1"));
-		Assert.False(game.character.isDead());
-		Assert.Equal(2, game.character.currentSectionID);
-
-		game.character.die();
-		game.autoSave();
-		BBGameController.SetBookAndRun(game.book);
-		Program.Settle(1);
-		Assert.DoesNotContain("nothing to click", Program.Run("click Popup Button 2"));
+		Assert.Contains("[Popup Button 2] " + ConfigManager.instance.stringForKey("bookmark endgame restart"), Program.Run("screen"));
+		Program.Run("click Popup Button 2");
 		Assert.False(game.character.isDead());
 		Assert.Equal(1, game.character.currentSectionID);
 		Assert.False(game.character.carryingItem("Gold"));

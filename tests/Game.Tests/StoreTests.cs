@@ -7,7 +7,7 @@ using Mercury;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the library from the book store, its downloads, image bundles and purchases.
+// The library from the book store, its downloads, image bundles and purchases.
 public class StoreTests
 {
 	const string Greyhill = "The Lamp of Greyhill", Saltmarsh = "The Saltmarsh Toll", Rules = "How to Read an Adventure";

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Tin;
 using Tin.Events;
@@ -22,22 +21,6 @@ public class TinTests
 		ConsoleControl.permissions.Add("debug");
 		console.RunCommand("jumpto 3");
 		Assert.Equal(1, runs);
-	}
-
-	[Fact]
-	public void DataSettingSurvivesARestart()
-	{
-		Host.Reset();
-		Host.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
-		Data.LoadDataBlocks();
-		Data.Set("library size", 0.75f);
-		Data.Set("splashscreen", "champions");
-		Data.SaveDataBlocks();
-		Data.Set("library size", 0.1f);
-		Data.LoadDataBlocks();
-		Assert.Equal(0.75f, Data.Get<float>("library size"));
-		Assert.Equal("champions", Data.Get<string>("splashscreen"));
-		Assert.DoesNotContain("champions", File.ReadAllText(Directory.GetFiles(Host.PersistentDataPath, "*", SearchOption.AllDirectories).Single()));
 	}
 
 	class Listener : MonoBehaviour
