@@ -165,7 +165,7 @@ public static class GameScreens
 		combat.combatBackgroundTween = background;
 		combat.playerSheet = sheet;
 		combat.enemySheet = enemy;
-		combat.CombatButtons = go.AddComponent<CombatButtonsMenu>();
+		combat.CombatButtons = enemy.ButtonParent.AddComponent<CombatButtonsMenu>();
 		combat.CombatButtons.Buttons = new UnityObjectSet();
 		combat.CombatButtons.Buttons["fight"] = CombatButton("Attack", enemy.ButtonParent.transform, combat.PlayerAttackAction);
 		combat.CombatButtons.Buttons["luck"] = CombatButton("Test Luck", enemy.ButtonParent.transform, combat.CombatLuck);
