@@ -165,6 +165,7 @@ public static class GameScreens
 		combat.combatBackgroundTween = background;
 		combat.playerSheet = sheet;
 		combat.enemySheet = enemy;
+		combat.dropController = go.AddComponent<DropController>();
 		combat.CombatButtons = enemy.ButtonParent.AddComponent<CombatButtonsMenu>();
 		combat.CombatButtons.Buttons = new UnityObjectSet();
 		combat.CombatButtons.Buttons["fight"] = CombatButton("Attack", enemy.ButtonParent.transform, combat.PlayerAttackAction);
