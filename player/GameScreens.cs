@@ -6,9 +6,9 @@ using Tin.Events;
 using Tin.Dictionaries;
 using static Build;
 
-// The game screens of an open book: the adventure sheet, the fight, the bookmark list and the book's
-// tools on the game page; the restart button of the book menu; the read/restart menu of a book opened
-// in the library.
+// The game screens of an open book: the adventure sheet, the fight, the bookmark list, the book's
+// tools and the full-screen picture on the game page; the restart button of the book menu; the
+// read/restart menu of a book opened in the library.
 public static class GameScreens
 {
 	// At the end of the main scene, with its GameController root.
@@ -43,6 +43,18 @@ public static class GameScreens
 		bookmark.onClick.AddListener(bookmark.gameObject.AddComponent<AddBookmark>().OnClick);
 		Button back = Button("Go Back", canvas, "Back");
 		back.onClick.AddListener(back.gameObject.AddComponent<GoBackButton>().OnClick);
+		FullScreen(canvas);
+	}
+
+	// The page's picture over the whole screen, opened by a tap on it; a tap anywhere closes it.
+	static void FullScreen(Transform canvas)
+	{
+		GameObject go = Node("Full Screen Image", canvas, Screen.width, Screen.height);
+		FullScreenImage full = go.AddComponent<FullScreenImage>();
+		full.backgroundImage = go.AddComponent<Image>();
+		full.targetImage = Image("Full Screen Sprite", go.transform);
+		full.targetRaw = RawImage("Full Screen Picture", go.transform);
+		full.targetRaw.gameObject.AddComponent<AspectRatioFitter>();
 	}
 
 	static AdventureSheet Sheet(Transform canvas)
