@@ -112,4 +112,17 @@ public class GameScreensTests
 		Assert.Contains("[Link: Buy the key]", Program.Run("click Use"));
 		Assert.Equal(6, BBGameController.instance.character.currentSectionID);
 	}
+
+	// At a larger text size the gate's section runs onto a second page: a swipe to the left turns to it, one to the right back.
+	[Fact]
+	public void ASwipeTurnsTheLongSectionsPages()
+	{
+		Open(1);
+		Tin.Data.Set("Font Size", 40);
+		Assert.DoesNotContain("[Link: turn to 4]", Program.Run("click Link: turn to 2"));
+		string next = Program.Run("drag 900 1400 200 1400");
+		Assert.Contains("[Link: turn to 4]", next);
+		Assert.DoesNotContain("[Link: Test your Skill]", next);
+		Assert.Contains("[Link: Test your Skill]", Program.Run("drag 200 1400 900 1400"));
+	}
 }

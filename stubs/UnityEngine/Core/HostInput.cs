@@ -34,7 +34,8 @@ namespace UnityEngine
             pressed.Add(KeyCode.Mouse0);
         }
 
-        // The mouse goes down at from in the next frame, moves to to over that many frames, and goes up in the frame after.
+        // The mouse goes down at from in the next frame, moves to to over that many frames, and goes up in the frame after;
+        // the UI object under it gets the drag events (DragFrame).
         public static void Drag(Vector2 from, Vector2 to, int frames)
         {
             for (int i = 0; i <= frames; i++)
@@ -68,6 +69,7 @@ namespace UnityEngine
             Input.inputString = "";
             Input.scrollWheel = 0;
             Input.mousePosition = Vector3.zero;
+            dragged = null;
             Screen.Reset();
         }
 
@@ -95,6 +97,7 @@ namespace UnityEngine
             if (path.Count > 0) Input.mousePosition = path.Dequeue();
             Input.scrollWheel = scroll;
             scroll = 0;
+            DragFrame();
         }
     }
 }

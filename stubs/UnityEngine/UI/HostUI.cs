@@ -10,6 +10,10 @@ namespace UnityEngine
 {
     public static partial class Host
     {
+        static PointerEventData drag;
+        static GameObject dragged;
+        static bool dragging;
+
         // A tap on the active object with that name (or, when none has it, on the first button showing that text): the first in hierarchy order (roots in order, depth first)
         // that no CanvasGroup above keeps from raycasts. The tap lands on what is drawn on top there: the last
         // raycast-target Graphic of the object and its children (the object itself when it has none). Events
@@ -21,25 +25,13 @@ namespace UnityEngine
             GameObject named = FindReachable(objectName, go => true) ?? FindShowing(objectName);
             if (named == null)
                 return GUIClick(objectName);
-            GameObject target = named;
-            foreach (GameObject go in Walk(named.transform, false))
-                foreach (Component c in go.components)
-                {
-                    Graphic g = c as Graphic;
-                    if (g != null && g.enabled && g.raycastTarget && !RaycastBlocked(go))
-                        target = go;
-                }
+            GameObject target = DrawnOnTop(Walk(named.transform, false), go => true) ?? named;
 
             PointerEventData e = new PointerEventData();
             e.pointerId = -1;
             e.button = PointerEventData.InputButton.Left;
-            e.position = target.transform.position;
-            Canvas canvas = target.GetComponentInParent<Canvas>();
-            if (canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay && canvas.worldCamera != null)
-            {
-                e.pressEventCamera = canvas.worldCamera;
-                e.position = canvas.worldCamera.WorldToScreenPoint(target.transform.position);
-            }
+            e.pressEventCamera = EventCamera(target);
+            e.position = RectTransformUtility.WorldToScreenPoint(e.pressEventCamera, target.transform.position);
 
             for (Transform t = target.transform; t != null; t = t.parent)
                 Execute<IPointerEnterHandler>(t.gameObject, h => h.OnPointerEnter(e));
@@ -56,6 +48,69 @@ namespace UnityEngine
             for (Transform t = target.transform; t != null; t = t.parent)
                 Execute<IPointerExitHandler>(t.gameObject, h => h.OnPointerExit(e));
             return taken;
+        }
+
+        // As the input module drags with the mouse: the press picks the nearest drag handler up from what is drawn
+        // on top under the pointer; once the pointer moves it gets begin-drag, then drag each frame it moves, and
+        // end-drag when the button goes up.
+        static void DragFrame()
+        {
+            Vector2 at = Input.mousePosition;
+            if (Input.GetMouseButtonDown(0))
+            {
+                GameObject over = DrawnOnTop(AllActive(), go => Covers(go, at));
+                dragged = over == null ? null : EventHandler<IDragHandler>(over);
+                dragging = false;
+                drag = new PointerEventData { pointerId = -1, button = PointerEventData.InputButton.Left, position = at };
+                if (dragged != null)
+                    drag.pressEventCamera = EventCamera(dragged);
+            }
+            if (dragged == null)
+                return;
+            if (Input.GetMouseButton(0) && at != drag.position)
+            {
+                drag.delta = at - drag.position;
+                drag.position = at;
+                if (!dragging)
+                    Execute<IBeginDragHandler>(dragged, h => h.OnBeginDrag(drag));
+                dragging = true;
+                Execute<IDragHandler>(dragged, h => h.OnDrag(drag));
+            }
+            if (Input.GetMouseButtonUp(0))
+            {
+                if (dragging)
+                    Execute<IEndDragHandler>(dragged, h => h.OnEndDrag(drag));
+                dragged = null;
+            }
+        }
+
+        // What is drawn on top among the objects (in hierarchy order) that fit: the last with a raycast-target
+        // Graphic that no CanvasGroup above keeps from raycasts.
+        static GameObject DrawnOnTop(IEnumerable<GameObject> objects, Func<GameObject, bool> fits)
+        {
+            GameObject top = null;
+            foreach (GameObject go in objects)
+                foreach (Component c in go.components)
+                {
+                    Graphic g = c as Graphic;
+                    if (g != null && g.enabled && g.raycastTarget && !RaycastBlocked(go) && fits(go))
+                        top = go;
+                }
+            return top;
+        }
+
+        static bool Covers(GameObject go, Vector2 screenPoint)
+        {
+            RectTransform rect = go.transform as RectTransform;
+            Vector2 local;
+            return rect != null && RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, screenPoint, EventCamera(go), out local) && rect.rect.Contains(local);
+        }
+
+        // The camera of the object's canvas, or none for an overlay canvas (whose world units are screen pixels).
+        static Camera EventCamera(GameObject go)
+        {
+            Canvas canvas = go.GetComponentInParent<Canvas>();
+            return canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera : null;
         }
 
         // Typing into the input field of that name and ending the edit: the text is set (onValueChanged),
