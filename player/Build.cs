@@ -96,6 +96,17 @@ public static class Build
 		return s;
 	}
 
+	// EnableOnConfig: while the Data value is true (or equals desired; the opposite when reversed) it enables
+	// the button when one is given, else it shows the object.
+	public static void OnConfig(GameObject go, string title, string desired = "", bool reverse = false, Button button = null)
+	{
+		EnableOnConfig enable = go.AddComponent<EnableOnConfig>();
+		enable.button = button;
+		enable.ConfigTitle = title;
+		enable.ConfigDesired = desired;
+		Field(enable, "ReverseToggle", reverse);
+	}
+
 	// A set keyed by the objects' names.
 	// The inspector's value for a private [SerializeField].
 	public static void Field(object target, string name, object value)

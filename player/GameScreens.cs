@@ -19,18 +19,21 @@ public static class GameScreens
 	}
 
 	// At the end of the library scene, with its canvas: the open book's menu sits on the fadeback that
-	// shows while a book is open.
+	// shows while a book is open. Reading goes as a second tap on the open book does; it shows for a
+	// bought book, labelled with its read status, and buying for any other.
 	public static void AddToLibrary(Transform canvas)
 	{
 		TweeningPanel fadeback = canvas.GetComponent<BookButtonCreator>().Fadeback;
 		fadeback.Entry.TriggersOnStart = EventFlag.Global.UpdateConfigs;
 		GameObject menu = Node("Book Menu", fadeback.Target);
 		PlayBookButton play = menu.AddComponent<PlayBookButton>();
-		Button("Read Book", menu.transform, "Read", play.OnClick);
+		Button read = Button("Read Book", menu.transform, null, () => BBGameController.openbook.OnClick());
+		OnConfig(read.gameObject, "book_read_status", "none", true);
+		foreach (string status in new[] { "READ", "RESUME", "INSTALL" })
+			OnConfig(Label(status, read.transform, status, 300, 80).gameObject, "book_read_status", status);
+		OnConfig(Button("Buy Book", menu.transform, "Buy", () => BBGameController.openbook.PurchaseBook()).gameObject, "book_read_status", "none");
 		Button restart = Button("Restart From Start", menu.transform, "Restart", play.RestartBook);
-		EnableOnConfig enable = restart.gameObject.AddComponent<EnableOnConfig>();
-		enable.button = restart;
-		enable.ConfigTitle = "enable_restart";
+		OnConfig(restart.gameObject, "enable_restart", button: restart);
 	}
 
 	// At the end of the game page scene, with its canvas.

@@ -159,6 +159,10 @@ public static class Prefabs
 		GameObject banner = Node("banner", cover);
 		RawImage shadow = RawImage("shadow", cover);
 		book.Objects = Set(banner, shadow.gameObject);
+		// Under the book's texts, so that a tap on the open book lands on the book.
+		GameObject flip = Button("Flip", cover, "Flip", book.FlipPage).gameObject;
+		flip.SetActive(false);
+		book.Buttons = Set(flip);
 		Image front = Image("Front", cover);
 		Image back = Image("Back", cover);
 		Field(book, "FrontMask", front);
@@ -169,11 +173,9 @@ public static class Prefabs
 		Field(book, "BookStatus_Background", status);
 		Field(book, "BookStatus_Blurb", Label("Sash Text", status.transform, string.Empty, 150, 50));
 		Field(book, "Sashes", new List<Sprite> { BlankSprite("sash_update"), BlankSprite("sash_new"), BlankSprite("sash_sale"), BlankSprite("sash_install") });
-		GameObject flip = Button("Flip", cover, "Flip", book.FlipPage).gameObject;
-		flip.SetActive(false);
-		book.Buttons = Set(flip);
 		book.PriceObject = Node("Price", cover);
-		Label("Price Text", book.PriceObject.transform, string.Empty, 300, 60);
+		// The price goes with the library's buy button: it shows only for a book that is not bought.
+		OnConfig(Label("Price Text", book.PriceObject.transform, string.Empty, 300, 60).gameObject, "book_read_status", "none");
 		book.ButtonParent = Node("Buttons", cover);
 		book.SideButtonParent = Node("Side Buttons", cover);
 

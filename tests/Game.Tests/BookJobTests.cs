@@ -14,10 +14,9 @@ public class BookJobTests
 	{
 		Store.Up();
 		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		string screen = Greyhill.Open();
 		Random.InitState(seed);
-		Program.Run("click The Lamp of Greyhill");
-		Program.Run("click Read");
-		return Program.Run("click Later");
+		return screen;
 	}
 
 	// The console's jumpto, for a section the dice would take long to reach.

@@ -156,6 +156,21 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void ALockedBooksPreviewOffersOnlyBuyingAndNothingOpensIt()
+	{
+		Store.Up();
+		Start();
+		string preview = Program.Run("click " + Saltmarsh);
+		Assert.Contains("[Buy Book] Buy\n[Restart From Start] Restart (disabled)", preview);
+		Assert.DoesNotContain("[Read Book]", preview);
+		Assert.Contains("Buy this book?", Program.Run("click Buy Book"));
+		Program.Run("click Not now");
+		Program.Run("click Read Book");
+		Program.Run("click Restart From Start");
+		Assert.Equal(1, SceneLoader.CurrentScene);
+	}
+
+	[Fact]
 	public void RestorePurchasesRestoresNothingButWhatTheStoreHolds()
 	{
 		Store.Up();
