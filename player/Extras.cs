@@ -18,7 +18,10 @@ public static class Extras
 		Transform book = game.BookSubmenu.transform;
 		Button rules = Button("Rules Book", book, "Rules");
 		rules.onClick.AddListener(rules.gameObject.AddComponent<LoadRulesButton>().OnClick);
-		Button("Resume Game", book, "Resume", root.GetComponent<ActionControl>().ResumeBook);
+		Button resume = Button("Resume Game", book, "Resume", root.GetComponent<ActionControl>().ResumeBook);
+		OnConfig(resume.gameObject, "enable_resumegame", button: resume);
+		// The rules book sets enable_resumegame as it loads: the gates look again once the loading screen is gone.
+		game._SceneLoader.LoadingPanel.Exit.TriggersOnFinish = Tin.Events.EventFlag.Global.UpdateConfigs;
 		Language("English", book, BBLanguage.ENGLISH);
 		Language("Francais", book, BBLanguage.FRENCH);
 

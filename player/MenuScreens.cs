@@ -75,7 +75,8 @@ public static class MenuScreens
 
 		Transform book = game.BookSubmenu.transform;
 		Button("Map", book, "Map", () => Tin.Events.EventDispatcher.Post(EventFlag.Book.ViewMap));
-		Button("View Gallery", book, "Gallery", root.GetComponent<ActionControl>().GoToGallery);
+		Button gallery = Button("View Gallery", book, "Gallery", root.GetComponent<ActionControl>().GoToGallery);
+		OnConfig(gallery.gameObject, "enable_gallery", button: gallery);
 	}
 
 	static GameObject Gallery()
