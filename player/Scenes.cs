@@ -173,7 +173,7 @@ public static class Scenes
 		creator.verticalContainer = Node("Shelves", canvas, 1080, 1600).AddComponent<VerticalLayoutGroup>();
 		Transform fade;
 		creator.Fadeback = Panel("Library Fadeback", canvas, out fade);
-		fade.gameObject.AddComponent<Image>();
+		Add<Image>("Backdrop", fade).gameObject.AddComponent<BackgroundTouched>();
 		creator.BookOpenTransform = (RectTransform)Node("Open Book", Node("Preview", canvas).transform, 600, 900).transform;
 		creator.sizeSlider = Slider("Book Size", canvas, creator.ChangeBookSize);
 		creator.sortingText = OldLabel("Sorting", canvas);
