@@ -72,12 +72,17 @@ public static class Prefabs
 	{
 		GameObject root = Node("Options", null);
 		OptionsMenu options = root.AddComponent<OptionsMenu>();
-		Transform window;
-		TweeningPanel tweener = Panel(root.AddComponent<TweeningPanel>(), window = Node("Window", root.transform).transform);
-		window.gameObject.AddComponent<CanvasGroup>();
+		// The window stays active, as Init finds the labels of the tabs it makes there, and shows by fading in.
+		Transform window = Node("Window", root.transform).transform;
+		CanvasGroup group = window.gameObject.AddComponent<CanvasGroup>();
+		group.alpha = 0;
+		group.blocksRaycasts = false;
+		TweeningPanel tweener = Panel(root.AddComponent<TweeningPanel>(), window);
+		tweener.StartingState = State.None;
+		tweener.Exit.State = true;
+		tweener.Entry.OpacityCurve = ScriptableObject.CreateInstance<Tin.Shape.TweenCurveSingle>();
 		Field(options, "tweener", tweener);
-		// The tabs are made in Init, when the tweened window is already off, so they sit beside it.
-		Transform tabs = Node("Tabs", root.transform).transform;
+		Transform tabs = Node("Tabs", window).transform;
 		Field(options, "windowbutton_parent", tabs);
 		GameObject tab = Node("Tab", null, 200, 60);
 		tab.AddComponent<Image>();
