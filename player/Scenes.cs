@@ -129,11 +129,14 @@ public static class Scenes
 		dice.RollColors = new Tin.Dictionaries.ColorSet();
 	}
 
-	// The older text console: typed characters (text ..., key Return) go to its parser.
+	// The older text console: hidden until the backquote key opens it; then typed characters (text ..., key Return)
+	// go to its parser.
 	static void OldConsole(Transform parent)
 	{
 		GameObject go = new GameObject("Old Console");
 		go.transform.SetParent(parent, false);
+		go.SetActive(false);
+		parent.gameObject.AddComponent<ConsoleOpener>().console = go;
 		go.AddComponent<TextMesh>();
 		ConsolePixelBuffer stdout = go.AddComponent<ConsolePixelBuffer>();
 		ConsoleCommandParser parser = go.AddComponent<ConsoleCommandParser>();

@@ -36,7 +36,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void BothConsolesAnswerFromTheStart()
+	public void TheTypedConsoleAnswersFromTheStart()
 	{
 		Store.Up();
 		Program.Start(Directory.CreateTempSubdirectory().FullName);
@@ -46,12 +46,23 @@ public class PlayerTests
 		Program.Run("type ConsoleInput echo hi there");
 		Assert.Contains("hi there", Program.Run("key Return"));
 		Assert.DoesNotContain("[Console Close]", Program.Run("key T+F1"));
+	}
 
+	[Fact]
+	public void TheBackquoteKeyOnAPageOpensTheOldConsoleAndCloseHidesIt()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		Program.Run("click Read the Rules");
+		Program.Run("text help");
+		Assert.Contains(">_", Program.Run("key BackQuote"));
 		Program.Run("text help");
 		Assert.Contains("exit: this will close the console", Program.Run("key Return"));
 		Program.Run("text echo 'hi there' you");
 		Assert.Contains("HI THERE YOU ", Program.Run("key Return"));
 		Program.Run("text xyzzy");
 		Assert.Contains("DO NOT UNDERSTAND: XYZZY", Program.Run("key Return"));
+		Program.Run("text q");
+		Assert.DoesNotContain("DO NOT UNDERSTAND", Program.Run("key Return"));
 	}
 }
