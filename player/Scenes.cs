@@ -146,6 +146,8 @@ public static class Scenes
 		input.commandParser = parser;
 		go.AddComponent<StandardCommands>();
 		go.AddComponent<TestCommands>();
+		go.AddComponent<BBFactoryResetAction>();
+		go.AddComponent<CubeSpinner>().enabled = false;
 	}
 
 	static void Console(Transform canvas)
