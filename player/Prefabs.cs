@@ -9,7 +9,7 @@ using static Build;
 // scenes hand to the scripts are kept here for the scene builders.
 public static class Prefabs
 {
-	public static GameObject BookButton, Shelf, Page, LinkButton, PageCounter, Die, Shadow, WindowButton;
+	public static GameObject BookButton, Shelf, Page, LinkButton, PageCounter, Die, Shadow, WindowButton, Coin, CoinShadow;
 
 	public static void Make()
 	{
@@ -25,6 +25,8 @@ public static class Prefabs
 		Host.RegisterPrefab("Prefabs/Die", Die = MakeDie());
 		GameObject shadow = new GameObject("DieShadow");
 		Host.RegisterPrefab("Prefabs/DieShadow", Shadow = shadow);
+		Host.RegisterPrefab("Prefabs/Coin", Coin = new GameObject("Coin", typeof(Rigidbody)));
+		Host.RegisterPrefab("Prefabs/CoinShadow", CoinShadow = new GameObject("Coin Shadow", typeof(TrackingShadow)));
 		MenuScreens.MakePrefabs();
 	}
 

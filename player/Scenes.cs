@@ -219,12 +219,10 @@ public static class Scenes
 
 		ObjectMaster pools = go.AddComponent<ObjectMaster>();
 		Field(pools, "_PoolerParent", Node("Pooler", canvas));
-		ObjectMaster.ObjectPool pagePool = (ObjectMaster.ObjectPool)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ObjectMaster.ObjectPool));
-		pagePool.Name = "page-";
-		pagePool.Object = Prefabs.Page;
-		pagePool.Initial = 2;
-		pagePool.Maximum = 8;
-		Field(pools, "_Pools", new[] { pagePool });
+		// The pools are static and the last ObjectMaster to start sets them, so the dice thrower's coins (testcoins, conjure
+		// coin) are pooled here with the pages.
+		Field(pools, "_Pools", new[] { Pool("page-", Prefabs.Page, 2, 8), Pool("coin", Prefabs.Coin, 10, 30),
+			Pool("shadow", Prefabs.CoinShadow, 10, 30), Pool("coin shadow", Prefabs.CoinShadow, 10, 30) });
 
 		Transform ribbon;
 		layout.sectionController.BookmarkTweener = Panel("Bookmark Ribbon", canvas, out ribbon);
@@ -232,5 +230,15 @@ public static class Scenes
 		Extras.AddToGamePage(canvas);
 		GameScreens.AddToGamePage(canvas);
 		MenuScreens.AddToGamePage(canvas);
+	}
+
+	static ObjectMaster.ObjectPool Pool(string name, GameObject prefab, int initial, int maximum)
+	{
+		ObjectMaster.ObjectPool pool = (ObjectMaster.ObjectPool)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ObjectMaster.ObjectPool));
+		pool.Name = name;
+		pool.Object = prefab;
+		pool.Initial = initial;
+		pool.Maximum = maximum;
+		return pool;
 	}
 }
