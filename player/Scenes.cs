@@ -180,7 +180,7 @@ public static class Scenes
 		creator.Fadeback = Panel("Library Fadeback", canvas, out fade);
 		fade.gameObject.AddComponent<Image>();
 		creator.BookOpenTransform = (RectTransform)Node("Open Book", Node("Preview", canvas).transform, 600, 900).transform;
-		creator.sizeSlider = Slider("Book Size", canvas, creator.ChangeBookSize);
+		creator.sizeSlider = Slider("Book Size", canvas, v => { Data.Set("library size", v); creator.ChangeBookSize(v); });
 		creator.sortingText = OldLabel("Sorting", canvas);
 		Extras.AddToLibrary(canvas);
 		GameScreens.AddToLibrary(canvas);
