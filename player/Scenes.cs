@@ -129,11 +129,14 @@ public static class Scenes
 		dice.RollColors = new Tin.Dictionaries.ColorSet();
 	}
 
-	// The older text console: typed characters (text ..., key Return) go to its parser.
+	// The older text console: hidden until the backquote key opens it; then typed characters (text ..., key Return)
+	// go to its parser.
 	static void OldConsole(Transform parent)
 	{
 		GameObject go = new GameObject("Old Console");
 		go.transform.SetParent(parent, false);
+		go.SetActive(false);
+		parent.gameObject.AddComponent<ConsoleOpener>().console = go;
 		go.AddComponent<TextMesh>();
 		ConsolePixelBuffer stdout = go.AddComponent<ConsolePixelBuffer>();
 		ConsoleCommandParser parser = go.AddComponent<ConsoleCommandParser>();
@@ -143,6 +146,8 @@ public static class Scenes
 		input.commandParser = parser;
 		go.AddComponent<StandardCommands>();
 		go.AddComponent<TestCommands>();
+		go.AddComponent<BBFactoryResetAction>();
+		go.AddComponent<CubeSpinner>().enabled = false;
 	}
 
 	static void Console(Transform canvas)
@@ -175,7 +180,7 @@ public static class Scenes
 		creator.Fadeback = Panel("Library Fadeback", canvas, out fade);
 		Add<Image>("Backdrop", fade).gameObject.AddComponent<BackgroundTouched>();
 		creator.BookOpenTransform = (RectTransform)Node("Open Book", Node("Preview", canvas).transform, 600, 900).transform;
-		creator.sizeSlider = Slider("Book Size", canvas, creator.ChangeBookSize);
+		creator.sizeSlider = Slider("Book Size", canvas, v => { Data.Set("library size", v); creator.ChangeBookSize(v); });
 		creator.sortingText = OldLabel("Sorting", canvas);
 		Extras.AddToLibrary(canvas);
 		GameScreens.AddToLibrary(canvas);
@@ -214,12 +219,10 @@ public static class Scenes
 
 		ObjectMaster pools = go.AddComponent<ObjectMaster>();
 		Field(pools, "_PoolerParent", Node("Pooler", canvas));
-		ObjectMaster.ObjectPool pagePool = (ObjectMaster.ObjectPool)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ObjectMaster.ObjectPool));
-		pagePool.Name = "page-";
-		pagePool.Object = Prefabs.Page;
-		pagePool.Initial = 2;
-		pagePool.Maximum = 8;
-		Field(pools, "_Pools", new[] { pagePool });
+		// The pools are static and the last ObjectMaster to start sets them, so the dice thrower's coins (testcoins, conjure
+		// coin) are pooled here with the pages.
+		Field(pools, "_Pools", new[] { Pool("page-", Prefabs.Page, 2, 8), Pool("coin", Prefabs.Coin, 10, 30),
+			Pool("shadow", Prefabs.CoinShadow, 10, 30), Pool("coin shadow", Prefabs.CoinShadow, 10, 30) });
 
 		Transform ribbon;
 		layout.sectionController.BookmarkTweener = Panel("Bookmark Ribbon", canvas, out ribbon);
@@ -227,5 +230,15 @@ public static class Scenes
 		Extras.AddToGamePage(canvas);
 		GameScreens.AddToGamePage(canvas);
 		MenuScreens.AddToGamePage(canvas);
+	}
+
+	static ObjectMaster.ObjectPool Pool(string name, GameObject prefab, int initial, int maximum)
+	{
+		ObjectMaster.ObjectPool pool = (ObjectMaster.ObjectPool)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ObjectMaster.ObjectPool));
+		pool.Name = name;
+		pool.Object = prefab;
+		pool.Initial = initial;
+		pool.Maximum = maximum;
+		return pool;
 	}
 }
