@@ -49,6 +49,7 @@ public class BookJobTests
 			screen = Click("Continue");
 		}
 		Shows(screen, "turn to 2", true);
+		Assert.All(Object.FindObjectsOfType<StoryLinkAction>(), l => Assert.InRange(l.transform.position.x, 40f, 1040f));
 		Assert.InRange(Hero.InventoryItemQuantity("skill"), 7, 12);
 		Assert.InRange(Hero.InventoryItemQuantity("stamina"), 14, 24);
 		screen = Click("Link: turn to 2");
