@@ -83,7 +83,7 @@ public class GameScreensTests
 	{
 		Character character = Open(6);
 		int gold = character.InventoryItemQuantity("Gold");
-		Program.Run("click Link: Buy the key");
+		Assert.Contains("You hold " + gold + " Gold Pieces. Trade for 1 Silver Key?", Program.Run("click Link: Buy the key"));
 		Program.Run("click Trade Give More");
 		Program.Run("click Trade Give More");
 		string trade = Program.Run("click Trade Give Less");
