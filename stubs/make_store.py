@@ -45,9 +45,9 @@ saltmarsh = {
  "engineConfig": {"stamina gameID": "Stamina", "luck gameID": "Luck"},
  "editor": {},
  "meta": [
-  {"gameID": "skill", "type": "stat", "name": "Skill"},
-  {"gameID": "stamina", "type": "lifeStat", "name": "Stamina"},
-  {"gameID": "luck", "type": "stat", "name": "Luck"},
+  {"gameID": "Skill", "type": "stat", "name": "Skill"},
+  {"gameID": "Stamina", "type": "lifeStat", "name": "Stamina"},
+  {"gameID": "Luck", "type": "stat", "name": "Luck"},
   {"gameID": "Gold", "type": "currency", "name": "Gold Pieces"},
   {"gameID": "Letter", "type": "misc", "name": "Sealed Letter"}
  ],
@@ -57,7 +57,7 @@ saltmarsh = {
   text("The ferry over the Saltmarsh runs only at low tide. You have walked all night to reach the landing with a sealed letter for the keeper of the lighthouse on the far shore, and three gold pieces to see you there."),
   PARA,
   text("Before the tide turns, take stock of yourself. "),
-  {"type": "statRoll", "link": "Roll for Luck", "statID": "luck", "dice": 1, "base": 6, "gameID": "rollLuck"},
+  {"type": "statRoll", "link": "Roll for Luck", "statID": "Luck", "dice": 1, "base": 6, "gameID": "rollLuck"},
   PARA,
   text("To wait for the ferryman, "), link("turn to 2", 2, "rollLuck"),
   text(". To wade out across the mudflats on your own, "), link("turn to 3", 3, "rollLuck"), text(".")
@@ -69,7 +69,7 @@ saltmarsh = {
  ],
  "section_3": [
   text("The mud sucks at your boots and the channels fill faster than you expected. "),
-  {"type": "luck", "link": "Test your Luck", "statID": "luck", "dice": 2, "gameID": "tideLuck"},
+  {"type": "luck", "link": "Test your Luck", "statID": "Luck", "dice": 2, "gameID": "tideLuck"},
   text(". If you are lucky, "), link("turn to 4", 4, "tideLuckPASS"),
   text(". If you are unlucky, "), link("turn to 5", 5, "tideLuckFAIL"), text(".")
  ],
@@ -89,9 +89,9 @@ saltmarsh = {
 inventory = {
  "m_Script": "InventoryLayout",
  "Stats": [
-  {"inventoryKey": "skill", "inventoryConfig": "stat skill", "Type": "Skill"},
-  {"inventoryKey": "stamina", "maxKey": "max_stamina", "inventoryConfig": "stat stamina", "Type": "Stamina"},
-  {"inventoryKey": "luck", "inventoryConfig": "stat luck", "Type": "Luck"}
+  {"inventoryKey": "Skill", "inventoryConfig": "stat skill", "Type": "Skill"},
+  {"inventoryKey": "Stamina", "maxKey": "max_Stamina", "inventoryConfig": "stat stamina", "Type": "Stamina"},
+  {"inventoryKey": "Luck", "inventoryConfig": "stat luck", "Type": "Luck"}
  ],
  "InventoryGroups": [
   {"configTitle": "Equipment", "categories": ["melee"], "Equippable": True, "ShowWhenEmpty": True},

@@ -45,13 +45,13 @@ public class BookJobTests
 		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
 		{
 			screen = Click("Link: Roll for " + stat);
-			Assert.Contains("your " + stat + " is " + Hero.InventoryItemQuantity(stat.ToLower()) + ".", screen);
+			Assert.Contains("your " + stat + " is " + Hero.InventoryItemQuantity(stat) + ".", screen);
 			screen = Click("Continue");
 		}
 		Shows(screen, "turn to 2", true);
 		Assert.All(Object.FindObjectsOfType<StoryLinkAction>(), l => Assert.InRange(l.transform.position.x, 40f, 1040f));
-		Assert.InRange(Hero.InventoryItemQuantity("skill"), 7, 12);
-		Assert.InRange(Hero.InventoryItemQuantity("stamina"), 14, 24);
+		Assert.InRange(Hero.InventoryItemQuantity("Skill"), 7, 12);
+		Assert.InRange(Hero.InventoryItemQuantity("Stamina"), 14, 24);
 		screen = Click("Link: turn to 2");
 		Assert.Contains("The path climbs between bramble hedges", screen);
 		Assert.DoesNotContain("take stock of yourself", screen);
@@ -66,9 +66,9 @@ public class BookJobTests
 	public void EachKindOfRollLinkResolvesFromTheDice()
 	{
 		Open(2);
-		Hero.pickupItemWithID("skill", 8);
-		Hero.pickupItemWithID("stamina", 18);
-		Hero.pickupItemWithID("luck", 9);
+		Hero.pickupItemWithID("Skill", 8);
+		Hero.pickupItemWithID("Stamina", 18);
+		Hero.pickupItemWithID("Luck", 9);
 
 		Jump(2);
 		int roll = Rolled(Click("Link: Test your Skill"));
@@ -78,10 +78,10 @@ public class BookJobTests
 		Shows(screen, "turn to 4", roll > 8);
 
 		Jump(4);
-		int stamina = Hero.InventoryItemQuantity("stamina");
+		int stamina = Hero.InventoryItemQuantity("Stamina");
 		roll = Rolled(Click("Link: Roll one die"));
 		screen = Click("Continue");
-		Assert.Equal(stamina - roll, Hero.InventoryItemQuantity("stamina"));
+		Assert.Equal(stamina - roll, Hero.InventoryItemQuantity("Stamina"));
 		Shows(screen, "turn to 5", true);
 		Shows(screen, "turn to 11", false);
 
@@ -105,20 +105,22 @@ public class BookJobTests
 
 		// Last, as it fails: the roll's reflow hands the pooled buttons round, so Continue finishes
 		// whichever link the rolling button then holds and the Luck point is not paid.
+		stamina = Hero.InventoryItemQuantity("Stamina");
 		Jump(3);
+		Assert.Equal(stamina - 1, Hero.InventoryItemQuantity("Stamina"));
 		roll = Rolled(Click("Link: Test your Luck"));
 		screen = Click("Continue");
 		Shows(screen, "turn to 5", roll <= 9);
 		Shows(screen, "turn to 4", roll > 9);
-		Assert.Equal(8, Hero.InventoryItemQuantity("luck"));
+		Assert.Equal(8, Hero.InventoryItemQuantity("Luck"));
 	}
 
 	static string FightTheRat(int skill, int stamina)
 	{
 		Open(3);
-		Hero.pickupItemWithID("skill", skill);
-		Hero.pickupItemWithID("stamina", stamina);
-		Hero.pickupItemWithID("luck", 1);
+		Hero.pickupItemWithID("Skill", skill);
+		Hero.pickupItemWithID("Stamina", stamina);
+		Hero.pickupItemWithID("Luck", 1);
 		Jump(5);
 		string screen = Click("Link: Fight the rat");
 		Assert.Contains("Prepare to fight!", screen);
@@ -135,20 +137,20 @@ public class BookJobTests
 		Shows(screen, "turn to 6", true);
 		Shows(screen, "turn to 11", false);
 		Assert.Equal(1, Hero.InventoryItemQuantity("ratFightWIN"));
-		Assert.InRange(Hero.InventoryItemQuantity("stamina"), 1, 20);
+		Assert.InRange(Hero.InventoryItemQuantity("Stamina"), 1, 20);
 
 		Assert.Contains("You have been defeated.", FightTheRat(1, 2));
 		screen = Click("Continue");
 		Shows(screen, "turn to 6", false);
 		Shows(screen, "turn to 11", true);
-		Assert.Equal(0, Hero.InventoryItemQuantity("stamina"));
+		Assert.Equal(0, Hero.InventoryItemQuantity("Stamina"));
 	}
 
 	[Fact]
 	public void PedlarsScriptPaysOutAndTheDoorRiddleResolves()
 	{
 		Open(4);
-		Hero.pickupItemWithID("luck", 9);
+		Hero.pickupItemWithID("Luck", 9);
 		Hero.pickupItemWithID("Rope", 1);
 		Hero.pickupItemWithID("Gold", 3);
 		string screen = Jump(6);

@@ -100,13 +100,13 @@ public class BookRuleTests
 	{
 		var character = Reader();
 		character.pickupItemWithID("Gold", 5);
-		character.pickupItemWithID("luck", 9);
-		Assert.Equal(1, MercuryFilter.evaluateString("Gold >= 5 && luck / 4 == 2"));
+		character.pickupItemWithID("Luck", 9);
+		Assert.Equal(1, MercuryFilter.evaluateString("Gold >= 5 && Luck / 4 == 2"));
 		Assert.Equal(0, MercuryFilter.evaluateString("Gold > 5"));
 		Assert.Equal(8, MercuryFilter.evaluateString("player + Gold", new Hashtable { { "player", 3 } }));
 		Assert.Equal(7, MercuryFilter.evaluateString("Gold + 2", new Hashtable { { "Gold", 0 } }));
 		Assert.Equal("5 coins, 10 later", MercuryFilter.StringFromWorldValue("<Gold> coins, [Gold*2] later"));
-		Assert.Equal(2, MercuryFilter.IntFromWorldValue("[luck/4]"));
+		Assert.Equal(2, MercuryFilter.IntFromWorldValue("[Luck/4]"));
 		Assert.False(MercuryFilter.checkFilter(new Hashtable { { "value", "Gold > 1" } }));
 		Assert.True(MercuryFilter.checkFilter(new Hashtable { { "value", "Gold < 1" } }));
 		Assert.False(MercuryFilter.checkFilter(new Hashtable { { "value", "None" } }));
@@ -118,9 +118,9 @@ public class BookRuleTests
 		var character = Reader();
 		var section = Section(20, @"[
 			{""type"": ""section"", ""link"": ""all of"", ""sectionID"": 2, ""conditions"": [{""required"": [""Rope""]}, {""required"": [{""gameID"": ""Gold"", ""qty"": ""3""}]}]},
-			{""type"": ""section"", ""link"": ""range"", ""sectionID"": 3, ""conditions"": [{""range"": [{""gameID"": ""stamina"", ""qtyRange"": ""1..4""}, {""gameID"": ""luck"", ""qtyRange"": ""9""}]}]},
+			{""type"": ""section"", ""link"": ""range"", ""sectionID"": 3, ""conditions"": [{""range"": [{""gameID"": ""Stamina"", ""qtyRange"": ""1..4""}, {""gameID"": ""Luck"", ""qtyRange"": ""9""}]}]},
 			{""type"": ""section"", ""link"": ""prohibited"", ""sectionID"": 4, ""conditions"": [{""prohibited"": [""SilverKey""]}, {""prohibited"": [{""gameID"": ""Gold"", ""qty"": ""10""}]}]},
-			{""type"": ""section"", ""link"": ""compared"", ""sectionID"": 5, ""conditions"": [{""required"": [{""gameID"": ""Gold"", ""qty"": "">skill""}]}]},
+			{""type"": ""section"", ""link"": ""compared"", ""sectionID"": 5, ""conditions"": [{""required"": [{""gameID"": ""Gold"", ""qty"": "">Skill""}]}]},
 			{""type"": ""turnto"", ""link"": ""expression"", ""sectionID"": 6, ""expression"": ""Gold >= 3 && !SilverKey""},
 			{""type"": ""section"", ""link"": ""icon"", ""sectionID"": 7, ""icon"": ""block""},
 			{""type"": ""section"", ""link"": ""plain"", ""sectionID"": 8}]");
@@ -139,17 +139,17 @@ public class BookRuleTests
 		Assert.Equal("all range compared expression icon", blocked());
 		character.pickupItemWithID("Rope", 1);
 		character.pickupItemWithID("Gold", 5);
-		character.pickupItemWithID("stamina", 3);
-		character.pickupItemWithID("skill", 4);
+		character.pickupItemWithID("Stamina", 3);
+		character.pickupItemWithID("Skill", 4);
 		Assert.Equal("icon", blocked());
 		Assert.Equal(LinkType.SECTION, ((StoryLink)section.links[6]).type);
 
 		character.dropItemWithID("Rope", 1);
 		character.pickupItemWithID("SilverKey", 1);
 		character.pickupItemWithID("Gold", 7);
-		character.pickupItemWithID("stamina", 3);
-		character.pickupItemWithID("luck", 9);
-		character.pickupItemWithID("skill", 9);
+		character.pickupItemWithID("Stamina", 3);
+		character.pickupItemWithID("Luck", 9);
+		character.pickupItemWithID("Skill", 9);
 		Assert.Equal("all prohibited compared expression icon", blocked());
 		Assert.Equal(LinkType.BLOCK, ((StoryLink)section.links[0]).type);
 
@@ -161,23 +161,23 @@ public class BookRuleTests
 	public void SectionMetaListChangesTheCharacterOnceInOrder()
 	{
 		var character = Reader();
-		character.pickupItemWithID("stamina", 9);
-		character.pickupItemWithID("luck", 8);
-		character.pickupItemWithID("skill", 7);
+		character.pickupItemWithID("Stamina", 9);
+		character.pickupItemWithID("Luck", 8);
+		character.pickupItemWithID("Skill", 7);
 		var section = Section(30, @"[
 			{""type"": ""text"", ""value"": ""A gate.""},
 			{""type"": ""mapPosition"", ""value"": ""gate""},
 			{""type"": ""pickup"", ""value"": {""gameID"": ""Gold"", ""qty"": ""5""}},
 			{""type"": ""pickup"", ""value"": {""gameID"": ""Rope"", ""qty"": ""2""}},
-			{""type"": ""drop"", ""value"": {""gameID"": ""stamina"", ""qty"": ""2""}},
-			{""type"": ""plus"", ""value"": {""gameID"": ""luck"", ""modifierID"": ""Rope""}},
-			{""type"": ""minus"", ""value"": {""gameID"": ""skill"", ""modifierID"": ""Gold""}},
+			{""type"": ""drop"", ""value"": {""gameID"": ""Stamina"", ""qty"": ""2""}},
+			{""type"": ""plus"", ""value"": {""gameID"": ""Luck"", ""modifierID"": ""Rope""}},
+			{""type"": ""minus"", ""value"": {""gameID"": ""Skill"", ""modifierID"": ""Gold""}},
 			{""type"": ""filter"", ""value"": ""Gold > 100""},
 			{""type"": ""pickup"", ""value"": {""gameID"": ""Lantern"", ""qty"": ""1""}},
 			{""type"": ""filter"", ""value"": ""none""},
-			{""type"": ""setvalue"", ""value"": {""gameID"": ""stamina"", ""qty"": ""[stamina + 10]""}},
-			{""type"": ""clamp"", ""value"": {""gameID"": ""stamina"", ""min"": ""0"", ""max"": ""12""}},
-			{""type"": ""pickupItem"", ""args"": {""Bread"": ""[luck/4]""}},
+			{""type"": ""setvalue"", ""value"": {""gameID"": ""Stamina"", ""qty"": ""[Stamina + 10]""}},
+			{""type"": ""clamp"", ""value"": {""gameID"": ""Stamina"", ""min"": ""0"", ""max"": ""12""}},
+			{""type"": ""pickupItem"", ""args"": {""Bread"": ""[Luck/4]""}},
 			{""type"": ""parabreak""}]");
 		Assert.Equal(new[] { "mapPosition", "pickup", "pickup", "drop", "plus", "minus", "filter", "pickup", "filter", "setvalue", "clamp", "pickupItem" },
 			section.metaList.ToArray().Select(t => (string)((Hashtable)t)["type"]).ToArray());
@@ -189,10 +189,10 @@ public class BookRuleTests
 		Assert.Equal(30, character.currentSectionID);
 		Assert.Equal(5, character.InventoryItemQuantity("Gold"));
 		Assert.Equal(2, character.InventoryItemQuantity("Rope"));
-		Assert.Equal(10, character.InventoryItemQuantity("luck"));
-		Assert.Equal(2, character.InventoryItemQuantity("skill"));
+		Assert.Equal(10, character.InventoryItemQuantity("Luck"));
+		Assert.Equal(2, character.InventoryItemQuantity("Skill"));
 		Assert.False(character.carryingItem("Lantern"));
-		Assert.Equal(12, character.InventoryItemQuantity("stamina"));
+		Assert.Equal(12, character.InventoryItemQuantity("Stamina"));
 		Assert.Equal(2, character.InventoryItemQuantity("Bread"));
 	}
 
@@ -257,16 +257,16 @@ public class BookRuleTests
 		Assert.True(((StoryLink)book.sectionWithID(1).links[0]).IsBlock());
 		Roll(book, 1, 2, 6);
 		Assert.Equal("2", Open(book, 1, character));
-		Assert.Equal(new[] { 10, 20, 12 }, new[] { "skill", "stamina", "luck" }.Select(character.InventoryItemQuantity).ToArray());
+		Assert.Equal(new[] { 10, 20, 12 }, new[] { "Skill", "Stamina", "Luck" }.Select(character.InventoryItemQuantity).ToArray());
 
 		Roll(book, 2, 0, 6, 5);
 		Assert.Equal("4", Open(book, 2, character));
 		Roll(book, 3, 0, 6, 6).Finish();
 		Assert.Equal("5", Open(book, 3, character));
-		Assert.Equal(11, character.InventoryItemQuantity("luck"));
+		Assert.Equal(11, character.InventoryItemQuantity("Luck"));
 
 		Roll(book, 4, 0, 3);
-		Assert.Equal(17, character.InventoryItemQuantity("stamina"));
+		Assert.Equal(17, character.InventoryItemQuantity("Stamina"));
 		Assert.Equal("5", Open(book, 4, character));
 
 		Roll(book, 8, 0, 2);

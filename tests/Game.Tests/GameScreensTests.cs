@@ -30,7 +30,7 @@ public class GameScreensTests
 	public void AFightWonOpensTheWinningLink()
 	{
 		Character character = Open(5);
-		character.InventoryItem("skill").resetQuantity(20);
+		character.InventoryItem("Skill").resetQuantity(20);
 		Assert.Contains("You have won the fight.", Fight());
 		string page = Program.Run("click Continue");
 		Assert.Contains("[Link: turn to 6]\n", page);
@@ -44,8 +44,8 @@ public class GameScreensTests
 		Character character = Open(5);
 		Program.Run("click Place Bookmark");
 		Program.Run("click OK");
-		character.InventoryItem("skill").resetQuantity(0);
-		character.InventoryItem("stamina").resetQuantity(2);
+		character.InventoryItem("Skill").resetQuantity(0);
+		character.InventoryItem("Stamina").resetQuantity(2);
 		Assert.Contains("You have been defeated.", Fight());
 		Program.Run("click Continue");
 		Program.Run("click Link: turn to 11");
@@ -67,13 +67,13 @@ public class GameScreensTests
 		Character character = Open(6);
 		Program.Run("click Link: Take the bread");
 		Program.Run("click Take it");
-		int stamina = character.InventoryItemQuantity("stamina");
+		int stamina = character.InventoryItemQuantity("Stamina");
 		string sheet = Program.Run("click Adventure Sheet");
 		Assert.Contains("Stamina\n" + stamina + "\n", sheet);
 		Assert.Contains("Backpack\n[Inventory Item(Clone)] Travel Bread\n", sheet);
 		Assert.Contains("Use Travel Bread?", Program.Run("click Travel Bread"));
 		sheet = Program.Run("click Use");
-		Assert.Equal(stamina + 4, character.InventoryItemQuantity("stamina"));
+		Assert.Equal(stamina + 4, character.InventoryItemQuantity("Stamina"));
 		Assert.Contains("Stamina\n" + (stamina + 4) + "\n", sheet);
 		Assert.DoesNotContain("Travel Bread", sheet);
 	}

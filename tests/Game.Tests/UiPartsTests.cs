@@ -48,8 +48,8 @@ public class UiPartsTests
 		var c = game.character;
 		c.pickupItemWithID("Stamina", 14);
 		c.pickupItemWithID("max_Stamina", 20);
-		c.pickupItemWithID("skill", 9);
-		c.pickupItem(new BBInventoryItem(new Hashtable { { "gameID", "Blade" }, { "type", "melee" }, { "quantity", 1 }, { "stats", new Hashtable { { "skill", 2 } } } }));
+		c.pickupItemWithID("Skill", 9);
+		c.pickupItem(new BBInventoryItem(new Hashtable { { "gameID", "Blade" }, { "type", "melee" }, { "quantity", 1 }, { "stats", new Hashtable { { "Skill", 2 } } } }));
 		c.refreshStats();
 
 		// The inventory page: the key names the config entry holding the item ID.
@@ -81,7 +81,7 @@ public class UiPartsTests
 		sheet.Title = Build.Label("Title", sheet.transform).gameObject.AddComponent<LocalisedTMP>();
 		sheet.Value = Build.Label("Value", sheet.transform);
 		sheet.AddedValue = Build.Label("Added", sheet.transform);
-		sheet.Setup(new Mercury.Book.InventoryLayout.StatConfig { inventoryKey = "skill", maxKey = "", inventoryConfig = "trade accept" }, c);
+		sheet.Setup(new Mercury.Book.InventoryLayout.StatConfig { inventoryKey = "Skill", maxKey = "", inventoryConfig = "trade accept" }, c);
 		sheet.UpdateDisplay();
 		Assert.Equal("9 +2", sheet.Value.text + " " + sheet.AddedValue.text);
 	}
