@@ -95,7 +95,8 @@ inventory = {
  ],
  "InventoryGroups": [
   {"configTitle": "Equipment", "categories": ["melee"], "Equippable": True, "ShowWhenEmpty": True},
-  {"configTitle": "Backpack", "categories": ["misc", "healing"], "ActivatableItems": True, "ShowWhenEmpty": True},
+  {"configTitle": "Backpack", "categories": ["misc"], "ShowWhenEmpty": True},
+  {"configTitle": "Provisions", "categories": ["healing"], "ActivatableItems": True, "ShowWhenEmpty": True},
   {"configTitle": "Gold", "categories": ["currency"], "ShowWhenEmpty": True}
  ],
  "LeftoverGroup": {"configTitle": "Other", "categories": ["stat", "lifeStat", "roll", "trade", "characterName"]}

@@ -66,11 +66,13 @@ public class GameScreensTests
 	{
 		Character character = Open(6);
 		Program.Run("click Link: Take the bread");
+		character.pickupItemWithID("Lantern", 1);
 		Program.Run("click Take it");
 		int stamina = character.InventoryItemQuantity("Stamina");
 		string sheet = Program.Run("click Adventure Sheet");
 		Assert.Contains("Stamina\n" + stamina + "\n", sheet);
-		Assert.Contains("Backpack\n[Inventory Item(Clone)] Travel Bread\n", sheet);
+		Assert.Contains("Backpack\n[Inventory Item(Clone)] Hand Lantern (disabled)\n", sheet);
+		Assert.Contains("Provisions\n[Inventory Item(Clone)] Travel Bread\n", sheet);
 		Assert.Contains("Use Travel Bread?", Program.Run("click Travel Bread"));
 		sheet = Program.Run("click Use");
 		Assert.Equal(stamina + 4, character.InventoryItemQuantity("Stamina"));
