@@ -145,6 +145,8 @@ for bid, title, book, flags, product, blurb, served, images, bookfile, achieveme
         "Manifest": "1_%s_book" % bid,
         "BookFile": "%s_book" % bid,
         "Flags": flags, "StartingSection": 1, "Version": 1,
+        # the library sorts by number, and a lost game book plays "lose" only when numbered: the rules book is not
+        "FFClassicsNumber": {"greyhill": 1, "saltmarsh": 2}.get(bid, 0),
         "Blurb": blurb,
         "Credits": {"Author": "The Project Team"},
         "ImageGroups": [{"BundleID": b["BundleID"], "Title": b["Title"]} for b in bundles],

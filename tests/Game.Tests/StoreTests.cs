@@ -36,6 +36,7 @@ public class StoreTests
 		string library = Start();
 		foreach (string title in new[] { Greyhill, Saltmarsh, Rules })
 			Assert.EndsWith("NEW!", Shelf(library, title));
+		Assert.True(library.IndexOf(Greyhill) < library.IndexOf(Saltmarsh) && library.IndexOf(Saltmarsh) < library.IndexOf(Rules));
 		Assert.True(File.Exists(Data("greyhill/greyhill_bundle_standalonelinux")));
 		Assert.True(File.Exists(Data("greyhill/greyhill_book")));
 		// the book file's manifest is kept, so the next start does not fetch the same edition again
