@@ -38,9 +38,9 @@ public class BookJobTests
 	public void EachKindOfRollLinkResolvesFromTheDice()
 	{
 		Open(2);
-		Hero.pickupItemWithID("skill", 8);
-		Hero.pickupItemWithID("stamina", 18);
-		Hero.pickupItemWithID("luck", 9);
+		Hero.pickupItemWithID("Skill", 8);
+		Hero.pickupItemWithID("Stamina", 18);
+		Hero.pickupItemWithID("Luck", 9);
 
 		Jump(2);
 		int roll = Rolled(Click("Link: Test your Skill"));
@@ -50,10 +50,10 @@ public class BookJobTests
 		Shows(screen, "turn to 4", roll > 8);
 
 		Jump(4);
-		int stamina = Hero.InventoryItemQuantity("stamina");
+		int stamina = Hero.InventoryItemQuantity("Stamina");
 		roll = Rolled(Click("Link: Roll one die"));
 		screen = Click("Continue");
-		Assert.Equal(stamina - roll, Hero.InventoryItemQuantity("stamina"));
+		Assert.Equal(stamina - roll, Hero.InventoryItemQuantity("Stamina"));
 		Shows(screen, "turn to 5", true);
 		Shows(screen, "turn to 11", false);
 
@@ -75,20 +75,22 @@ public class BookJobTests
 		Shows(screen, "turn to 11", roll <= 6);
 		Shows(screen, "turn to 9", roll >= 7);
 
-		// A luck test pays its Luck point.
+		// The wall of section 3 costs a Stamina point, and its luck test a Luck point.
+		stamina = Hero.InventoryItemQuantity("Stamina");
 		Jump(3);
+		Assert.Equal(stamina - 1, Hero.InventoryItemQuantity("Stamina"));
 		roll = Rolled(Click("Link: Test your Luck"));
 		screen = Click("Continue");
 		Shows(screen, "turn to 5", roll <= 9);
 		Shows(screen, "turn to 4", roll > 9);
-		Assert.Equal(8, Hero.InventoryItemQuantity("luck"));
+		Assert.Equal(8, Hero.InventoryItemQuantity("Luck"));
 	}
 
 	[Fact]
 	public void PedlarsScriptPaysOutAndTheDoorRiddleResolves()
 	{
 		Open(4);
-		Hero.pickupItemWithID("luck", 9);
+		Hero.pickupItemWithID("Luck", 9);
 		Hero.pickupItemWithID("Rope", 1);
 		Hero.pickupItemWithID("Gold", 3);
 		string screen = Jump(6);

@@ -26,11 +26,12 @@ public class PlayerTests
 		foreach (string stat in new[] { "Skill", "Stamina", "Luck" })
 		{
 			string rolled = Program.Run("click Link: Roll for " + stat);
-			Assert.Contains("your " + stat + " is " + hero.InventoryItemQuantity(stat.ToLower()) + ".", rolled);
+			Assert.Contains("your " + stat + " is " + hero.InventoryItemQuantity(stat) + ".", rolled);
 			Program.Run("click Continue");
 		}
-		Assert.InRange(hero.InventoryItemQuantity("skill"), 7, 12);
-		Assert.InRange(hero.InventoryItemQuantity("stamina"), 14, 24);
+		Assert.All(UnityEngine.Object.FindObjectsOfType<StoryLinkAction>(), l => Assert.InRange(l.transform.position.x, 40f, 1040f));
+		Assert.InRange(hero.InventoryItemQuantity("Skill"), 7, 12);
+		Assert.InRange(hero.InventoryItemQuantity("Stamina"), 14, 24);
 		string section2 = Program.Run("click Link: turn to 2");
 		Assert.Contains("five gold pieces", section2);
 		Assert.DoesNotContain("has lost its light", section2);
