@@ -128,8 +128,7 @@ public class BBGUISectionEditor : MonoBehaviour
 			newEditor.setTag(newTag);
 			
 			// Pre-increments the index so each new editor follows the previous one.
-			// getNextTagEditor has already appended it, so this Insert adds a second entry to the
-			// list.
+			tagEditors.Remove(newEditor);
 			tagEditors.Insert(index += 1, newEditor);
 		}
 		
@@ -139,6 +138,33 @@ public class BBGUISectionEditor : MonoBehaviour
 	
 	public void saveCurrentSection()
 	{
+		if (tagEditors.Count == 0)
+		{
+			return;
+		}
+		
+		ArrayList chunks = new ArrayList();
+		foreach (BBGUITagEditor editor in tagEditors)
+		{
+			if (editor.theTag["type"] as string == "text")
+			{
+				editor.theTag["value"] = editor.contents;
+			}
+			chunks.Add(editor.theTag);
+		}
+		contentChunks.Clear();
+		contentChunks.AddRange(chunks);
+		
+		theBook.masterTable["section_" + sectionID] = chunks;
+		BBSection section = theBook.sectionWithID(sectionID);
+		section.reparseContent(chunks, section.filters);
+		BBNotificationServer.instance.postNotification("BBUpdateFont");
+		theBook.SaveBookToPersistentStorage();
+	}
+	
+	void OnDisable()
+	{
+		saveCurrentSection();
 	}
 	
 	/// <summary>

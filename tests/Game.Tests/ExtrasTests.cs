@@ -105,6 +105,18 @@ public class ExtrasTests
 	}
 
 	[Fact]
+	public void TheSectionEditorSavesItsEditIntoTheBookWhenItCloses()
+	{
+		Start();
+		Program.Run("click Read the Rules");
+		Program.Run("click Edit Section");
+		Program.Run("type TextArea2 Learn about:");
+		Assert.Contains("Learn about:Dice and rolls", Program.Run("click Edit Section"));
+		Assert.Contains("\"value\":\"Learn about:\"", Program.Run("click Edit Section"));
+		Assert.Contains("Learn about:", File.ReadAllText(Path.Combine(Host.PersistentDataPath, "ffhub.rulebook00_external.txt")));
+	}
+
+	[Fact]
 	public void TheWheelZoomsTheMapAndADragPansIt()
 	{
 		Start();
