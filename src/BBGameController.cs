@@ -823,6 +823,8 @@ public class BBGameController : MonoBehaviour
     {
         character = new Character(CurrentBookmarkData.LoadBookmark(theName).character);
         loadCurrentCharacterSection();
+        Player.Autosave(book.ID, character);
+        CurrentBookmarkData.DeleteBookmark(DataConstants.BOOKMARK_BACKSTEP);
     }
 
     ////loads the current section as specified by the character
@@ -845,8 +847,6 @@ public class BBGameController : MonoBehaviour
         if (CurrentBookmarkData.LoadBookmark(DataConstants.BOOKMARK_BACKSTEP) != null)
         {
             loadSavedGame(DataConstants.BOOKMARK_BACKSTEP);
-            Player.Autosave(book.ID, character);
-            CurrentBookmarkData.DeleteBookmark(DataConstants.BOOKMARK_BACKSTEP);
             return true;
         }
         PopupPanel.PopupSingleButton("Could not step back!", "OK", PopupPanel.instance.Hide);

@@ -251,8 +251,10 @@ public class StoryLinkAction : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 		
 		isRolling = false;
 		ActionControl.LockMenus = false;
-		// Finish runs last, after the menus are unlocked.
+		// Finish runs after the menus are unlocked, and the autosave after it, so the back step
+		// keeps what Finish took.
 		storyLink.Finish();
+		BBGameController.instance.autoSave();
 	}
 
 	private void StartCombatMusic() {
