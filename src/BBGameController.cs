@@ -850,6 +850,7 @@ public class BBGameController : MonoBehaviour
             return true;
         }
         PopupPanel.PopupSingleButton("Could not step back!", "OK", PopupPanel.instance.Hide);
+        PopupPanel.IgnoreHide = true;
         return false;
     }
     
