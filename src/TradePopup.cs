@@ -41,10 +41,13 @@ public class TradePopup : MonoBehaviour
         SetTradeIn(startvalue);
     }
 
+    /// <summary>
+    /// The item received carries the count the trade starts with.
+    /// </summary>
     public void SetupTradeOut(BBInventoryItem item, int startvalue, Func<int, int> change) {
         outChange = change;
         SetName(OutName, item);
-        ChangeTradeOut(startvalue);
+        ChangeTradeOut(item != null ? item.quantity : startvalue);
     }
 
     /// <summary>
