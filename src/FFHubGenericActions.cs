@@ -168,7 +168,7 @@ public class FFHubGenericActions : MercuryMouseActions
         if (inventory == null)
             return;
 
-        foreach (string k in inventory.Keys)
+        foreach (string k in new ArrayList(inventory.Keys))
         {
             BBInventoryItem i = c.InventoryItem(k);
             if (i == null || i.name.IsNullOrEmpty()) continue;
