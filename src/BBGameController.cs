@@ -402,7 +402,8 @@ public class BBGameController : MonoBehaviour
 
     public static Book GenerateBook(string s)
     {
-        Book generatedBook = new Book(s, false);
+        Book generatedBook = bookWithName(s);
+        generatedBook.ID = s;
         LoadedBooks[s] = generatedBook;
         return generatedBook;
     }
@@ -662,7 +663,11 @@ public class BBGameController : MonoBehaviour
         TIN.Bug("gamecontroller", "RELOAD MAIN BOOK -------------------------------------------->");
         BBGameController ctrl = instance;
         string lang = PlayerPrefs.GetString("au.com.privivel.language", "en");
-        Book tempBook = CreateBookFromCloud(instance.book.bookData);
+        foreach (Book loaded in new List<Book>(LoadedBooks.Values))
+        {
+            if (loaded.bookData != null) CreateBookFromCloud(loaded.bookData);
+            else loaded.bookName = (lang != "en") ? $"{lang}_{loaded.ID}" : loaded.ID;
+        }
         TIN.Bug("gamecontroller", "cacheing book as " + instance.bookName);
     }
 

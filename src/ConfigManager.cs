@@ -329,6 +329,8 @@ public class ConfigManager : MonoBehaviour
         }
 
 
+        Mercury.MercuryCloud.SetLanguage(PlayerPrefs.GetString("au.com.privivel.language", "en"));
+
         // The adventure sheet is forced on every launch, overriding any stored player choice.
         Tin.Data.Set("enable_adventuresheet", true);
 

@@ -64,6 +64,17 @@ public class ExtrasTests
 	}
 
 	[Fact]
+	public void FrenchChosenInTheGameHoldsForTheRulesBookAndAfterARestart()
+	{
+		Start();
+		Greyhill.Open();
+		Program.Run("click Francais");
+		Assert.Contains("petit livre explique", Program.Run("click Read the Rules"));
+		Program.Start(Host.PersistentDataPath);
+		Assert.Contains("petit livre explique", Program.Run("click Read the Rules"));
+	}
+
+	[Fact]
 	public void AnAchievementIsRecordedWhenItsItemIsPickedUp()
 	{
 		Start(debug: true);
