@@ -402,7 +402,8 @@ public class BBGameController : MonoBehaviour
 
     public static Book GenerateBook(string s)
     {
-        Book generatedBook = new Book(s, false);
+        Book generatedBook = bookWithName(s);
+        generatedBook.ID = s;
         LoadedBooks[s] = generatedBook;
         return generatedBook;
     }
@@ -662,7 +663,11 @@ public class BBGameController : MonoBehaviour
         TIN.Bug("gamecontroller", "RELOAD MAIN BOOK -------------------------------------------->");
         BBGameController ctrl = instance;
         string lang = PlayerPrefs.GetString("au.com.privivel.language", "en");
-        Book tempBook = CreateBookFromCloud(instance.book.bookData);
+        foreach (Book loaded in new List<Book>(LoadedBooks.Values))
+        {
+            if (loaded.bookData != null) CreateBookFromCloud(loaded.bookData);
+            else loaded.bookName = (lang != "en") ? $"{lang}_{loaded.ID}" : loaded.ID;
+        }
         TIN.Bug("gamecontroller", "cacheing book as " + instance.bookName);
     }
 
@@ -823,6 +828,8 @@ public class BBGameController : MonoBehaviour
     {
         character = new Character(CurrentBookmarkData.LoadBookmark(theName).character);
         loadCurrentCharacterSection();
+        Player.Autosave(book.ID, character);
+        CurrentBookmarkData.DeleteBookmark(DataConstants.BOOKMARK_BACKSTEP);
     }
 
     ////loads the current section as specified by the character
@@ -845,11 +852,10 @@ public class BBGameController : MonoBehaviour
         if (CurrentBookmarkData.LoadBookmark(DataConstants.BOOKMARK_BACKSTEP) != null)
         {
             loadSavedGame(DataConstants.BOOKMARK_BACKSTEP);
-            Player.Autosave(book.ID, character);
-            CurrentBookmarkData.DeleteBookmark(DataConstants.BOOKMARK_BACKSTEP);
             return true;
         }
         PopupPanel.PopupSingleButton("Could not step back!", "OK", PopupPanel.instance.Hide);
+        PopupPanel.IgnoreHide = true;
         return false;
     }
     

@@ -64,6 +64,17 @@ public class ExtrasTests
 	}
 
 	[Fact]
+	public void FrenchChosenInTheGameHoldsForTheRulesBookAndAfterARestart()
+	{
+		Start();
+		Greyhill.Open();
+		Program.Run("click Francais");
+		Assert.Contains("petit livre explique", Program.Run("click Read the Rules"));
+		Program.Start(Host.PersistentDataPath);
+		Assert.Contains("petit livre explique", Program.Run("click Read the Rules"));
+	}
+
+	[Fact]
 	public void AnAchievementIsRecordedWhenItsItemIsPickedUp()
 	{
 		Start(debug: true);
@@ -100,6 +111,18 @@ public class ExtrasTests
 		string editor = Program.Run("wait 1");
 		Assert.Contains("{TextArea2} A new first line\n", editor);
 		Assert.Contains("{TextArea3} Read on about: \n", editor);
+	}
+
+	[Fact]
+	public void TheSectionEditorSavesItsEditIntoTheBookWhenItCloses()
+	{
+		Start();
+		Program.Run("click Read the Rules");
+		Program.Run("click Edit Section");
+		Program.Run("type TextArea2 Learn about:");
+		Assert.Contains("Learn about:Dice and rolls", Program.Run("click Edit Section"));
+		Assert.Contains("\"value\":\"Learn about:\"", Program.Run("click Edit Section"));
+		Assert.Contains("Learn about:", File.ReadAllText(Path.Combine(Host.PersistentDataPath, "ffhub.rulebook00_external.txt")));
 	}
 
 	[Fact]
