@@ -100,13 +100,13 @@ public class GameScreensTests
 	[Fact]
 	public void BackAfterALuckTestKeepsTheLuckPointSpent()
 	{
-		Open(3).InventoryItem("luck").resetQuantity(12);
+		Open(3).InventoryItem("Luck").resetQuantity(12);
 		Program.Run("click Link: Test your Luck");
 		Program.Run("click Continue");
 		Program.Run("click Link: turn to 5");
 		Program.Run("click Go Back");
 		Assert.Contains("[Link: Test your Luck] (disabled)", Program.Run("click Popup Button 1"));
-		Assert.Equal(11, BBGameController.instance.character.InventoryItemQuantity("luck"));
+		Assert.Equal(11, BBGameController.instance.character.InventoryItemQuantity("Luck"));
 	}
 
 	[Fact]
