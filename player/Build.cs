@@ -78,6 +78,19 @@ public static class Build
 		return panel;
 	}
 
+	// A panel whose target stays active and shows by fading in, for a window whose parts are found while it is hidden.
+	public static TweeningPanel FadingPanel(TweeningPanel panel, Transform window)
+	{
+		CanvasGroup group = window.gameObject.AddComponent<CanvasGroup>();
+		group.alpha = 0;
+		group.blocksRaycasts = false;
+		Panel(panel, window);
+		panel.StartingState = State.None;
+		panel.Exit.State = true;
+		panel.Entry.OpacityCurve = ScriptableObject.CreateInstance<Tin.Shape.TweenCurveSingle>();
+		return panel;
+	}
+
 	// A panel on its own object with a window child as its target.
 	public static TweeningPanel Panel(string name, Transform parent, out Transform window, bool shown = false)
 	{
@@ -105,6 +118,17 @@ public static class Build
 		enable.ConfigTitle = title;
 		enable.ConfigDesired = desired;
 		Field(enable, "ReverseToggle", reverse);
+	}
+
+	// An object pool as the inspector fills one.
+	public static ObjectMaster.ObjectPool Pool(string name, GameObject prefab, int initial, int maximum)
+	{
+		ObjectMaster.ObjectPool pool = (ObjectMaster.ObjectPool)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ObjectMaster.ObjectPool));
+		pool.Name = name;
+		pool.Object = prefab;
+		pool.Initial = initial;
+		pool.Maximum = maximum;
+		return pool;
 	}
 
 	// A set keyed by the objects' names.

@@ -81,10 +81,7 @@ public static class GameScreens
 		sheet.OverflowGroup.gameObject.AddComponent<UIDragger>();
 		Button("Heal", window, "Heal", window.gameObject.AddComponent<HealMeButton>().OnClick);
 
-		ObjectMaster.ObjectPool pool = (ObjectMaster.ObjectPool)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ObjectMaster.ObjectPool));
-		pool.Name = "inventorygroupobject";
-		pool.Object = ItemPrefab();
-		pool.Maximum = 40;
+		ObjectMaster.ObjectPool pool = Pool("inventorygroupobject", ItemPrefab(), 0, 40);
 		ObjectMaster pools = canvas.GetComponentInChildren<ObjectMaster>();
 		System.Reflection.FieldInfo field = typeof(ObjectMaster).GetField("_Pools", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 		List<ObjectMaster.ObjectPool> list = new List<ObjectMaster.ObjectPool>((ObjectMaster.ObjectPool[])field.GetValue(pools));
@@ -92,9 +89,7 @@ public static class GameScreens
 		field.SetValue(pools, list.ToArray());
 
 		Button open = Button("Adventure Sheet", canvas, "Adventure Sheet", () => EventDispatcher.Post(EventFlag.Book.ViewAdventureSheet));
-		EnableOnConfig enable = open.gameObject.AddComponent<EnableOnConfig>();
-		enable.button = open;
-		enable.ConfigTitle = "enable_adventuresheet";
+		OnConfig(open.gameObject, "enable_adventuresheet", button: open);
 		return sheet;
 	}
 

@@ -113,11 +113,7 @@ public static class MenuScreens
 		Image("Frame", tile.transform);
 		OldLabel("Unseen", tile.transform);
 		Host.RegisterPrefab("Prefabs/GalleryImage", tile);
-		ObjectMaster.ObjectPool pool = (ObjectMaster.ObjectPool)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ObjectMaster.ObjectPool));
-		pool.Name = "gallery-";
-		pool.Object = tile;
-		pool.Maximum = 20;
-		gallery.ImagePool = pool;
+		gallery.ImagePool = Pool("gallery-", tile, 0, 20);
 
 		gallery.FullscreenParent = Node("Gallery Fullscreen", root.transform);
 		gallery.fullscreen = RawImage("Fullscreen Image", gallery.FullscreenParent.transform);
@@ -169,13 +165,7 @@ public static class MenuScreens
 		GameObject go = Node("Map Panel", canvas);
 		MapController map = go.AddComponent<MapController>();
 		Transform window = Node("Window", go.transform).transform;
-		CanvasGroup group = window.gameObject.AddComponent<CanvasGroup>();
-		group.alpha = 0;
-		group.blocksRaycasts = false;
-		map.panel = Panel(go.AddComponent<TweeningPanel>(), window);
-		map.panel.StartingState = State.None;
-		map.panel.Exit.State = true;
-		map.panel.Entry.OpacityCurve = ScriptableObject.CreateInstance<Tin.Shape.TweenCurveSingle>();
+		map.panel = FadingPanel(go.AddComponent<TweeningPanel>(), window);
 		ScrollRect scroll = Node("Map View", window, 1000, 1400).AddComponent<ScrollRect>();
 		GameObject content = Node("Map Content", scroll.transform, 1000, 1400);
 		scroll.content = (RectTransform)content.transform;

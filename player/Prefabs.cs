@@ -76,13 +76,7 @@ public static class Prefabs
 		OptionsMenu options = root.AddComponent<OptionsMenu>();
 		// The window stays active, as Init finds the labels of the tabs it makes there, and shows by fading in.
 		Transform window = Node("Window", root.transform).transform;
-		CanvasGroup group = window.gameObject.AddComponent<CanvasGroup>();
-		group.alpha = 0;
-		group.blocksRaycasts = false;
-		TweeningPanel tweener = Panel(root.AddComponent<TweeningPanel>(), window);
-		tweener.StartingState = State.None;
-		tweener.Exit.State = true;
-		tweener.Entry.OpacityCurve = ScriptableObject.CreateInstance<Tin.Shape.TweenCurveSingle>();
+		TweeningPanel tweener = FadingPanel(root.AddComponent<TweeningPanel>(), window);
 		Field(options, "tweener", tweener);
 		Transform tabs = Node("Tabs", window).transform;
 		Field(options, "windowbutton_parent", tabs);

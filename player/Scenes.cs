@@ -231,14 +231,4 @@ public static class Scenes
 		GameScreens.AddToGamePage(canvas);
 		MenuScreens.AddToGamePage(canvas);
 	}
-
-	static ObjectMaster.ObjectPool Pool(string name, GameObject prefab, int initial, int maximum)
-	{
-		ObjectMaster.ObjectPool pool = (ObjectMaster.ObjectPool)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ObjectMaster.ObjectPool));
-		pool.Name = name;
-		pool.Object = prefab;
-		pool.Initial = initial;
-		pool.Maximum = maximum;
-		return pool;
-	}
 }
