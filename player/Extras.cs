@@ -109,7 +109,16 @@ public static class Extras
 		BBGUITextField note = editor.AddComponent<BBGUITextField>();
 		note.widgetRect = new Rect(0.7f, 0.12f, 0.2f, 0.05f);
 		note.stringContents = "Section 1";
-		Button("Edit Section", canvas, "Section Editor", () => editor.SetActive(!editor.activeSelf));
+		// Each opening is a fresh copy of the hidden editor, so its Start starts the split checker every time; closing
+		// destroys the copy, and its OnDisable saves the section.
+		GameObject open = null;
+		Button("Edit Section", canvas, "Section Editor", () =>
+		{
+			if (open != null)
+				Object.Destroy(open);
+			else
+				(open = Object.Instantiate(editor, canvas)).SetActive(true);
+		});
 	}
 
 	// On the map screen's content: drag to pan, wheel or pinch to zoom, snapping back inside the view. The pan centres

@@ -111,6 +111,17 @@ public class ExtrasTests
 		string editor = Program.Run("wait 1");
 		Assert.Contains("{TextArea2} A new first line\n", editor);
 		Assert.Contains("{TextArea3} Read on about: \n", editor);
+
+		Program.Run("click Edit Section");
+		Program.Run("click Edit Section");
+		Program.Run("click TextArea3");
+		Program.Run("text A second line");
+		Program.Run("key Return");
+		editor = Program.Run("wait 1");
+		Assert.Contains("{TextArea2} A new first line\n{TextArea3} A second line\n{TextArea4} Read on about: \n{TextArea5}", editor);
+		string page = Program.Run("click Edit Section");
+		Assert.Contains("A new first line", page);
+		Assert.Contains("A second line", page);
 	}
 
 	[Fact]
