@@ -42,12 +42,16 @@ public class TradePopup : MonoBehaviour
     }
 
     /// <summary>
-    /// The item received carries the count the trade starts with.
+    /// The item received carries the count the trade starts with. With a change function on the
+    /// given side, that count goes through it, so the popup opens at the counts the trade applies,
+    /// whatever an earlier refusal left.
     /// </summary>
     public void SetupTradeOut(BBInventoryItem item, int startvalue, Func<int, int> change) {
         outChange = change;
         SetName(OutName, item);
-        ChangeTradeOut(item != null ? item.quantity : startvalue);
+        int start = item != null ? item.quantity : startvalue;
+        if (inChange != null) ChangeTradeIn(start);
+        else ChangeTradeOut(start);
     }
 
     /// <summary>
@@ -55,7 +59,8 @@ public class TradePopup : MonoBehaviour
     /// </summary>
     public void ChangeTradeIn(int value) {
         value = Mathf.Clamp(value, 0, itemIn != null ? itemIn.quantity : int.MaxValue);
-        if (inChange != null) value = inChange(value);
+        // The change function's answer is the count both sides trade.
+        if (inChange != null) ChangeTradeOut(value = inChange(value));
         SetTradeIn(value);
     }
 

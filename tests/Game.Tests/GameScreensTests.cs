@@ -86,10 +86,16 @@ public class GameScreensTests
 	{
 		Character character = Open(6);
 		int gold = character.InventoryItemQuantity("Gold");
-		Assert.Contains("You hold " + gold + " Gold Pieces. Trade for 1 Silver Key?", Program.Run("click Link: Buy the key"));
+		string trade = Program.Run("click Link: Buy the key");
+		Assert.Contains("You hold " + gold + " Gold Pieces. Trade for 1 Silver Key?", trade);
+		Assert.Contains("Gold Pieces\n1\n", trade);
+		Assert.Contains("Silver Key\n1\n", trade);
 		Program.Run("click Trade Give More");
-		Program.Run("click Trade Give More");
-		string trade = Program.Run("click Trade Give Less");
+		trade = Program.Run("click Trade Give More");
+		Assert.Contains("Gold Pieces\n3\n", trade);
+		Assert.Contains("Silver Key\n3\n", trade);
+		Program.Run("click Popup Button 2");
+		trade = Program.Run("click Link: Buy the key");
 		Assert.Contains("Gold Pieces\n1\n", trade);
 		Assert.Contains("Silver Key\n1\n", trade);
 		Assert.Contains("[Link: turn to 7]\n", Program.Run("click Popup Button 1"));
