@@ -178,7 +178,7 @@ public static class Scenes
 		creator.verticalContainer = Node("Shelves", canvas, 1080, 1600).AddComponent<VerticalLayoutGroup>();
 		Transform fade;
 		creator.Fadeback = Panel("Library Fadeback", canvas, out fade);
-		Add<Image>("Backdrop", fade).gameObject.AddComponent<BackgroundTouched>();
+		Node("Backdrop", fade, Screen.width, Screen.height).AddComponent<Image>().gameObject.AddComponent<BackgroundTouched>();
 		creator.BookOpenTransform = (RectTransform)Node("Open Book", Node("Preview", canvas).transform, 600, 900).transform;
 		creator.sizeSlider = Slider("Book Size", canvas, v => { Data.Set("library size", v); creator.ChangeBookSize(v); });
 		creator.sortingText = OldLabel("Sorting", canvas);

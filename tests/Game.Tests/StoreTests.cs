@@ -161,6 +161,18 @@ public class StoreTests
 	{
 		Store.Up();
 		Start();
+		// With the free book's preview open and a game in it to resume, a tap on the locked book lands on the
+		// backdrop over the shelf and closes the preview.
+		global::Greyhill.Open();
+		global::Greyhill.RollStats();
+		Program.Run("click Link: turn to 2");
+		Program.Run("click Menu");
+		Assert.Contains("[Read Book] RESUME\n[Restart From Start] Restart\n", Program.Run("click " + Greyhill));
+		string closed = Program.Run("click " + Saltmarsh);
+		Assert.DoesNotContain("[Restart From Start]", closed);
+		Assert.DoesNotContain("$", closed);
+		Program.Run("click Restart From Start");
+
 		string preview = Program.Run("click " + Saltmarsh);
 		Assert.Contains("[Buy Book] Buy\n[Restart From Start] Restart (disabled)", preview);
 		Assert.DoesNotContain("[Read Book]", preview);

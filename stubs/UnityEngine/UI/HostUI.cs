@@ -16,7 +16,8 @@ namespace UnityEngine
 
         // A tap on the active object with that name (or, when none has it, on the first button showing that text): the first in hierarchy order (roots in order, depth first)
         // that no CanvasGroup above keeps from raycasts. The tap lands on what is drawn on top there: the last
-        // raycast-target Graphic of the object and its children (the object itself when it has none). Events
+        // raycast-target Graphic of the object and its children (the object itself when it has none), unless a
+        // backdrop of the same root is drawn after it. Events
         // then go as Unity's input module sends them for a touch: enter, down (to the nearest handler up the
         // parents), up (to the pressed object), click (when the pressed object is also the nearest click
         // handler), exit. Returns false when nothing took the tap.
@@ -26,12 +27,17 @@ namespace UnityEngine
             if (named == null)
                 return GUIClick(objectName);
             GameObject target = DrawnOnTop(Walk(named.transform, false), go => true) ?? named;
+            Vector2 at = RectTransformUtility.WorldToScreenPoint(EventCamera(target), target.transform.position);
+            List<GameObject> own = new List<GameObject>(Walk(target.transform, false));
+            GameObject over = DrawnOnTop(AllActive(), go => own.Contains(go) || Root(go) == Root(target) && CoversScreen(go));
+            if (over != null && !own.Contains(over))
+                target = over;
 
             PointerEventData e = new PointerEventData();
             e.pointerId = -1;
             e.button = PointerEventData.InputButton.Left;
             e.pressEventCamera = EventCamera(target);
-            e.position = RectTransformUtility.WorldToScreenPoint(e.pressEventCamera, target.transform.position);
+            e.position = at;
 
             for (Transform t = target.transform; t != null; t = t.parent)
                 Execute<IPointerEnterHandler>(t.gameObject, h => h.OnPointerEnter(e));
@@ -104,6 +110,21 @@ namespace UnityEngine
             RectTransform rect = go.transform as RectTransform;
             Vector2 local;
             return rect != null && RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, screenPoint, EventCamera(go), out local) && rect.rect.Contains(local);
+        }
+
+        // A backdrop: what covers the whole screen. Laid out without a scene's sizes, only it surely lies over another
+        // object, and only within one root, as draw order between canvases is not kept.
+        static bool CoversScreen(GameObject go)
+        {
+            return Covers(go, Vector2.zero) && Covers(go, new Vector2(Screen.width - 1, Screen.height - 1));
+        }
+
+        static Transform Root(GameObject go)
+        {
+            Transform t = go.transform;
+            while (t.parent != null)
+                t = t.parent;
+            return t;
         }
 
         // The camera of the object's canvas, or none for an overlay canvas (whose world units are screen pixels).
