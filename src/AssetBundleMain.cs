@@ -25,6 +25,7 @@ public class AssetBundleMain : MonoBehaviour {
 
 	private static List<Action<bool>> status_actions = new List<Action<bool>>();
 	public static void UpdateNetStatus( Action<bool> netstatusfound = null ) {
+		status_actions.Add(netstatusfound);
 		if( NetStatus_routine == null ) {
 			netstatus = null;
 			NetStatus_routine = MercuryCloud.CheckInternet( instance , (status) => {
@@ -35,8 +36,9 @@ public class AssetBundleMain : MonoBehaviour {
 				status_actions.Clear();
 				NetStatus_routine = null;
 			});
+			if( netstatus != null )
+				NetStatus_routine = null;
 		}
-		status_actions.Add(netstatusfound);
 	}
 
 
