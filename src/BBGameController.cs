@@ -336,11 +336,11 @@ public class BBGameController : MonoBehaviour
                 FB.ActivateApp();
             else
                 FB.Init(FB.ActivateApp);
-
-            //Go ahead and perform a save notification
-            BBNotificationServer.instance.postNotification("BBGameSaveNotification");
-            Data.SaveDataBlocks();
         }
+
+        //Go ahead and perform a save notification
+        BBNotificationServer.instance.postNotification("BBGameSaveNotification");
+        Data.SaveDataBlocks();
     }
 
     void OnApplicationFocus(bool focus)
@@ -537,7 +537,7 @@ public class BBGameController : MonoBehaviour
 
         Book b = LoadedBooks[s];
 
-        instance.StartCoroutine(instance.OverloadBook_Routine(b, false));
+        instance.StartCoroutine(instance.OverloadBook_Routine(b, reset_character));
     }
 
     IEnumerator OverloadBook_Routine(Book b, bool reset_character = false) {
@@ -717,7 +717,7 @@ public class BBGameController : MonoBehaviour
             }
             else
             {
-                Player.Autosave(bookToUse.ID, character);
+                Player.BookmarksFor(bookToUse.ID).SetBookmark(key, new BookmarkSaveData(character, bookToUse.ID));
             }
         }
     }
@@ -952,6 +952,7 @@ public class BBGameController : MonoBehaviour
 
             //Becomes similar logic to what we have in the BookmarkActionType.LOAD_BOOKMARK, setting and saving the character in our player
             character = new Character(save.character);
+            Player.Autosave(saveID, character);
             BBGameController.OverloadBook(saveID);
         }
         else
