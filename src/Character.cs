@@ -269,9 +269,7 @@ public class Character
                                 int slots = BBSystemHelper.intFromHashObject(raw_entry[ "slots" ]);
 
 
-                                // Here an object is compared with a string by reference, so a
-                                // "type" value of "roll" read from the save may not match.
-                                if (raw_entry[ "type" ] == "roll")
+                                if (raw_entry[ "type" ] as string == "roll")
                                 {
                                     BBInventoryItem item = new BBInventoryItem (itemID, "roll", itemID, qty, 0);
                                     pickupItem(item);
@@ -1407,8 +1405,7 @@ public class Character
                     continue;
                 }
 
-                // A lifeStat item is returned first whatever type was asked for, and the fallback
-                // scan below returns a lifeStat it meets before any item of the requested type.
+                // A lifeStat item is returned even at zero quantity.
                 if (item.type == "lifeStat")
                 {
                     return item;
@@ -1428,7 +1425,7 @@ public class Character
             {
                 continue;
             }
-            if (item.type == "lifeStat")
+            if (item.type == "lifeStat" && itemType == "lifeStat")
             {
                 return item;
             }
@@ -1895,6 +1892,7 @@ public class Character
         {
             return ResourceMaster.GetPortrait(ref BBGameController.instance.Player.SpriteNumber);
         }
+        spriteName = item.name;
 
         return ResourceMaster.GetPortraitByName(spriteName);
     }
