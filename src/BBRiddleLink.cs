@@ -103,7 +103,7 @@ public class BBRiddleLink : PopupLink {
 		PopupPanel.instance.YieldForInput(delegate(string inputString) {
 			guessRiddle(inputString);
 			// Keeps the popup open after a guess so that the result popup can follow.
-			PopupPanel.IgnoreHide = true;
+			if (confirm_answer) PopupPanel.IgnoreHide = true;
 
 		} , question, ConfigManager.instance.stringForKey("riddle question"), ConfigManager.instance.stringForKey("riddle guess"));
 		PopupPanel.instance.ShowPopup();
