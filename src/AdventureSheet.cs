@@ -95,10 +95,7 @@ public class AdventureSheet : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Static, so it is shared by every sheet instance and stays true after this one is destroyed.
-    /// </summary>
-    public static bool setup = false;
+    public bool setup = false;
 
     /// <summary>
     /// hit is added, so damage is passed as a negative number; stamina is clamped at zero but not
