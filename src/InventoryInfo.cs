@@ -56,12 +56,6 @@ public class InventoryInfo : MonoBehaviour {
 			theList = BBInventorySorter.filteredList(BBGameController.instance.character,categories);
 		}
 
-        // An empty list returns early, so the elements from the last build stay in place.
-        if (theList.Count == 0) {
-            HandleEmpty();
-            return;
-        }
-
         if (elements != null && elements.Count > 0)
         {
             foreach (var e in elements)
@@ -69,6 +63,11 @@ public class InventoryInfo : MonoBehaviour {
                 Destroy(e.gameObject);
             }
             elements.Clear();
+        }
+
+        if (theList.Count == 0) {
+            HandleEmpty();
+            return;
         }
 
         gameObject.SetActive(true);
@@ -106,6 +105,7 @@ public class InventoryInfo : MonoBehaviour {
 			// entry.
 			var infotext = "inventory no " + categories[0];
 			info.text = ConfigManager.instance.stringForKey(infotext);
+			info.gameObject.SetActive(true);
 		}
 		else {
 			// Hides the whole list when it should not be shown empty.
