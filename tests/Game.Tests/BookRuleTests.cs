@@ -157,6 +157,16 @@ public class BookRuleTests
 		Assert.Equal("icon", blocked());
 	}
 
+	// The heal button's life stat is found, and no other type is answered with it.
+	[Fact]
+	public void FirstItemOfATypeIsOfThatType()
+	{
+		var character = Reader();
+		character.pickupItem(new BBInventoryItem("Stamina", "lifeStat", "Stamina", 9, 0));
+		Assert.Null(character.firstItemOfType("weapon"));
+		Assert.Equal("Stamina", character.firstItemOfType("lifeStat").gameID);
+	}
+
 	[Fact]
 	public void SectionMetaListChangesTheCharacterOnceInOrder()
 	{

@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 // The game screens of the open sample book, through the start as a user works them.
@@ -68,9 +69,11 @@ public class GameScreensTests
 		Character character = Open(6);
 		Program.Run("click Link: Take the bread");
 		character.pickupItemWithID("Lantern", 1);
+		character.pickupItem(new BBInventoryItem("Portrait", "characterSprite", "portrait3", 1, 0));
 		Program.Run("click Take it");
 		int stamina = character.InventoryItemQuantity("Stamina");
 		string sheet = Program.Run("click Adventure Sheet");
+		Assert.Equal("portrait3", (Object.FindObjectOfType(typeof(AdventureSheet)) as AdventureSheet).ProfilePic.sprite.name);
 		Assert.Contains("Stamina\n" + stamina + "\n", sheet);
 		Assert.Contains("Backpack\n[Inventory Item(Clone)] Hand Lantern (disabled)\n", sheet);
 		Assert.Contains("Provisions\n[Inventory Item(Clone)] Travel Bread\n", sheet);
@@ -79,6 +82,22 @@ public class GameScreensTests
 		Assert.Equal(stamina + 4, character.InventoryItemQuantity("Stamina"));
 		Assert.Contains("Stamina\n" + (stamina + 4) + "\n", sheet);
 		Assert.DoesNotContain("Travel Bread", sheet);
+	}
+
+	// The book opened again has a new sheet: a tap on it before the sheet's own setup builds it.
+	[Fact]
+	public void TheSheetOfABookOpenedAgainIsBuiltForAnEarlyTap()
+	{
+		Open(6);
+		Program.Run("click Menu");
+		Program.Run("click Kindle the lamp");
+		Host.Click("Kindle the lamp");
+		AdventureSheet sheet = null;
+		for (int i = 0; i < 600 && sheet == null; i++, Host.Step(1))
+			sheet = Object.FindObjectOfType(typeof(AdventureSheet)) as AdventureSheet;
+		Host.Step(2);
+		Host.Click("Adventure Sheet");
+		Assert.NotNull(sheet.Stats);
 	}
 
 	[Fact]

@@ -184,4 +184,48 @@ public class SaveTests
 		Assert.Empty(BBGameController.CurrentBookmarkData.bookmarkNames());
 		Assert.NotEqual(40, Tin.Data.Get<int>("Font Size"));
 	}
+
+	// Old saves rescued from the older engine: the autosave and each named bookmark keep their own place, and a roll stays a roll.
+	[Fact]
+	public void RescuedOldSavesKeepTheirBookmarksAndRolls()
+	{
+		var game = Game();
+		string old = "{\"inventory\":[{\"gameID\":\"currentSectionID\",\"value\":4},{\"gameID\":\"ratRoll\",\"type\":\"roll\",\"qty\":3}],\"stashed\":[]}";
+		game.createNewCharacterSaveFromRaw("{\"BBAutosaveBookmarkNameKey\":" + old + ",\"Tower\":" + old.Replace(":4", ":6") + "}");
+		string id = BBGameController.bookWithName(BBGameController.GetBookPrefix()).ID;
+		Assert.Equal(4, game.Player.LoadBookmark(id, null).sectionID);
+		var tower = new Character(game.Player.LoadBookmark(id, "Tower").character);
+		Assert.Equal(6, tower.currentSectionID);
+		Assert.Equal("roll", ((BBInventoryItem)tower.inventory["ratRoll"]).type);
+	}
+
+	[Fact]
+	public void TheGameIsSavedWhenTheAppGoesToTheBackground()
+	{
+		var game = Game();
+		game.character.pickupItemWithID("CharacterFullyCreated", 1);
+		game.changeSection(3);
+		Host.ApplicationPause(true);
+		Assert.Equal(3, Game(restart: true).character.currentSectionID);
+	}
+
+	// The rules book opens at its start each time, and Resume opens the bookmark it holds, here an older one of the game.
+	[Fact]
+	public void TheRulesBookStartsOverAndResumeOpensItsBookmark()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		Greyhill.Open();
+		var game = BBGameController.instance;
+		var mark = game.autoSave();
+		Greyhill.RollStats();
+		Program.Run("click Link: turn to 2");
+		Program.Run("click Rules Book");
+		Program.Run("click Link: Choosing your difficulty");
+		Program.Run("click Resume Game");
+		Assert.Contains("[Link: Choosing your difficulty]", Program.Run("click Rules Book"));
+		game.ResumeGameBookmark = mark;
+		Assert.Contains("has lost its light", Program.Run("click Resume Game"));
+		Assert.Equal(1, game.character.currentSectionID);
+	}
 }

@@ -85,4 +85,37 @@ public class UiPartsTests
 		sheet.UpdateDisplay();
 		Assert.Equal("9 +2", sheet.Value.text + " " + sheet.AddedValue.text);
 	}
+
+	// A list emptied by a stash drops its rows and shows its empty message.
+	[Fact]
+	public void AnInventoryListEmptiedShowsItsEmptyMessage()
+	{
+		var c = SaveTests.Game().character;
+		c.pickupItem(new BBInventoryItem("Satchel", "stash", "Satchel", 2, 0));
+		var list = Build.Node("Stash List", null).AddComponent<InventoryInfo>();
+		list.info = Build.OldLabel("Info", list.transform);
+		list.prefab = Build.Node("Row", null).AddComponent<InventoryElement>();
+		list.prefab.label = Build.OldLabel("Label", list.prefab.transform);
+		list.Setup(new[] { "stash" }, null, false, true);
+		Assert.Single(list.elements);
+		Assert.False(list.info.gameObject.activeSelf);
+		c.stash();
+		list.UpdateDisplay();
+		Assert.Empty(list.elements);
+		Assert.True(list.info.gameObject.activeSelf);
+	}
+
+	// A riddle that hides its answer ends quietly at any guess and leaves popups free to close.
+	[Fact]
+	public void ARiddleThatHidesItsAnswerEndsAtAGuess()
+	{
+		Store.Up();
+		Program.Start(System.IO.Directory.CreateTempSubdirectory().FullName);
+		Greyhill.Open();
+		Link(@"{""type"": ""riddle"", ""link"": ""Ask"", ""gameID"": ""quietRiddle"", ""riddleAnswers"": ""yes"", ""tags"": [""hide answer""]}").DoPopup();
+		Program.Run("type Input no");
+		Program.Run("click Popup Button 1");
+		Assert.True(BBGameController.instance.character.carryingItem("quietRiddle"));
+		Assert.False(PopupPanel.IgnoreHide);
+	}
 }
