@@ -112,7 +112,7 @@ public class AssetBundleMain : MonoBehaviour {
 				}
 				else{
 					//check device private list
-					var cloud_contents = MercuryCloud.ReadS3File("/bundles/devices_debug.json", string.Empty).raw;
+					var cloud_contents = MercuryCloud.ReadS3File("/bundles/devices_debug.json", string.Empty).raw ?? string.Empty;
 					//we have to parse these guys manually
 					var ids = cloud_contents.Split(',');
 					foreach( var d in ids ) {
@@ -141,8 +141,8 @@ public class AssetBundleMain : MonoBehaviour {
 			// grab permission set
 			yield return StartCoroutine( CheckBooklist(booklist_target) );
 		}
-		// offline check
-		else if( System.IO.File.Exists( Tin.Data.DataDirectory() + "manifest.json" ) ) {
+		// offline check, or the permission list did not download
+		if( S3Manifests.Count == 0 && System.IO.File.Exists( Tin.Data.DataDirectory() + "manifest.json" ) ) {
 
 			string target_manifest = Tin.Data.CryptBitwise( Tin.Data.ReadFile(Data.DataDirectory() + "manifest.json") , 129 );
 			Hashtable copy = BBJSONParser.JsonDecode(target_manifest) as Hashtable;
@@ -152,7 +152,7 @@ public class AssetBundleMain : MonoBehaviour {
 			}
 		}
 		// user has not run app yet, and they are not connecting.
-		else {
+		else if( S3Manifests.Count == 0 ) {
 			// fill in offline permissions
 			foreach( var l in offline_permissions )
 				S3Manifests[l] = 1;
@@ -200,6 +200,7 @@ public class AssetBundleMain : MonoBehaviour {
 
 			S3Manifests = new Hashtable();
 
+			if( inventory_hash != null )
 			foreach (string k in inventory_hash.Keys) {
 				S3Manifests[k] = inventory_hash[k];
 			}
