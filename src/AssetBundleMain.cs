@@ -749,7 +749,7 @@ public class AssetBundleMain : MonoBehaviour {
 			}
 
 			if( needs_download || force_on_match || 
-			    !CheckForBundleCache( info , true , info.Title + "/" ) ) {
+			    !CheckForBundleCache( info , false , info.Title + "/" ) ) {
 				
 				// there should always be a manifest version for asset bundles which by default are 0
 				info.ManifestVersion = Tin.Extensions.ParseInt( www.text );
@@ -810,7 +810,8 @@ public class AssetBundleMain : MonoBehaviour {
 
 			// update our progress, it's finished
 			info.progress = 1f;
-			info.status = AssetStatus.READY;
+			info.status = AssetStatus.MISSING;
+			info.Downloader = null;
 
 			string target_dir = Tin.Data.DataDirectory(prefix);
 			TIN.Bug( "assetbundlemain" , "saving bundle to " + target_dir + info.BundleID + suffix , " Asset bundle: " + www.assetBundle );
@@ -828,8 +829,6 @@ public class AssetBundleMain : MonoBehaviour {
 					info.status = AssetStatus.READY;
 						
 					LoadedBundles[info.BundleID] = www.assetBundle;
-
-					info.Downloader = null;
 				}
 			}
 		};
