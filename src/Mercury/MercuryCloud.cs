@@ -283,7 +283,7 @@ namespace Mercury
             if (locallanguage == "en")
             {
                 if (tokens[tokens.Length - 1].Length == 2)
-                    return; // do not download this book, it's not en
+                    EndProcess(id); // do not download this book, it's not en
                 else
                     DownloadManifest(id, manifest);
             }
@@ -291,6 +291,8 @@ namespace Mercury
             {
                 if (tokens[tokens.Length - 1] == locallanguage)
                     DownloadManifest(id, manifest);
+                else
+                    EndProcess(id);
             }
         }
 
@@ -348,7 +350,7 @@ namespace Mercury
             {
                 BBSystemHelper.writeDataToFile(BookLocalDirectory(id) + "_book.zip", wwwobj.bytes, false);
                 var files = BBSystemHelper.extractZipFile(BookLocalDirectory(id) + "_book.zip", "ZIP_PASSWORD_PLACEHOLDER", BBSystemHelper.documentsDirectory());
-                if (File.Exists(BookLocalDirectory(id) + id + "_book"))
+                if (files.Count > 0 && File.Exists(BookLocalDirectory(id) + id + "_book"))
                     File.Delete(BookLocalDirectory(id) + id + "_book");
                 if (files.Count > 0)
                 {
@@ -361,6 +363,8 @@ namespace Mercury
                     EndProcess(id, null);
                     File.Delete(files[0]);
                 }
+                else
+                    EndProcess(id, null);
                 File.Delete(BookLocalDirectory(id) + "_book.zip");
             }
             else
@@ -394,7 +398,7 @@ namespace Mercury
 
         public static Tin.FileContent ReadS3File(string url, string path = "")
         {
-            Tin.FileContent content = new Tin.FileContent(Tin.Data.DataDirectory(string.Empty), string.Empty);
+            Tin.FileContent content = new Tin.FileContent(Tin.Data.DataDirectory(string.Empty), path);
             if (path == string.Empty)
                 content.SaveToPath = false;
             S3Download(url, ref content);
@@ -462,9 +466,9 @@ namespace Mercury
                     {
                         GetProcess(id).data = www.bytes;
                         GetProcess(id).text = www.text;
-                        EndProcess(id);
+                        EndProcess(id, www.bytes);
                     };
-                    System.Action<string, string> error = null;
+                    System.Action<string, string> error = (s, e) => { EndProcess(id); };
                     DownloadFile(file_url, success, error, id);
                 }
             }
