@@ -87,13 +87,13 @@ namespace Mercury
             }
 
             TIN.Bug("mercurycloud", "Uploading " + fileInfo.Name + " to " + urlpath);
-            string s3Key = Path.Combine(urlpath, fileInfo.Name);
+            string s3Key = Path.Combine(urlpath, fileInfo.Name).Replace(Path.DirectorySeparatorChar, '/');
             form.AddField("key", s3Key);
 
             // Policy Json structure with expiration time
             // Policy Json string is encoded into Base64 and 
             // then used as a Post parameter - Policy
-            string expDate = DateTime.Now.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+            string expDate = DateTime.UtcNow.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
             string policy = String.Format(policyBase, expDate, s3Key);
 
             var policyB64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(policy));
@@ -192,7 +192,7 @@ namespace Mercury
                     www.SetRequestHeader(param.Key, param.Value);
                 }
                 www.SetRequestHeader("key", s3path);
-                string expDate = DateTime.Now.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+                string expDate = DateTime.UtcNow.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
                 string policy = String.Format(policyBase, expDate, s3path);
 
                 var policyB64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(policy));
@@ -514,13 +514,13 @@ namespace Mercury
             }
 
             TIN.Bug("mercurycloud", "Uploading " + filename + " to " + urlpath);
-            string s3Key = Path.Combine(urlpath, filename);
+            string s3Key = Path.Combine(urlpath, filename).Replace(Path.DirectorySeparatorChar, '/');
             form.AddField("key", s3Key);
 
             // Policy Json structure with expiration time
             // Policy Json string is encoded into Base64 and 
             // then used as a Post parameter - Policy
-            string expDate = DateTime.Now.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+            string expDate = DateTime.UtcNow.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
             string policy = String.Format(policyBase, expDate, s3Key);
 
             var policyB64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(policy));
@@ -534,7 +534,7 @@ namespace Mercury
             // Compute the signature
             form.AddField("Signature", sign);
 
-            byte[] destFile = System.Text.Encoding.ASCII.GetBytes(raw);
+            byte[] destFile = System.Text.Encoding.UTF8.GetBytes(raw);
 
             form.AddBinaryData("file", destFile, filename, mimetype);
 
