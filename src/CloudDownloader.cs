@@ -57,6 +57,7 @@ public class CloudDownloader : MonoBehaviour
             // Check for locale. Skip downloading the base version if it's a locale version.
             if (components[components.Length - 1].Length == 2)
             {
+                EndProcess(book.ID);
                 return;
             }
 
@@ -65,6 +66,10 @@ public class CloudDownloader : MonoBehaviour
         else if (components[components.Length - 1] == language)
         {
             DownloadBookManifest(book);
+        }
+        else
+        {
+            EndProcess(book.ID);
         }
     }
 
@@ -80,6 +85,7 @@ public class CloudDownloader : MonoBehaviour
             // Check for locale. Skip downloading the base version if it's a locale version.
             if (components[components.Length - 1].Length == 2)
             {
+                EndProcess(configSet.id);
                 return;
             }
 
@@ -88,6 +94,10 @@ public class CloudDownloader : MonoBehaviour
         else if (components[components.Length - 1] == language)
         {
             DownloadBookManifest(configSet);
+        }
+        else
+        {
+            EndProcess(configSet.id);
         }
     }
 
