@@ -1,8 +1,12 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
 using Mercury;
 using UnityEngine;
 using Xunit;
@@ -27,6 +31,19 @@ public class StoreTests
 	static string Data(string path)
 	{
 		return Path.Combine(Host.PersistentDataPath, path);
+	}
+
+	// A copy of stubs/Store to change and serve with Store.Up(folder).
+	static string StoreCopy()
+	{
+		string source = Path.Combine(Application.dataPath, "..", "stubs", "Store"), store = Directory.CreateTempSubdirectory().FullName;
+		foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(store, Path.GetRelativePath(source, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		return store;
 	}
 
 	[Fact]
@@ -60,13 +77,7 @@ public class StoreTests
 		Program.Run("click OK");
 		Program.Run("wait 3");
 
-		string source = Path.Combine(Application.dataPath, "..", "stubs", "Store"), store = Directory.CreateTempSubdirectory().FullName;
-		foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-		{
-			string copy = Path.Combine(store, Path.GetRelativePath(source, file));
-			Directory.CreateDirectory(Path.GetDirectoryName(copy));
-			File.Copy(file, copy);
-		}
+		string store = StoreCopy();
 		foreach (string list in new[] { "public_40", "debug_40" })
 			File.WriteAllText(Path.Combine(store, "bundles", "manifests", list), "{\"greyhill\": 2, \"saltmarsh\": 2, \"ffhub.rulebook\": 1}");
 		Store.Up(store);
@@ -83,6 +94,85 @@ public class StoreTests
 		library = Program.Run("wait 3");
 		Assert.DoesNotContain("UPDATE", Shelf(library, Greyhill));
 		Assert.Equal("2", AssetBundleMain.LocalManifests["greyhill"].ToString());
+	}
+
+	[Fact]
+	public void AStoreThatAnswersBadlyLeavesWhatIsOnDisk()
+	{
+		Store.Up();
+		Start();
+		string data = Host.PersistentDataPath, store = StoreCopy(), saltmarsh = Path.Combine(store, "books", "saltmarsh");
+		// no permission list nor device list (404), and saltmarsh's next edition is a zip with nothing in it
+		foreach (string list in new[] { "manifests/public_40", "manifests/debug_40", "devices_debug.json" })
+			File.Delete(Path.Combine(store, "bundles", list));
+		File.WriteAllText(Path.Combine(saltmarsh, "manifest.txt"), "3_saltmarsh_book");
+		ZipFile.Open(Path.Combine(saltmarsh, "3_saltmarsh_book.zip"), ZipArchiveMode.Create).Dispose();
+		Store.Up(store);
+		string library = Start(data);
+		foreach (string title in new[] { Greyhill, Saltmarsh, Rules })
+			Assert.Contains(title, library);
+		Assert.True(File.Exists(Data("saltmarsh/saltmarsh_book")));
+
+		// the list comes as an error page, and the illustrations are not a bundle
+		foreach (string list in new[] { "public_40", "debug_40" })
+			File.WriteAllText(Path.Combine(store, "bundles", "manifests", list), "<html>Server Error</html>");
+		File.WriteAllText(Path.Combine(store, "bundles", "greyhill", "greyhill_plates_standalonelinux"), "not a bundle");
+		Assert.Contains(Greyhill, Start(data));
+		Program.Run("click " + Greyhill);
+		Assert.Contains("illustrations are not downloaded yet", Program.Run("click " + Greyhill));
+		Program.Run("click OK");
+		Program.Run("wait 3");
+		Store.Up();
+		AssetBundleInfo plates = BBGameController.LoadedBooks["greyhill"].GetImageBundle();
+		Assert.Equal(AssetStatus.DOWNLOADED, plates.status);
+		Assert.Null(plates.Downloader);
+	}
+
+	[Fact]
+	public void CloudFilesArriveWholeOrEndEmpty()
+	{
+		Store.Up();
+		Start();
+		CloudFile file = null, failed = null, skipped = null;
+		MercuryCloud.DownloadManifestAndFile("edition", "books/greyhill/manifest.txt", c => c.manifest == "2_greyhill_book", "https://bookstore.example/books/greyhill/2_greyhill_book", c => file = c);
+		MercuryCloud.DownloadManifestAndFile("noedition", "books/greyhill/manifest.txt", c => true, "https://bookstore.example/books/nobook/2_nobook_book", c => failed = c);
+		// a book not in the chosen language is skipped
+		MercuryCloud.SetLanguage("fr");
+		MercuryCloud.DownloadBook("nobook", c => false, c => skipped = c);
+		MercuryCloud.SetLanguage("en");
+		Program.Run("wait 1");
+		Assert.Equal(File.ReadAllBytes(Path.Combine(Application.dataPath, "..", "stubs", "Store", "books", "greyhill", "2_greyhill_book")), file.data);
+		Assert.True(failed.NoData());
+		Assert.True(skipped.NoData());
+		MercuryCloud.ReadS3File("books/greyhill/manifest.txt", "edition.txt");
+		Assert.Equal("2_greyhill_book", File.ReadAllText(Data("edition.txt")));
+	}
+
+	[Fact]
+	public void AnUploadSendsItsTextWholeWithAPolicyInUtc()
+	{
+		var free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+		free.Stop();
+		var server = new HttpListener();
+		server.Prefixes.Add(url);
+		server.Start();
+		var body = server.GetContextAsync().ContinueWith(t => { string text = new StreamReader(t.Result.Request.InputStream).ReadToEnd(); t.Result.Response.Close(); return text; });
+		Environment.SetEnvironmentVariable("BB_STORE_URL", url);
+		// from a machine west of UTC
+		string tz = Environment.GetEnvironmentVariable("TZ");
+		Environment.SetEnvironmentVariable("TZ", "America/New_York");
+		TimeZoneInfo.ClearCachedData();
+		MercuryCloud.UploadStringToS3("Grauhügel — die Lampe", "notes", "greyhill.txt");
+		Environment.SetEnvironmentVariable("TZ", tz);
+		TimeZoneInfo.ClearCachedData();
+		server.Stop();
+		Store.Up();
+		Assert.Contains("Grauhügel — die Lampe", body.Result);
+		string policy = Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Match(body.Result, "name=\"Policy\"[^\n]*\n[^\n]*\n\r\n([^\r]*)").Groups[1].Value));
+		DateTime expires = DateTime.Parse(Regex.Match(policy, "\"expiration\": \"([^\"]*)\"").Groups[1].Value, null, DateTimeStyles.RoundtripKind);
+		Assert.InRange(expires, DateTime.UtcNow, DateTime.UtcNow.AddMinutes(2));
 	}
 
 	[Fact]
