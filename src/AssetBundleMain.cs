@@ -112,7 +112,7 @@ public class AssetBundleMain : MonoBehaviour {
 				}
 				else{
 					//check device private list
-					var cloud_contents = MercuryCloud.ReadS3File("/bundles/devices_debug.json", string.Empty).raw;
+					var cloud_contents = MercuryCloud.ReadS3File("/bundles/devices_debug.json", string.Empty).raw ?? string.Empty;
 					//we have to parse these guys manually
 					var ids = cloud_contents.Split(',');
 					foreach( var d in ids ) {
@@ -141,8 +141,8 @@ public class AssetBundleMain : MonoBehaviour {
 			// grab permission set
 			yield return StartCoroutine( CheckBooklist(booklist_target) );
 		}
-		// offline check
-		else if( System.IO.File.Exists( Tin.Data.DataDirectory() + "manifest.json" ) ) {
+		// offline check, or the permission list did not download
+		if( S3Manifests.Count == 0 && System.IO.File.Exists( Tin.Data.DataDirectory() + "manifest.json" ) ) {
 
 			string target_manifest = Tin.Data.CryptBitwise( Tin.Data.ReadFile(Data.DataDirectory() + "manifest.json") , 129 );
 			Hashtable copy = BBJSONParser.JsonDecode(target_manifest) as Hashtable;
@@ -152,7 +152,7 @@ public class AssetBundleMain : MonoBehaviour {
 			}
 		}
 		// user has not run app yet, and they are not connecting.
-		else {
+		else if( S3Manifests.Count == 0 ) {
 			// fill in offline permissions
 			foreach( var l in offline_permissions )
 				S3Manifests[l] = 1;
@@ -200,6 +200,7 @@ public class AssetBundleMain : MonoBehaviour {
 
 			S3Manifests = new Hashtable();
 
+			if( inventory_hash != null )
 			foreach (string k in inventory_hash.Keys) {
 				S3Manifests[k] = inventory_hash[k];
 			}
@@ -748,7 +749,7 @@ public class AssetBundleMain : MonoBehaviour {
 			}
 
 			if( needs_download || force_on_match || 
-			    !CheckForBundleCache( info , true , info.Title + "/" ) ) {
+			    !CheckForBundleCache( info , false , info.Title + "/" ) ) {
 				
 				// there should always be a manifest version for asset bundles which by default are 0
 				info.ManifestVersion = Tin.Extensions.ParseInt( www.text );
@@ -809,7 +810,8 @@ public class AssetBundleMain : MonoBehaviour {
 
 			// update our progress, it's finished
 			info.progress = 1f;
-			info.status = AssetStatus.READY;
+			info.status = AssetStatus.MISSING;
+			info.Downloader = null;
 
 			string target_dir = Tin.Data.DataDirectory(prefix);
 			TIN.Bug( "assetbundlemain" , "saving bundle to " + target_dir + info.BundleID + suffix , " Asset bundle: " + www.assetBundle );
@@ -827,8 +829,6 @@ public class AssetBundleMain : MonoBehaviour {
 					info.status = AssetStatus.READY;
 						
 					LoadedBundles[info.BundleID] = www.assetBundle;
-
-					info.Downloader = null;
 				}
 			}
 		};

@@ -87,13 +87,13 @@ namespace Mercury
             }
 
             TIN.Bug("mercurycloud", "Uploading " + fileInfo.Name + " to " + urlpath);
-            string s3Key = Path.Combine(urlpath, fileInfo.Name);
+            string s3Key = Path.Combine(urlpath, fileInfo.Name).Replace(Path.DirectorySeparatorChar, '/');
             form.AddField("key", s3Key);
 
             // Policy Json structure with expiration time
             // Policy Json string is encoded into Base64 and 
             // then used as a Post parameter - Policy
-            string expDate = DateTime.Now.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+            string expDate = DateTime.UtcNow.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
             string policy = String.Format(policyBase, expDate, s3Key);
 
             var policyB64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(policy));
@@ -192,7 +192,7 @@ namespace Mercury
                     www.SetRequestHeader(param.Key, param.Value);
                 }
                 www.SetRequestHeader("key", s3path);
-                string expDate = DateTime.Now.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+                string expDate = DateTime.UtcNow.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
                 string policy = String.Format(policyBase, expDate, s3path);
 
                 var policyB64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(policy));
@@ -283,7 +283,7 @@ namespace Mercury
             if (locallanguage == "en")
             {
                 if (tokens[tokens.Length - 1].Length == 2)
-                    return; // do not download this book, it's not en
+                    EndProcess(id); // do not download this book, it's not en
                 else
                     DownloadManifest(id, manifest);
             }
@@ -291,6 +291,8 @@ namespace Mercury
             {
                 if (tokens[tokens.Length - 1] == locallanguage)
                     DownloadManifest(id, manifest);
+                else
+                    EndProcess(id);
             }
         }
 
@@ -348,7 +350,7 @@ namespace Mercury
             {
                 BBSystemHelper.writeDataToFile(BookLocalDirectory(id) + "_book.zip", wwwobj.bytes, false);
                 var files = BBSystemHelper.extractZipFile(BookLocalDirectory(id) + "_book.zip", "ZIP_PASSWORD_PLACEHOLDER", BBSystemHelper.documentsDirectory());
-                if (File.Exists(BookLocalDirectory(id) + id + "_book"))
+                if (files.Count > 0 && File.Exists(BookLocalDirectory(id) + id + "_book"))
                     File.Delete(BookLocalDirectory(id) + id + "_book");
                 if (files.Count > 0)
                 {
@@ -361,6 +363,8 @@ namespace Mercury
                     EndProcess(id, null);
                     File.Delete(files[0]);
                 }
+                else
+                    EndProcess(id, null);
                 File.Delete(BookLocalDirectory(id) + "_book.zip");
             }
             else
@@ -394,7 +398,7 @@ namespace Mercury
 
         public static Tin.FileContent ReadS3File(string url, string path = "")
         {
-            Tin.FileContent content = new Tin.FileContent(Tin.Data.DataDirectory(string.Empty), string.Empty);
+            Tin.FileContent content = new Tin.FileContent(Tin.Data.DataDirectory(string.Empty), path);
             if (path == string.Empty)
                 content.SaveToPath = false;
             S3Download(url, ref content);
@@ -462,9 +466,9 @@ namespace Mercury
                     {
                         GetProcess(id).data = www.bytes;
                         GetProcess(id).text = www.text;
-                        EndProcess(id);
+                        EndProcess(id, www.bytes);
                     };
-                    System.Action<string, string> error = null;
+                    System.Action<string, string> error = (s, e) => { EndProcess(id); };
                     DownloadFile(file_url, success, error, id);
                 }
             }
@@ -510,13 +514,13 @@ namespace Mercury
             }
 
             TIN.Bug("mercurycloud", "Uploading " + filename + " to " + urlpath);
-            string s3Key = Path.Combine(urlpath, filename);
+            string s3Key = Path.Combine(urlpath, filename).Replace(Path.DirectorySeparatorChar, '/');
             form.AddField("key", s3Key);
 
             // Policy Json structure with expiration time
             // Policy Json string is encoded into Base64 and 
             // then used as a Post parameter - Policy
-            string expDate = DateTime.Now.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+            string expDate = DateTime.UtcNow.AddMinutes(1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
             string policy = String.Format(policyBase, expDate, s3Key);
 
             var policyB64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(policy));
@@ -530,7 +534,7 @@ namespace Mercury
             // Compute the signature
             form.AddField("Signature", sign);
 
-            byte[] destFile = System.Text.Encoding.ASCII.GetBytes(raw);
+            byte[] destFile = System.Text.Encoding.UTF8.GetBytes(raw);
 
             form.AddBinaryData("file", destFile, filename, mimetype);
 
