@@ -219,7 +219,7 @@ public class BBSystemHelper : MonoBehaviour
     /// </summary>
     public static System.Collections.ArrayList arrayListWithContentsOfFile(string filePath)
     {
-        string stream = stringWithContentsOfFile(filePath, true);
+        string stream = stringWithContentsOfFile(filePath, false);
         if(stream == null) return null;
             
         bool success = false;
@@ -352,6 +352,7 @@ public class BBSystemHelper : MonoBehaviour
     /// </summary>
     public static bool boolFromHashObject(object unknownType)
     {
+        if(unknownType == null) return false;
         if(unknownType is bool) return (bool) unknownType;
         
         if(unknownType.ToString().ToLower() == "yes" || unknownType.ToString().ToLower() == "true")
