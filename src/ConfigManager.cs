@@ -150,23 +150,20 @@ public class ConfigManager : MonoBehaviour
 
         object value = hashTable[key];
 
-        // A bool is true for an int value of 1, or for the exact strings "YES" or "true". Any
+        // A bool is true for a stored true, a number 1, or the exact strings "YES" or "true". Any
         // other string is false, so "Yes" or "1" as text reads as false.
         if (typeof(T) == typeof(bool))
         {
-            if (value.GetType() == typeof(int))
+            if (value is bool) return (T)value;
+            if (value.GetType() == typeof(int) || value.GetType() == typeof(double))
             {
-                // parseInt only parses strings, so a boxed int here yields 0 and this comparison
-                // is false even when the stored int is 1.
                 return (T)(object)(parseInt(value) == 1);
             }
             else return (T)(object)(value as string == "YES" || value as string == "true");
         }
         else if (typeof(T) == typeof(int) || typeof(T) == typeof(uint))
         {
-            // The result is always boxed as int, so asking for uint fails at the cast even though
-            // it enters this branch.
-            return (T)(object)(parseInt(value));
+            return (T)Convert.ChangeType(parseInt(value), typeof(T));
         }
 
         // Other types are cast directly and throw if the stored type differs. JSON numbers are not
@@ -641,14 +638,14 @@ public class ConfigManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Accepts only strings; any other object, including boxed numbers, yields 0. The invariant
-    /// culture means "1.5" parses as 1.5 in every locale.
+    /// Accepts strings and boxed numbers; anything else yields 0. The invariant culture means "1.5"
+    /// parses as 1.5 in every locale.
     /// </summary>
     public static float parseFloat(object raw)
     {
         float output = 0f;
 
-        if (float.TryParse(raw as string, NumberStyles.Any, CultureInfo.InvariantCulture, out output))
+        if (float.TryParse(Convert.ToString(raw, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out output))
         {
             return output;
         }
@@ -657,14 +654,14 @@ public class ConfigManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only strings parse; a boxed int or double returns 0. NumberStyles.Any rejects fractional
-    /// values such as "2.5", which also give 0.
+    /// Strings and boxed numbers parse. NumberStyles.Any rejects fractional values such as "2.5",
+    /// which give 0.
     /// </summary>
     public static int parseInt(object raw)
     {
         int output = 0;
 
-        if (int.TryParse(raw as string, NumberStyles.Any, CultureInfo.InvariantCulture, out output))
+        if (int.TryParse(Convert.ToString(raw, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out output))
         {
             return output;
         }
@@ -717,7 +714,6 @@ public class ConfigManager : MonoBehaviour
             return 0f;
         }
 
-        // A numeric JSON value is not a string, so it reads as 0 here.
         return parseFloat(hashTable[key]);
 
     }
@@ -926,6 +922,7 @@ public class ConfigManager : MonoBehaviour
     public void loadConfig(UnityEngine.TextAsset configFile)
     {
         Hashtable configData = (Hashtable)BBJSONParser.JsonDecode(configFile.text);
+        if (configData == null) return;
 
         //loop through the array and add the configs from the txt asset
         foreach (string key in configData.Keys)
@@ -974,10 +971,11 @@ public class ConfigManager : MonoBehaviour
     {
         //decode into a temporary hashtable
         Hashtable fileContentsAsHash = (Hashtable)BBJSONParser.JsonDecode(config.text);
-        // A parse failure is only logged; the loop below then throws on the null table.
+        // A parse failure is logged and the file is skipped.
         if (fileContentsAsHash == null)
         {
             UnityEngine.Debug.Log(@"CANNOT PARSE JSON CONFIG " + config.name);
+            return;
         }
 
         //merge that hash with the rest

@@ -76,6 +76,29 @@ public class BookRuleTests
 	}
 
 	[Fact]
+	public void ConfigNumbersAndTruthReadAsStoredAndListFilesLoadBack()
+	{
+		Reader();
+		var config = ConfigManager.instance;
+		config.addBookConfigEntries((Hashtable)BBJSONParser.JsonDecode(@"{""on"": true, ""one"": 1, ""count"": 7, ""scale"": 0.8}"));
+		config.addTempConfigEntries(new Hashtable { { "int one", 1 } });
+		Assert.True(ConfigManager.Get<bool>("on"));
+		Assert.True(ConfigManager.Get<bool>("one"));
+		Assert.True(ConfigManager.Get<bool>("int one"));
+		Assert.Equal(7, ConfigManager.Get<int>("count"));
+		Assert.Equal(7u, ConfigManager.Get<uint>("count"));
+		Assert.Equal(0.8f, config.floatForKey("scale"));
+		// credits.txt is not JSON: it is skipped and the rest stays.
+		config.loadConfigWithName("credits");
+		Assert.Equal(7, ConfigManager.Get<int>("count"));
+		Assert.False(BBSystemHelper.boolFromHashObject(config.objectForKey("no such key")));
+
+		string file = System.IO.Path.GetTempFileName();
+		BBSystemHelper.saveArrayListToFile(new ArrayList { "a", 2.0 }, file);
+		Assert.Equal(new object[] { "a", 2.0 }, BBSystemHelper.arrayListWithContentsOfFile(file).ToArray());
+	}
+
+	[Fact]
 	public void LogicEvaluatorKeepsPrecedenceAndGivesZeroForWhatDoesNotParse()
 	{
 		var evaluator = new LogicEvaluator();
