@@ -202,6 +202,7 @@ public class BookButtonCreator : MonoBehaviour {
 
                 sortedbookobjs[i].Value.transform.SetParent(current_shelf);
             }else{
+                 sortedbookobjs[i].Value.transform.SetParent(current_shelf);
                  sortedbookobjs[i].Value.transform.SetSiblingIndex(i);
             }
         }
@@ -284,12 +285,12 @@ public class BookButtonCreator : MonoBehaviour {
         List<KeyValuePair<Book, GameObject>> b = bookobjs.ToList();
         b.Sort((a,f) => {
             if (a.Key == null || a.Key.bookData == null) {
-                return 1;
+                return (f.Key == null || f.Key.bookData == null) ? 0 : 1;
             }
             if (f.Key == null || f.Key.bookData == null) {
                 return -1;
             }
-            if (a.Key.bookData.FFClassicsNumber < 1) return 1;
+            if (a.Key.bookData.FFClassicsNumber < 1) return f.Key.bookData.FFClassicsNumber < 1 ? 0 : 1;
             if (f.Key.bookData.FFClassicsNumber < 1) return -1;
 
             int existssort = BookExistsSort(a.Key,f.Key);
@@ -306,12 +307,12 @@ public class BookButtonCreator : MonoBehaviour {
         List<KeyValuePair<Book, GameObject>> b = bookobjs.ToList();
         b.Sort((a,f) => {
             if (a.Key == null || a.Key.bookData == null) {
-                return 1;
+                return (f.Key == null || f.Key.bookData == null) ? 0 : 1;
             }
             if (f.Key == null || f.Key.bookData == null) {
                 return -1;
             }
-            if (a.Key.bookData.FFClassicsNumber < 1) return 1;
+            if (a.Key.bookData.FFClassicsNumber < 1) return f.Key.bookData.FFClassicsNumber < 1 ? 0 : 1;
             if (f.Key.bookData.FFClassicsNumber < 1) return -1;
             // Orders books by ascending FFClassicsNumber.
             int date = a.Key.bookData.FFClassicsNumber.CompareTo(f.Key.bookData.FFClassicsNumber);
@@ -327,12 +328,12 @@ public class BookButtonCreator : MonoBehaviour {
         List<KeyValuePair<Book, GameObject>> b = bookobjs.ToList();
         b.Sort((a,f) => {
             if (a.Key == null || a.Key.bookData == null) {
-                return 1;
+                return (f.Key == null || f.Key.bookData == null) ? 0 : 1;
             }
             if (f.Key == null || f.Key.bookData == null) {
                 return -1;
             }
-            if (a.Key.bookData.FFClassicsNumber < 1) return 1;
+            if (a.Key.bookData.FFClassicsNumber < 1) return f.Key.bookData.FFClassicsNumber < 1 ? 0 : 1;
             if (f.Key.bookData.FFClassicsNumber < 1) return -1;
             int alpha = a.Key.bookData.Title.CompareTo(f.Key.bookData.Title);
             return alpha;
@@ -378,8 +379,7 @@ public class BookButtonCreator : MonoBehaviour {
 
     public void CreateSpines() {
         spines = true;
-        // On the first call this only initialises and returns, and no spines are built.
-        if (!initialised) {Init();return;}
+        if (!initialised) Init();
         ClearObjects();
         bookobjs = new Dictionary<Book, GameObject>();
         sortedbookobjs = new List<KeyValuePair<Book, GameObject>>();
@@ -433,6 +433,7 @@ public class BookButtonCreator : MonoBehaviour {
         if (currentShelf != null) {
             Destroy(currentShelf.transform.parent.gameObject);
         }
+        sortorder = "";
     }
 
     /// <summary>

@@ -101,6 +101,20 @@ public class MenuScreensTests
 	}
 
 	[Fact]
+	public void ARebuiltLibraryStillPacksItsBooksOntoShelves()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		var creator = BookButtonCreator.instance;
+		creator.ChangeStyle(1, true);
+		// Turned wide, up to four books share a shelf.
+		Screen.SetResolution(1920, 1080, true);
+		Program.Run("wait 0.1");
+		Assert.Equal(3, creator.bookobjs.Count);
+		Assert.Single(creator.bookobjs.Values.Select(b => b.transform.parent).Distinct());
+	}
+
+	[Fact]
 	public void APopupShowsItsTitleAndRunsTheChosenAction()
 	{
 		Store.Up();
