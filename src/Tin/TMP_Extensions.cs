@@ -77,7 +77,7 @@ namespace Tin
                 var charInfo = textInfo.characterInfo[index];
                 var lineNumber = charInfo.lineNumber;
                 // this character is visible iff...
-                bool isVisible = (index <= textMesh.maxVisibleCharacters && charInfo.lineNumber <= textMesh.maxVisibleLines && (textMesh.overflowMode != TextOverflowModes.Page || charInfo.pageNumber + 1 == textMesh.pageToDisplay));
+                bool isVisible = (index < textMesh.maxVisibleCharacters && charInfo.lineNumber < textMesh.maxVisibleLines && (textMesh.overflowMode != TextOverflowModes.Page || charInfo.pageNumber + 1 == textMesh.pageToDisplay));
 
                 // update max height/depth
                 maxHeight = Mathf.Max(maxHeight, charInfo.ascender);

@@ -116,16 +116,15 @@ namespace Tin
         /// Provides a bounds aligned to the world with the proper bounds of the input
         public static Bounds AABB(Bounds input, Matrix4x4 transform)
         {
-            Vector3 center = input.center, extents = input.extents;
+            Vector3[] corners = null;
+            GetCorners(input, ref corners);
 
-            // Only two opposite corners are transformed, so under rotation the result can miss the
-            // other six corners.
-            Vector3 min = transform.MultiplyPoint3x4(center - extents);
-            Vector3 max = transform.MultiplyPoint3x4(center + extents);
+            // All eight corners are transformed, so a rotation or reflection still gives the
+            // world-aligned box around them.
+            for (int i = 0; i < corners.Length; i++)
+                corners[i] = transform.MultiplyPoint3x4(corners[i]);
 
-            // MinMax rebuilds the box from the transformed corners; a reflection can make its size
-            // negative.
-            return MinMax(min, max);
+            return GetBounds(corners);
         }
 
         /// Finds the center point of the lowest plane of the given bounds.

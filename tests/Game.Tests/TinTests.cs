@@ -57,4 +57,36 @@ public class TinTests
 		Tin.Events.EventDispatcher.RemoveReceiver(e);
 		Tin.Events.EventDispatcher.RemoveReceiver(g);
 	}
+
+	[Fact]
+	public void ChainsCurvesBoundsAndWordBoxesHoldTheirShape()
+	{
+		var chain = new Tin.Anim.TweenChain(null, "Bob");
+		chain.AddMessage("Bob");
+		Assert.Equal(new[] { "Bob" }, chain.PlayOnMessages);
+
+		// A ping-pong curve runs back, then forward again from its new start.
+		var curve = new Tin.Shape.Curve.CurveArray(3) { OnEnd = Tin.Shape.Curve.CurveArrayEnd.PingPong };
+		Host.Step();
+		curve.AutoCurve(1f);
+		curve.EndAction();
+		curve.EndAction();
+		curve.AutoCurve(1f);
+		Assert.True(curve.Lifetime > 0);
+
+		var mirrored = UtilityBounds.AABB(new Bounds(new Vector3(1, 2, 3), Vector3.one * 2), Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(-1, 1, 1)));
+		Assert.Equal(new Bounds(new Vector3(-1, 2, 3), Vector3.one * 2), mirrored);
+		var turned = UtilityBounds.AABB(new Bounds(Vector3.zero, Vector3.one * 2), Matrix4x4.TRS(Vector3.zero, Quaternion.Euler(0, 0, 45), Vector3.one));
+		Assert.Equal(2 * Mathf.Sqrt(2), turned.size.x, 3);
+
+		// A word past the visible characters or lines has no box.
+		var words = Build.Label("Words", null, "ab cd");
+		words.maxVisibleCharacters = 3;
+		Assert.Equal(0, words.wordBounds(1).width);
+		Assert.NotEqual(0, words.wordBounds(0).width);
+		words.text = "ab\ncd";
+		words.maxVisibleCharacters = 99;
+		words.maxVisibleLines = 1;
+		Assert.Equal(0, words.wordBounds(1).width);
+	}
 }

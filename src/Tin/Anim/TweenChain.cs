@@ -14,7 +14,7 @@ namespace Tin.Anim
     public class TweenChain
     {
         public string Name;
-        public List<string> PlayOnMessages;
+        public List<string> PlayOnMessages = new List<string>();
         public Transform Target;
         public bool IsPlaying;
         public TweenOverrides Overrides;

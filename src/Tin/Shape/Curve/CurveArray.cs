@@ -181,6 +181,7 @@ namespace Tin.Shape.Curve
           }
           else
           {
+            this.lifetime_velocity = 1;
             endtime = endtime_actual;
             GetFinalKeyframes();
             _generatedcurves = GenerateCurve(ref endtime, PathPoints);
