@@ -48,8 +48,8 @@ public class ImageManager : MonoBehaviour
 
     void OnDestroy()
     {
-        // Clears the static reference so no destroyed instance is used.
-        activeInstance = null;
+        // Clears the static reference so no destroyed instance is used; a newer manager stays.
+        if (activeInstance == this) activeInstance = null;
     }
 }
 

@@ -42,6 +42,15 @@ public class UiPartsTests
 	}
 
 	[Fact]
+	public void AnOlderImageManagerGoingLeavesTheNewerActive()
+	{
+		var older = Build.Node("Old Images", null).AddComponent<ImageManager>();
+		var newer = Build.Node("Images", null).AddComponent<ImageManager>();
+		Object.DestroyImmediate(older.gameObject);
+		Assert.Same(newer, ImageManager.activeInstance);
+	}
+
+	[Fact]
 	public void StatsShowTheirConfiguredItemMaxColourAndBonus()
 	{
 		var game = SaveTests.Game();
