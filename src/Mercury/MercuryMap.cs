@@ -297,9 +297,9 @@ namespace Mercury
 			float width = ppl.rect.width;
 			float height = ppl.rect.height;
 			Vector2 minpos = new Vector2(left.GetComponent<RectTransform>().anchoredPosition.x, bottom.GetComponent<RectTransform>().anchoredPosition.y);
-			Vector2 maxpos = new Vector2(right.GetComponent<RectTransform>().anchoredPosition.x - width / 2, top.GetComponent<RectTransform>().anchoredPosition.y - height / 2);
+			Vector2 maxpos = new Vector2(right.GetComponent<RectTransform>().anchoredPosition.x, top.GetComponent<RectTransform>().anchoredPosition.y);
 			rect.offsetMin = minpos - Vector2.one * 20;
-			rect.offsetMax = maxpos - minpos + Vector2.one * 20;
+			rect.offsetMax = maxpos + Vector2.one * 20;
 			// Forces the layout so the new offsets apply before LocationParent is recentred.
 			Canvas.ForceUpdateCanvases();
 			LocationParent.transform.localPosition = Vector3.zero;

@@ -91,6 +91,24 @@ public class MenuScreensTests
 	}
 
 	[Fact]
+	public void AScaledMapFitsItsMarkersWithAMargin()
+	{
+		var panel = (RectTransform)Build.Node("Map Panel", null, 1000, 1400).transform;
+		var map = Build.Node("Map", panel, 1000, 1400).AddComponent<Mercury.MercuryMap>();
+		map.LocationParent = Build.Node("Locations", map.transform, 1000, 1400);
+		map.LocationObjects = new Tin.Dictionaries.MonoSet();
+		foreach (var at in new[] { new Vector2(100, 300), new Vector2(400, 200), new Vector2(250, 600) })
+		{
+			var location = Build.Node("Location", map.LocationParent.transform, 80, 80).AddComponent<MapLocation>();
+			((RectTransform)location.transform).anchoredPosition = at;
+			map.LocationObjects["at " + at.x] = map.startingLocation = location;
+		}
+		map.AutoScale();
+		Assert.Equal(new Vector2(80, 180), panel.offsetMin);
+		Assert.Equal(new Vector2(420, 620), panel.offsetMax);
+	}
+
+	[Fact]
 	public void TheGalleryShowsTheImagesSeenAndHidesTheOthers()
 	{
 		ToTheGate();
