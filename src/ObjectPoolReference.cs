@@ -17,6 +17,7 @@ public class ObjectPoolReference : MonoBehaviour
   public ObjectMaster.ObjectPoolInfo Info;
 
   IEnumerator DeathRoutine;
+  TinEvent SceneChangeEvent;
 
   /// <summary>
   /// Assign references to indicate the owning pool for this item.
@@ -37,8 +38,9 @@ public class ObjectPoolReference : MonoBehaviour
   public void OnCreate()
   {
     // Registered for scene changes, so a live item deactivates or is destroyed, per DeathState,
-    // when the level changes.
-    EventDispatcher.AddEvent(EventFlag.Global.SceneChange, Die);
+    // when the level changes; a reused item replaces its earlier registration.
+    EventDispatcher.RemoveReceiver(SceneChangeEvent);
+    SceneChangeEvent = EventDispatcher.AddEvent(EventFlag.Global.SceneChange, Die);
 
     // A zero Delay activates at once. Otherwise the wait runs on the singleton's coroutine host,
     // because this object is still inactive and an inactive object cannot start coroutines of its
@@ -53,6 +55,7 @@ public class ObjectPoolReference : MonoBehaviour
   {
     // Removes this item from its owning pool so the pool never keeps a destroyed entry.
     Ref.Pool.Remove(this);
+    EventDispatcher.RemoveReceiver(SceneChangeEvent);
   }
 
   protected void Activate()
