@@ -19,11 +19,14 @@ public static partial class EventDispatcher {
 	}
 
 	/// <summary>
-	/// Post iterates without the lock, so adding or removing receivers from inside a listener
-	/// alters the list mid-loop.
+	/// Post iterates a copy taken under the lock, so a listener may add or remove receivers.
 	/// </summary>
 	public static void Post(GameEvent context) {
-		foreach(EventListener listener in receivers) {
+		EventListener[] listeners;
+		lock(receivers){
+			listeners = receivers.ToArray();
+		}
+		foreach(EventListener listener in listeners) {
 			listener.Invoke(context);
 		}
 	}

@@ -40,7 +40,7 @@ namespace Mercury
 
 	    //send notice of a change to all observers
 	    // notificationObject is usually the notifier ... (many to one)
-	    public void SendNotice(params object[] notificationObject)
+	    public void SendNotice(object notificationObject)
 	    {
 	        isSending = true;
             // An empty message name returns with isSending still true, so later removals on this
@@ -57,10 +57,10 @@ namespace Mercury
 	        }
 
 	        isSending = false;
-	        // Applies removals queued during sending; the queue is never cleared, so its entries
-	        // are removed again on every later send.
+	        // Applies removals queued during sending, then empties the queue.
 	        for (int i = 0; i < objectsToRemove.Count; i++)
 	            if (objectList.Contains(objectsToRemove[i])) objectList.Remove(objectsToRemove[i]);
+	        objectsToRemove.Clear();
         }
 	}
 
