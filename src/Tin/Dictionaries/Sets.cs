@@ -55,13 +55,11 @@ namespace Tin.Dictionaries
             
             foreach (var key in otherSet.Keys)
             {
-                // A null value is skipped by the log, but the ToString on the next line still runs
-                // and throws.
                 if (otherSet[key] != null)
                     Debug.Log("OBJECT KEY:: " + otherSet[key]);
                 // Keys are lowered before assignment, and an existing key is overwritten rather
                 // than rejected.
-                this[key.ToLower()] = otherSet[key].ToString();
+                this[key.ToLower()] = otherSet[key] != null ? otherSet[key].ToString() : null;
             }
         }
 
@@ -78,7 +76,7 @@ namespace Tin.Dictionaries
             //Assuming this generic set is equivalent to the level of the curent set
             foreach (string key in otherset.Keys)
             {
-                this[key.ToLower()] = otherset[key].ToString();
+                this[key.ToLower()] = otherset[key] != null ? otherset[key].ToString() : null;
             }
         }
 
@@ -162,8 +160,8 @@ namespace Tin.Dictionaries
         {
             foreach (string key in otherset.Keys)
             {
-                // Only the exact lowercase text "true" yields true; "True" or "1" become false.
-                this[key.ToLower()] = otherset[key].ToString().Equals("true");
+                // Only the text "true", in any case, yields true; "1" becomes false.
+                this[key.ToLower()] = otherset[key].ToString().ToLower().Equals("true");
             }
         }
 
@@ -175,9 +173,9 @@ namespace Tin.Dictionaries
             foreach (TK key in otherset.Keys)
             {
                 var k = key as string;
-                // Values are compared as text, so a stored bool true becomes "True" and maps to
-                // false.
-                this[k.ToLower()] = otherset[key].ToString().Equals("true");
+                // Values are compared as text in any case, so a stored bool true ("True") maps to
+                // true.
+                this[k.ToLower()] = otherset[key].ToString().ToLower().Equals("true");
             }
         }
 
@@ -243,9 +241,7 @@ namespace Tin.Dictionaries
             {
                 if (otherSet[key] != null)
                     Debug.Log("OBJECT KEY:: " + otherSet[key]);
-                // Values from a dictionary of objects are stored as their text form, not the
-                // objects themselves.
-                this[key.ToLower()] = otherSet[key].ToString();
+                this[key.ToLower()] = otherSet[key];
             }
         }
 
@@ -262,7 +258,7 @@ namespace Tin.Dictionaries
             //Assuming this generic set is equivalent to the level of the curent set
             foreach (string key in otherset.Keys)
             {
-                this[key.ToLower()] = otherset[key].ToString();
+                this[key.ToLower()] = otherset[key];
             }
         }
 
@@ -274,7 +270,7 @@ namespace Tin.Dictionaries
             foreach (TK key in otherset.Keys)
             {
                 var k = key as string;
-                // Values from another set are stored as the original objects, unlike the
+                // Values from another set are stored as the original objects, as in the
                 // dictionary overloads.
                 this[k.ToLower()] = otherset[key];
             }
