@@ -280,8 +280,12 @@ namespace Mercury
                     returnDict[key] = ReplaceValues(r[key] as ArrayList, args);
                     continue;
                 }
-                // Any value that is neither table, list nor string becomes null here and the
-                // Contains call below throws.
+                // Any value that is neither table, list nor string is kept as it is.
+                if (!(r[key] is string))
+                {
+                    returnDict[key] = r[key];
+                    continue;
+                }
                 string rawValue = r[key] as string;
                 // replace values
                 foreach (string theKey in args.Keys)
@@ -366,6 +370,8 @@ namespace Mercury
                     r[key] = ReplaceValues(r[key] as ArrayList, args);
                     continue;
                 }
+                if (!(r[key] is string))
+                    continue;
 
 
                 string rawValue = r[key] as string;
