@@ -62,7 +62,7 @@ namespace Mercury
         public static MercuryEntity GetEntity(string name)
         {
             MercuryEntity mme;
-            if (MercuryEntity.entities.TryGetValue(name, out mme))
+            if (MercuryEntity.entities.TryGetValue(Unsorted.ToKey(name), out mme))
                 return mme;
             return null;
         }
@@ -152,8 +152,9 @@ namespace Mercury
         {
             parent.SendMessage("MMKillEntity", SendMessageOptions.DontRequireReceiver);
             // The entity leaves the registry after its parent is told, so the same id can be
-            // registered again.
-            entities.Remove(MMID);
+            // registered again; a duplicate that was never registered leaves the holder of its id.
+            if (entities.ContainsKey(MMID) && entities[MMID] == this)
+                entities.Remove(MMID);
         }
     }
 }
