@@ -62,9 +62,9 @@ public class ConsoleInputBuffer : MonoBehaviour
 			}
 			
 			observedInput = touchKeyboard.text;
+			touchKeyboard.text = string.Empty;
 		}
-		// Only Input.inputString is read, so text from the touch keyboard never reaches the line.
-		foreach (char currentChar in Input.inputString) {
+		foreach (char currentChar in observedInput) {
 			if (currentChar == "\b"[0]) {
 				backspace();
 			} else if (currentChar == "\n"[0] || currentChar == "\r"[0]) {

@@ -142,11 +142,14 @@ namespace Tin
         {
             if(args.Length == 0) return;
 
-            if (!ConsoleControl.permissions.Contains(args[0]))
+            foreach (string permission in args)
             {
-                TIN.Log("Adding permission ", args[0]);
-                ConsoleControl.permissions.Add(args[0]);
-                BBGameController.instance.Player.AddPermission(args[0]);
+                if (!ConsoleControl.permissions.Contains(permission))
+                {
+                    TIN.Log("Adding permission ", permission);
+                    ConsoleControl.permissions.Add(permission);
+                    BBGameController.instance.Player.AddPermission(permission);
+                }
             }
         }
 
