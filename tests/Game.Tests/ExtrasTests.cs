@@ -6,12 +6,13 @@ using Xunit;
 // The other screens and tools (rules books, language, achievements, the ending, the section editor, gestures), through the start as a user works them.
 public class ExtrasTests
 {
-	// A first run; the player's record may grant the console's debug commands, as a tester's does.
+	// A first run; the player's record may grant the console's debug commands among its permissions, as a tester's does.
 	static void Start(bool debug = false)
 	{
 		Store.Up();
 		string data = Directory.CreateTempSubdirectory().FullName;
-		if (debug) File.WriteAllText(Path.Combine(data, "player.json"), "{\"permissions\":[\"debug\"]}");
+		Tin.ConsoleControl.permissions.Clear();
+		if (debug) File.WriteAllText(Path.Combine(data, "player.json"), "{\"permissions\":[\"tester\",\"debug\"]}");
 		Program.Start(data);
 	}
 

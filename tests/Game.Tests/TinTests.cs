@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using Tin;
 using Tin.Events;
@@ -26,7 +28,75 @@ public class TinTests
 	class Listener : MonoBehaviour
 	{
 		public int heard;
+		public object got;
+		public System.Action then;
 		void BBUpdateFont() { heard++; }
+		void Notice(object o) { got = o; if (then != null) then(); }
+	}
+
+	[Fact]
+	public void ObserversMayLeaveWhileANoticeIsSent()
+	{
+		Host.Reset();
+		var list = new Mercury.NotifyList { notificationMessage = "Notice" };
+		var a = new GameObject("A").AddComponent<Listener>();
+		list.AddObserver(a.gameObject);
+		a.then = () => list.RemoveObserver(a.gameObject);
+		list.SendNotice("first");
+		Assert.Equal("first", a.got);
+		a.then = null;
+		list.AddObserver(a.gameObject);
+		list.SendNotice("second");
+		list.SendNotice("third");
+		Assert.Equal("third", a.got);
+
+		int heard = 0;
+		EventListener first = null;
+		first = e => global::EventDispatcher.RemoveReceiver(first);
+		EventListener second = e => heard++;
+		global::EventDispatcher.AddReceiver(first);
+		global::EventDispatcher.AddReceiver(second);
+		global::EventDispatcher.Post(GameEvent.PageTouched);
+		global::EventDispatcher.RemoveReceiver(second);
+		Assert.Equal(1, heard);
+	}
+
+	[Fact]
+	public void AKilledDuplicateEntityLeavesTheRegisteredOne()
+	{
+		Host.Reset();
+		var door = new Mercury.MercuryEntity { MMID = "Door" };
+		door.Init(new GameObject("A").AddComponent<Listener>());
+		var duplicate = new Mercury.MercuryEntity { MMID = "Door" };
+		duplicate.Init(new GameObject("B").AddComponent<Listener>());
+		duplicate.Kill(true);
+		Assert.Same(door, Mercury.MercuryEntity.GetEntity("Door"));
+		door.Kill(true);
+	}
+
+	[Fact]
+	public void SetsAndSubstitutionKeepTheValuesGiven()
+	{
+		var flags = new Tin.Dictionaries.BoolSet();
+		flags.AddEntriesFromHashTable(new Hashtable { { "Sound", true } });
+		Assert.True(flags.ConfigForKey("Sound"));
+		var copy = new Tin.Dictionaries.BoolSet();
+		copy.AddEntriesFromSet(new Tin.Dictionaries.BoolSet { { "Sound", true } });
+		Assert.True(copy.ConfigForKey("Sound"));
+		var values = new Dictionary<string, object> { { "Gold", 3 }, { "Note", null } };
+		var objects = new Tin.Dictionaries.ObjectSet();
+		objects.AddEntriesFromDictionary(values);
+		Assert.Equal(3, objects.ConfigForKey("gold"));
+		var texts = new Tin.Dictionaries.StringSet();
+		texts.AddEntriesFromDictionary(values);
+		Assert.Equal("3", texts.ConfigForKey("gold"));
+
+		var rolls = new Hashtable { { "player", 4 } };
+		Hashtable outcome = Mercury.MercuryFilter.ReplaceValues(new Hashtable { { "message", "You find <player> gold" }, { "qty", 2 } }, rolls);
+		Assert.Equal("You find 4 gold", outcome["message"]);
+		Assert.Equal(2, outcome["qty"]);
+		ArrayList lines = Mercury.MercuryFilter.ReplaceValues(new ArrayList { 1, "<player> gold" }, rolls);
+		Assert.Equal("4 gold", lines[1]);
 	}
 
 	[Fact]
