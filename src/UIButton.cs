@@ -24,8 +24,8 @@ public class UIButton : MonoBehaviour {
 	}
 
     public void SetAnimatedEnable(bool active) {
-        // No-op when the button's active state already matches.
-        if(button.gameObject.activeSelf == active) {
+        // No-op when the button's state already matches: interactable for an animated button, active otherwise.
+        if((disabledicon != null ? button.interactable : button.gameObject.activeSelf) == active) {
             return;
         }
         // Buttons without a disabled icon just toggle active with no animation.
