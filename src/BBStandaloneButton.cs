@@ -28,9 +28,9 @@ public class BBStandaloneButton : MonoBehaviour
 			}
 		}
 
-		// Mouse release is checked as well, so one frame with both a touch and a click can send
-		// doTouchUp twice.
-		if (Input.GetMouseButtonUp(0))
+		// Mouse release is checked only without touches, as touches also arrive as simulated mouse
+		// events and would send doTouchUp twice.
+		if (Input.touchCount == 0 && Input.GetMouseButtonUp(0))
 		{
 			if (Physics.Raycast(raycastCamera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, cullingMask.value))
 			{
