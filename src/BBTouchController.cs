@@ -188,6 +188,7 @@ public class BBTouchController : MonoBehaviour
             allKeyHandlers.Remove(eventHandler);
         }
         handlersToDeregister.Clear();
+        if (allKeyHandlers.Count == 0) touchKeyboard = null;
     }
 
     public void cullTouches(){
