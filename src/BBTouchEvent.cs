@@ -42,10 +42,10 @@ public class BBTouchEvent  {
     
     
     /// <summary>
-    /// Takes the difference of both points through the same camera, so perspective depth uses the
-    /// same screen z for each.
+    /// Takes the difference of both points through the same camera, both at the depth of the world's
+    /// origin, so a perspective camera does not turn both into its own position.
     /// </summary>
-    public Vector3 worldPositionDeltaInCamera(Camera cam){return cam.ScreenToWorldPoint(screenPosition) - cam.ScreenToWorldPoint(lastScreenPosition);}
+    public Vector3 worldPositionDeltaInCamera(Camera cam){float z = cam.WorldToScreenPoint(Vector3.zero).z;return cam.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, z)) - cam.ScreenToWorldPoint(new Vector3(lastScreenPosition.x, lastScreenPosition.y, z));}
     public void updateWithTouch(Touch aTouch){phase = aTouch.phase;updateWithPosition(aTouch.position);}
     public void updateWithPosition(Vector2 pos){
         // Last position must be stored before overwriting, otherwise the delta is always zero.
