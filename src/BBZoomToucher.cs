@@ -292,7 +292,7 @@ public class BBZoomToucher : MonoBehaviour
 		multiTouch = true;
 		Touch touch1 = Input.GetTouch(0);
 		Touch touch2 = Input.GetTouch(1);
-		if(touchDown)
+		if(touchDown || touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
 		{
 			touchDown1 = touch1.position;
 			touchDown2 = touch2.position;
