@@ -197,7 +197,7 @@ public class BBSoundFX : MonoBehaviour
             // each step dropping roughly 8% of the volume.
             while (i >= 0)
             {
-                ambientsource.volume = (i / 0.2f) * Data.Get("Music_volume", 0f);
+                ambientsource.volume = (i / 0.2f) * Data.Get("Music_volume", 1f);
                 yield return null;
                 i -= Time.deltaTime;
             }
@@ -223,7 +223,7 @@ public class BBSoundFX : MonoBehaviour
         float j = 0;
         while (j <= 0.2f)
         {
-            ambientsource.volume = (j / 0.2f) * Data.Get("Music_volume", 0f);
+            ambientsource.volume = (j / 0.2f) * Data.Get("Music_volume", 1f);
             yield return null;
             j += Time.deltaTime;
         }
