@@ -113,7 +113,7 @@ public class BBInlineImage : MonoBehaviour
     }
 
     /// <summary>
-    /// Images under both limits keep their listed size. Otherwise the longer side is fitted, then
+    /// Images under both limits keep their listed size. Otherwise the side furthest past its limit is fitted, then
     /// the result is capped to screen width. For example, 1000x500 with a max width of 300 gives
     /// 300x150.
     /// </summary>
@@ -128,7 +128,7 @@ public class BBInlineImage : MonoBehaviour
         }
 
         float scaleFactor = maxHeight / finalHeight;
-        if (finalWidth > finalHeight)
+        if (maxWidth / finalWidth < scaleFactor)
         {
             scaleFactor = maxWidth / finalWidth;
         }
