@@ -71,9 +71,8 @@ public class FullScreenImage : MonoBehaviour, IPointerClickHandler {
 
 	void SetTexture(Texture t, Color c) {
 		fitter.aspectMode = AspectRatioFitter.AspectMode.FitInParent;
-		// Square textures use a 0.75 ratio rather than 1; otherwise width / height, for example
-		// 1024x512 gives 2.
-		fitter.aspectRatio = t.width == t.height ? 0.75f : (float)t.width / (float)t.height;
+		// Width / height, for example 1024x512 gives 2.
+		fitter.aspectRatio = (float)t.width / (float)t.height;
 		targetRaw.texture = t;
 		targetRaw.color = c;
 		// FitInParent sets the real size, so the size delta only needs a small placeholder.
