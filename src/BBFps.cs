@@ -29,7 +29,7 @@ public class BBFps : MonoBehaviour {
         // Interval ended - update GUI text and start new interval
         if (timeleft <= 0.0) {
             // display two fractional digits (f2 format)
-            currentFPS = accum / frames / updateInterval;
+            currentFPS = accum / frames;
             textMesh.text = version + ":" + currentFPS.ToString("f2");
             timeleft = updateInterval;
             accum = 0f;
