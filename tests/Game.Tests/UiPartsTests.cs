@@ -85,4 +85,52 @@ public class UiPartsTests
 		sheet.UpdateDisplay();
 		Assert.Equal("9 +2", sheet.Value.text + " " + sheet.AddedValue.text);
 	}
+
+	// Parts on their own: a combat button disabled by its flip comes back, the frame counter shows the average rate, the
+	// spinning die's texture is repainted rather than piled up, a picture a little taller than wide but over the width
+	// is fitted to the width, and a square picture is shown square.
+	[Fact]
+	public void PartsReenableCountRepaintAndFitAsShown()
+	{
+		SaveTests.Game();
+		var b = Build.Button("Attack", null, "Attack");
+		var ui = b.gameObject.AddComponent<UIButton>();
+		ui.icon = Build.Image("Icon", b.transform);
+		ui.disabledicon = Build.Image("Off", b.transform);
+		Host.Step();
+		ui.SetAnimatedEnable(false);
+		Host.Step(40);
+		ui.SetAnimatedEnable(true);
+		Host.Step(40);
+		Assert.True(b.interactable);
+
+		var fps = Build.Add<TextMesh>("Fps", null).gameObject.AddComponent<BBFps>();
+		fps.textMesh = fps.GetComponent<TextMesh>();
+		Host.Step(40);
+		Assert.Equal("x:60.00", fps.textMesh.text);
+
+		var die = Build.Add<MeshRenderer>("Die", null);
+		die.gameObject.AddComponent<BBDynamicTexture>();
+		Host.Step();
+		Texture first = die.material.mainTexture;
+		Host.Step();
+		Assert.True(first == null || first == die.material.mainTexture);
+
+		var picture = Build.Add<BoxCollider>("Picture", null).gameObject.AddComponent<BBInlineImage>();
+		picture.imageRenderer = Build.Add<MeshRenderer>("Plate", picture.transform);
+		picture.colourButton = Build.Add<BoxCollider>("Colour", picture.transform).gameObject;
+		picture.zoomButton = Build.Node("Zoom", picture.transform);
+		picture.listedImageSize = new Vector2(400, 410);
+		picture.loadTexture();
+		Assert.Equal(300f, picture.imageRenderer.transform.localScale.x, 3);
+
+		var full = Build.Image("Full Screen", null).gameObject.AddComponent<FullScreenImage>();
+		full.backgroundImage = full.GetComponent<Image>();
+		full.targetImage = Build.Image("Sprite", full.transform);
+		full.targetRaw = Build.RawImage("Picture", full.transform);
+		full.targetRaw.gameObject.AddComponent<AspectRatioFitter>();
+		Host.Step();
+		full.Show(new Texture2D(4, 4));
+		Assert.Equal(1f, full.targetRaw.GetComponent<AspectRatioFitter>().aspectRatio);
+	}
 }
