@@ -85,21 +85,21 @@ public class Page : MonoBehaviour {
 				ThisText.text += "</s>";
 				break;
 			}
-		}
 
-		switch (style) {
-		case "italic":
-			ThisText.text += "<i>";
-			break;
-		case "bold":
-			ThisText.text += "<b>";
-			break;
-		case "underline":
-			ThisText.text += "<u>";
-			break;
-		case "strikethrough":
-			ThisText.text += "<s>";
-			break;
+			switch (style) {
+			case "italic":
+				ThisText.text += "<i>";
+				break;
+			case "bold":
+				ThisText.text += "<b>";
+				break;
+			case "underline":
+				ThisText.text += "<u>";
+				break;
+			case "strikethrough":
+				ThisText.text += "<s>";
+				break;
+			}
 		}
 		style_current = style;
 
@@ -208,8 +208,8 @@ public class Page : MonoBehaviour {
 		backupStr = backupStr.Replace ("'", string.Empty).Replace ("\"", string.Empty);
 		backupStr = backupStr.Trim ();
 		inUseTexts = initialTexts;
-		ThisText.text = backupStr;
 		textIndex = 0;
+		ThisText.text = backupStr;
 		UpdateTextRect (true);
 
 		// The first letter is drawn as the sprite, so only the rest of the word goes into the
@@ -499,7 +499,7 @@ public class Page : MonoBehaviour {
 		}
 
 		Sprite[] spacers = BBGameController.instance.book.bookData.Spacers;
-		if (spacers.Length == 0) {
+		if (spacers == null || spacers.Length == 0) {
 			return;
 		}
 		// Picks a random spacer sprite for each section. A clear SpacerTint keeps the current

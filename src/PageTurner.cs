@@ -42,6 +42,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     int pointerId = NO_POINTER;
     Vector3 lastMousePos;
     IEnumerator turnRoutine;
+    Page oldpage;
 
     /// <summary>
     /// Pages after this index are spare pages kept from earlier sections.
@@ -170,6 +171,12 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         {
             StopCoroutine(turnRoutine);
             turnRoutine = null;
+            // A refresh stopped part way still returns the page it replaced.
+            if (oldpage != null)
+            {
+                oldpage.PoolDestroy();
+                oldpage = null;
+            }
         }
     }
 
@@ -228,7 +235,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         bool left = (target == pageLeft);
 
         // No turning past the last filled page or before the first.
-        if ((left && pageIndex == pageContentIndex) || (!left && pageIndex == 0))
+        if ((left && pageIndex >= pageContentIndex) || (!left && pageIndex == 0))
         {
             turnRoutine = null;
             yield break;
@@ -350,7 +357,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
 
 
-        Page oldpage = pages[pageIndex];
+        oldpage = pages[pageIndex];
 
         pages[pageIndex] = pageObject;
 
@@ -392,7 +399,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             yield return null;
         }
         oldpage.PoolDestroy();
-        
+        oldpage = null;
 
         pages[pageIndex].maskImage.fillAmount = 1;
         turnRoutine = null;
@@ -653,6 +660,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             {
                 pagebreak = false;
                 SectionController.instance.ReloadFromPagebreak(pagebreak_token, this);
+                return;
             }
 
 
@@ -684,7 +692,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             {
                 pagebreak = false;
                 SectionController.instance.ReloadFromPagebreak(pagebreak_token, this);
-
+                return;
             }
         }
 

@@ -145,5 +145,25 @@ public class GameScreensTests
 		Assert.Contains("[Link: turn to 4]", next);
 		Assert.DoesNotContain("[Link: Test your Skill]", next);
 		Assert.Contains("[Link: Test your Skill]", Program.Run("drag 200 1400 900 1400"));
+		// A turn while the page is being refreshed leaves only the page turned to.
+		PageTurner turner = SectionController.instance.currentPageTurner;
+		turner.StartRefresh();
+		turner.TurnLeft();
+		Assert.DoesNotContain("[Link: Test your Skill]", Program.Run("wait 2"));
+	}
+
+	// A book whose config lists no spacers lays its sections out; a style set twice opens one tag.
+	[Fact]
+	public void ABookWithoutSpacersLaysOutAndAStyleSetTwiceOpensOneTag()
+	{
+		Open(1);
+		BBGameController.instance.book.bookData.Spacers = null;
+		Assert.Contains("[Link: Test your Skill]", Program.Run("click Link: turn to 2"));
+		Page page = SectionController.instance.currentPageTurner.ThisPage;
+		page.Clear();
+		page.SetStyle("italic");
+		page.SetStyle("italic");
+		page.SetStyle("normal");
+		Assert.Equal("<i></i>", page.ThisText.text);
 	}
 }
