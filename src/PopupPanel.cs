@@ -40,6 +40,7 @@ public class PopupPanel : MonoBehaviour
 	System.Action[] buttonActions;
 	PopupLink[] linkButtonTargets;
 	bool targetsAreNotGameobjects;
+	int shown;
 	
 	public bool debug=false;
     public static bool IgnoreHide;
@@ -142,10 +143,11 @@ public class PopupPanel : MonoBehaviour
 	public void ButtonWasPressed( int index )
 	{
 		// The action runs before Hide, so input text is still readable. An action keeps the popup
-		// open by setting IgnoreHide, and it must do so after any ShowPopup call because ShowPopup
-		// clears the flag.
+		// open by setting IgnoreHide after any ShowPopup call, which clears the flag, or by showing
+		// a popup itself.
+		int shownBefore = shown;
 		PerformAction( index );
-        if(!IgnoreHide)
+        if(!IgnoreHide && shown == shownBefore)
         {
 
 		    Hide();
@@ -293,6 +295,7 @@ public class PopupPanel : MonoBehaviour
         ActionControl.LockMenus = true;
         tweener.visible = true;
         IgnoreHide = false;
+        shown++;
         ActionControl.CheckFadeback();
 	}
 	

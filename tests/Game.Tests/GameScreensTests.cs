@@ -166,4 +166,14 @@ public class GameScreensTests
 		page.SetStyle("normal");
 		Assert.Equal("<i></i>", page.ThisText.text);
 	}
+
+	// A popup button whose action opens the next popup leaves that one showing.
+	[Fact]
+	public void APopupOpenedByAPopupButtonStaysOpen()
+	{
+		Store.Up();
+		Program.Start(Directory.CreateTempSubdirectory().FullName);
+		PopupPanel.PopupSingleButton("First", "Next", () => PopupPanel.PopupSingleButton("Second", "Done"));
+		Assert.Contains("Second\n[Popup Button 1] Done", Program.Run("click Next"));
+	}
 }
