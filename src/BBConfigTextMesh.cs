@@ -13,12 +13,11 @@ public class BBConfigTextMesh : MonoBehaviour
 
         theMesh.text = ConfigManager.instance.stringForKey(configKey);
 
-        theMesh.font.material.color = textColor;
+        theMesh.color = textColor;
 
         Vector3 scaleDelta = transform.localScale;
-        // Shrinks the scale by 0.5 per step until the text fits maxWidth. A non-positive maxWidth
-        // can drive the scale negative and never end the loop.
-        while (GetComponent<Renderer>().bounds.size.x > maxWidth)
+        // Shrinks the scale by 0.5 per step until the text fits maxWidth, never past zero.
+        while (GetComponent<Renderer>().bounds.size.x > maxWidth && scaleDelta.x >= 0.5f)
         {
             scaleDelta.x -= 0.5f;
             scaleDelta.y -= 0.5f;

@@ -136,6 +136,30 @@ public class ExtrasTests
 		Assert.Contains("Learn about:", File.ReadAllText(Path.Combine(Host.PersistentDataPath, "ffhub.rulebook00_external.txt")));
 	}
 
+	// Two labels on one font: each takes its own colour, and a scale of 1.2 shrinks to 0.2, not past zero.
+	[Fact]
+	public void ConfigTextMeshesKeepTheirOwnColourAndShrinkNoFurtherThanZero()
+	{
+		Start();
+		Font font = new Font { material = new GameObject("Font").AddComponent<MeshRenderer>().material };
+		FontController.instance.labelFont = font;
+		TextMesh[] meshes = new TextMesh[2];
+		for (int i = 0; i < 2; i++)
+		{
+			meshes[i] = new GameObject("Label").AddComponent<TextMesh>();
+			meshes[i].font = font;
+			meshes[i].transform.localScale = Vector3.one * 1.2f;
+			BBConfigTextMesh label = meshes[i].gameObject.AddComponent<BBConfigTextMesh>();
+			label.configKey = "popup_ok";
+			label.textColor = i == 0 ? Color.red : Color.blue;
+			label.maxWidth = 0.1f;
+		}
+		Assert.True(System.Threading.Tasks.Task.Run(() => Host.Step()).Wait(10000));
+		Assert.Equal(Color.red, meshes[0].color);
+		Assert.Equal(Color.white, font.material.color);
+		Assert.Equal(0.2f, meshes[1].transform.localScale.x, 3);
+	}
+
 	[Fact]
 	public void TheWheelZoomsTheMapAndADragPansIt()
 	{
