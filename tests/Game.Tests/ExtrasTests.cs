@@ -1,5 +1,6 @@
 using System.Collections;
 using System.IO;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -138,7 +139,7 @@ public class ExtrasTests
 
 	// Two labels on one font: each takes its own colour, and a scale of 1.2 shrinks to 0.2, not past zero.
 	[Fact]
-	public void ConfigTextMeshesKeepTheirOwnColourAndShrinkNoFurtherThanZero()
+	public async Task ConfigTextMeshesKeepTheirOwnColourAndShrinkNoFurtherThanZero()
 	{
 		Start();
 		Font font = new Font { material = new GameObject("Font").AddComponent<MeshRenderer>().material };
@@ -154,7 +155,8 @@ public class ExtrasTests
 			label.textColor = i == 0 ? Color.red : Color.blue;
 			label.maxWidth = 0.1f;
 		}
-		Assert.True(System.Threading.Tasks.Task.Run(() => Host.Step()).Wait(10000));
+		Task step = Task.Run(() => Host.Step());
+		Assert.Same(step, await Task.WhenAny(step, Task.Delay(10000)));
 		Assert.Equal(Color.red, meshes[0].color);
 		Assert.Equal(Color.white, font.material.color);
 		Assert.Equal(0.2f, meshes[1].transform.localScale.x, 3);
