@@ -286,7 +286,7 @@ public class CombatController : MonoBehaviour {
         playerSkillPoints = playerSkillPoints + ConfigManager.Get<int>("playerOnAttackMod");
 
         // This adds to tempstat and does not replace it. FinalTap sets it back to zero, and each
-        // round-based config update adds to it again.
+        // round-based config update recomputes it.
         playerSheet["skill"].tempstat += playerSkillPoints;
 
         // These counters are shared by the whole fight, including every enemy in the link, so they
@@ -452,9 +452,8 @@ public class CombatController : MonoBehaviour {
         playerSkillPoints = playerSkillPoints + ConfigManager.instance.intForKey("ffplayer skill offset");
         playerSkillPoints = playerSkillPoints + ConfigManager.instance.intForKey("playerOnAttackMod");
 
-        // This stacks on top of the bonus added at the start of combat, so each round that has a
-        // config update raises Skill again.
-        playerSheet["skill"].tempstat += playerSkillPoints;
+        // This replaces the bonus added at the start of combat, as the enemy's below is replaced.
+        playerSheet["skill"].tempstat = playerSkillPoints;
 
         // The enemy's added skill is recomputed from its record each time, so repeated updates
         // replace it and don't pile up.
@@ -910,9 +909,6 @@ public class CombatController : MonoBehaviour {
             enemySheet.TapAlert.SetActive(true);
         }
         yield return StartCoroutine(Tin.Extensions.WaitForInput(0.65f));
-        // ShowContinuePopup runs the win, lose and draw checks and raises roundCount, and
-        // ShowLuckStep3 then runs the same checks again and resets the buttons.
-        ShowContinuePopup();
         ShowLuckStep3();
     }
 
@@ -952,7 +948,6 @@ public class CombatController : MonoBehaviour {
             enemySheet.TapAlert.SetActive(true);
         }
         yield return StartCoroutine(Tin.Extensions.WaitForInput(0.65f));
-        ShowContinuePopup();
         ShowLuckStep3();
     }
 
@@ -1028,6 +1023,8 @@ public class CombatController : MonoBehaviour {
             return;
         }
 
+        enemySheet.SetDescription(ConfigManager.Get<string>("ff combat choose action"));
+        enemySheet.ResetButtonUI();
         AddAttackButton();
         AddLuckButton(false);
         AddEscapeButton();
@@ -1098,9 +1095,9 @@ public class CombatController : MonoBehaviour {
         SetDieToValue(enemyDice1, (int)rolledResults[2]);
         SetDieToValue(enemyDice2, (int)rolledResults[3]);
 
-        // Helmut's round always counts as a player hit, so his fixed 6+6 against 1+1 result still
-        // feeds the hit-count draw rules.
-        playerHit++;
+        // Helmut's fixed 6+6 against 1+1 always counts as a hit on the enemy, so it feeds the
+        // enemy hit-count draw rule.
+        enemyHit++;
 
         // If stamina has gone below zero it is floored at zero, and the maximum is reset from an
         // inventory count.
@@ -1662,9 +1659,9 @@ public class CombatController : MonoBehaviour {
             };
 
             if (MercuryMouseActions.doChunk(effect)) {
-                // A "perturn" effect on the enemy always waits for its outcome callback, even when
-                // it has no delegate, so one that never reports back will stall the turn.
-                finished = false;
+                if (effect["delegate"] == null && effect["outcomes"] == null) { //assume if this has been configured a delegate will handle progressing things
+                    finished = true;
+                }
                 while(!diceThrower.allDiceAreSleeping() || !finished) {
                     yield return null;
                 }
@@ -1675,9 +1672,8 @@ public class CombatController : MonoBehaviour {
             }
         }
 
-        // Unlike the enemy branch, this does not reset finished, so the item loop's earlier value
-        // carries into the wait below.
         if (storyLink.record.ContainsKey("perturn")) {
+            finished = false;
             Hashtable effect = storyLink.record["perturn"] as Hashtable;
             if(effect["message"]!=null){
                 enemySheet.SetDescription(effect["message"] as string);
