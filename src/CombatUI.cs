@@ -194,11 +194,13 @@ public class CombatUI : MonoBehaviour {
 
 		yield return new WaitForSeconds(0.4f * ConfigMaster.GameSpeed);
 
+		Player["dice"].SetValue(player_roll_total);
+		Enemy["dice"].SetValue(enemy_roll_total);
+
 		Player["total"].SetActive(true);
 		Enemy["total"].SetActive(true);
 
-		// Totals read the skill and dice values from the stat widgets, not from the roll arrays;
-		// the dice widget is left showing "?" in this routine.
+		// Totals read the skill and dice values from the stat widgets, not from the roll arrays.
 		player_total = Player["skill"].ValueAsInt() + Player["dice"].ValueAsInt();
 		enemy_total = Enemy["skill"].ValueAsInt() + Enemy["dice"].ValueAsInt();
 
