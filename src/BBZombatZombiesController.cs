@@ -82,6 +82,11 @@ public class BBZombatZombiesController : MonoBehaviour
 		
 		foreach (Transform zombieTransform in zombieParent.transform) {
 			BBZombatZombieImage zombieImage = zombieTransform.gameObject.GetComponent<BBZombatZombieImage>();
+			// Children past those placed, left on by an earlier larger count, are hidden.
+			if (zombieCounter > 0 && zombieCounter >= zombieCount) {
+				zombieTransform.gameObject.SetActive(false);
+				continue;
+			}
 			zombieTransform.gameObject.SetActive(true);
 			zombieTransform.localPosition = zombiePosition;
 			
@@ -90,10 +95,10 @@ public class BBZombatZombiesController : MonoBehaviour
 			zombiesInRow++;
 			zombieCounter++;
 			activeZombies.Add(zombieImage);
-			// Stops once zombieCount images are placed; if there are fewer children, all of them
-			// are used.
+			// Placing stops once zombieCount images are placed; if there are fewer children, all of
+			// them are used.
 			if (zombieCounter >= zombieCount) {
-				break;
+				continue;
 			}
 			if (zombiesInRow >= zombiesPerRow) {
 				zombiesInRow = 0;
