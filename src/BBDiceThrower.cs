@@ -662,7 +662,7 @@ public class BBDiceThrower : MonoBehaviour {
 	public void RollAndCompareOutcomes(List<Hashtable> outcomes, Dictionary<string, int> rolls) {
 		// The lambda stays as rollAction for later throws until something replaces it.
 		rollAction = (rollarray) => CompareOutcomes (rollarray, outcomes, rolls);
-		RollFromDict(rolls);
+		RollFromDict(rolls ?? new Dictionary<string, int> { { String.Empty, 2 } });
 	}
 
 	/// <summary>
