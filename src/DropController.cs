@@ -153,9 +153,6 @@ public class DropController : MonoBehaviour {
 		PopupPanel.instance.SetButtonLabel(0, ConfigManager.instance.stringForKey("dropped ok"));
 		PopupPanel.instance.SetButtonAction(0, finalTap);
 		PopupPanel.instance.ShowPopup();
-		// finalTap runs right away as well as on the OK button, so the roll completes even before
-		// the popup is dismissed.
-		finalTap();
     }
 	
 	public void finalTap() {
