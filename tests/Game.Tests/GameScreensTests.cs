@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using Xunit;
 
@@ -36,6 +37,69 @@ public class GameScreensTests
 		Assert.Contains("[Link: turn to 6]\n", page);
 		Assert.Contains("[Link: turn to 11] (disabled)", page);
 		Assert.True(character.carryingItem("ratFightWIN"));
+	}
+
+	// Clicks Attack and lets the round play out until a button shows again.
+	static string Round(string click = "click Attack")
+	{
+		string screen = Program.Run(click);
+		for (int i = 0; i < 20 && !screen.Contains("[Attack]") && !screen.Contains("[Popup Button 1]"); i++)
+			screen = Program.Run("wait 1");
+		return screen;
+	}
+
+	static Hashtable FightLink()
+	{
+		foreach (StoryLink link in BBGameController.instance.section.links)
+			if (link is CombatLink) return link.record;
+		return null;
+	}
+
+	[Fact]
+	public void ALuckTestAndARoundsConfigUpdateDoNotCountTwice()
+	{
+		Open(5).InventoryItem("Skill").resetQuantity(20);
+		ConfigManager.instance.addTempConfigEntries(new Hashtable { { "ffcombat max round count", "2" }, { "ffplayer skill offset", "1" }, { "ffcombat config update round 1", "{}" } });
+		Program.Run("click Link: Fight the rat");
+		Assert.Contains("[Test Luck]", Round());
+		Assert.Equal(1, CombatController.instance.playerSheet["skill"].tempstat);
+		string screen = Round("click Test Luck");
+		Assert.DoesNotContain("neither side the victor", screen);
+		Assert.Contains("[Attack]", screen);
+	}
+
+	[Fact]
+	public void PerTurnEffectsOfTheEnemyAndTheLinkEachWaitForTheirOutcome()
+	{
+		Open(5).InventoryItem("Skill").resetQuantity(20);
+		BBGameController.instance.book.gameObjectWithID("CaveRat")["perturn"] = new Hashtable { { "type", "outcomeAction" } };
+		FightLink()["perturn"] = new Hashtable { { "type", "SendMessage" }, { "message", "The rat squeals." }, { "delegate", "popup" } };
+		Program.Run("click Link: Fight the rat");
+		Assert.Contains("The rat squeals.", Round());
+		Assert.DoesNotContain("[Attack]", Program.Run("wait 2"));
+		Assert.Contains("[Attack]", Round("click Popup Button 1"));
+	}
+
+	[Fact]
+	public void ARandomDropCompletesWhenItsPopupIsDismissed()
+	{
+		Open(5);
+		FightLink()["choice"] = "false";
+		ConfigManager.instance.addTempConfigEntries(new Hashtable { { "combatControllerTag", "dropController" }, { "dropped random none", "You keep all you carry." }, { "dropped ok", "OK" } });
+		Program.Run("click Link: Fight the rat");
+		string screen = Program.Run("wait 1");
+		Assert.Contains("You keep all you carry.", screen);
+		Assert.Contains("[Link: Fight the rat]\n", screen);
+		Assert.Contains("[Link: Fight the rat] (disabled)", Program.Run("click OK"));
+	}
+
+	[Fact]
+	public void ARollWithoutARollMapThrowsTwoDiceForThePlayer()
+	{
+		Character character = Open(1);
+		BBDiceThrower.instance.RollAndCompareOutcomes(null, null);
+		Program.Run("wait 5");
+		Assert.InRange(character.InventoryItemQuantity("rollObject"), 2, 12);
 	}
 
 	[Fact]

@@ -85,4 +85,45 @@ public class UiPartsTests
 		sheet.UpdateDisplay();
 		Assert.Equal("9 +2", sheet.Value.text + " " + sheet.AddedValue.text);
 	}
+
+	[Fact]
+	public void TheCombatPanelAddsEachSidesRolledDiceToItsSkill()
+	{
+		SaveTests.Game();
+		var ui = Build.Node("Combat UI", null).AddComponent<CombatUI>();
+		ui.Player = new StatValueGroup();
+		ui.Enemy = new StatValueGroup();
+		foreach (string key in new[] { "skill", "dice", "total", "luck", "stamina" })
+			foreach (StatValueGroup side in new[] { ui.Player, ui.Enemy })
+			{
+				side[key] = Build.Node(key, null).AddComponent<UIStat>();
+				side[key].Value = Build.Label("Value", side[key].transform);
+			}
+		ui.Description = Build.Label("Description", ui.transform);
+		ui.EnemyName = Build.OldLabel("Enemy", ui.transform);
+		ui.PlayerDice = new[] { Build.Image("P1", ui.transform), Build.Image("P2", ui.transform) };
+		ui.EnemyDice = new[] { Build.Image("E1", ui.transform), Build.Image("E2", ui.transform) };
+		ui.UpdateEnemyStats(new Hashtable { { "name", "Rat" }, { "attackValue", 5 }, { "lifeValue", 5 } });
+		ui.Player["skill"].SetValue(8);
+		ui.AttackRoutine(new[] { 6, 5 }, new[] { 1, 2 });
+		Host.Step(120);
+		Assert.Equal("19:8", ui.player_total + ":" + ui.enemy_total);
+	}
+
+	[Fact]
+	public void AZombieFightWithFewerZombiesHidesTheRestOfAnEarlierOne()
+	{
+		SaveTests.Game();
+		ConfigManager.instance.addTempConfigEntries(new Hashtable { { "zombieCombatImages", "zombie1.png" } });
+		var zombies = Build.Node("Zombies", null).AddComponent<BBZombatZombiesController>();
+		zombies.zombieParent = Build.Node("Grid", zombies.transform);
+		for (int i = 0; i < 4; i++) Build.Node("Zombie", zombies.zombieParent.transform).AddComponent<BBZombatZombieImage>();
+		zombies.zombieCount = 4;
+		zombies.updateZombies();
+		zombies.zombieCount = 2;
+		zombies.updateZombies();
+		int shown = 0;
+		foreach (Transform zombie in zombies.zombieParent.transform) if (zombie.gameObject.activeSelf) shown++;
+		Assert.Equal(2, shown);
+	}
 }
