@@ -38,21 +38,21 @@ public class BBControllerCreator : MonoBehaviour {
                 // If the system language is neither a supported French nor a supported Spanish,
                 // nothing is stored. This branch then runs again on the next launch.
                 if(Application.systemLanguage == SystemLanguage.French && 
-                    lannguageIsSupported(BBLanguage.FRENCH)){
+                    languageIsSupported(BBLanguage.FRENCH)){
                     PlayerPrefs.SetString ("au.com.privivel.language", twoLetterLanguageCode(BBLanguage.FRENCH));
                 }
                 if(Application.systemLanguage == SystemLanguage.Spanish &&
-                    lannguageIsSupported(BBLanguage.SPANISH)){   
+                    languageIsSupported(BBLanguage.SPANISH)){   
                    PlayerPrefs.SetString ("au.com.privivel.language", twoLetterLanguageCode(BBLanguage.SPANISH));
                 }            
             }
         }else{
             // A stored choice that is no longer supported falls back to the first entry in
             // supportedLanguages.
-            if(!lannguageIsSupported(BBLanguage.FRENCH) && PlayerPrefs.GetString ("au.com.privivel.language") == "fr"){
+            if(!languageIsSupported(BBLanguage.FRENCH) && PlayerPrefs.GetString ("au.com.privivel.language") == "fr"){
                 PlayerPrefs.SetString ("au.com.privivel.language", twoLetterLanguageCode(supportedLanguages[0]));
             }
-            if(!lannguageIsSupported(BBLanguage.SPANISH) && PlayerPrefs.GetString ("au.com.privivel.language") == "es"){
+            if(!languageIsSupported(BBLanguage.SPANISH) && PlayerPrefs.GetString ("au.com.privivel.language") == "es"){
                 PlayerPrefs.SetString ("au.com.privivel.language", twoLetterLanguageCode(supportedLanguages[0]));
             }           
         }
@@ -76,7 +76,7 @@ public class BBControllerCreator : MonoBehaviour {
     /// <summary>
     /// A linear scan over supportedLanguages. It returns false when the array is empty.
     /// </summary>
-    public bool lannguageIsSupported(BBLanguage langEnum){
+    public bool languageIsSupported(BBLanguage langEnum){
         for(int a = 0; a<supportedLanguages.Length; a++){
             if(supportedLanguages[a] == langEnum){
                 return true;
