@@ -202,8 +202,8 @@ public class BBEditorGUI : MonoBehaviour
 		buttonRect.height = labelHeight;
 		buttonRect.x += gutter + 210;
 		buttonRect.y += gutter;
-		Rect buttonNeqRect = buttonRect;
-		buttonNeqRect.x += gutter + buttonRect.width;
+		Rect dropButtonRect = buttonRect;
+		dropButtonRect.x += gutter + buttonRect.width;
 		Rect nameRect = buttonRect;
 		nameRect.width = 200;
 		nameRect.x = scrollRect.x + gutter;
@@ -230,7 +230,7 @@ public class BBEditorGUI : MonoBehaviour
 				theCharacter.pickupItemWithID(gameID, 1);
 			}
 			
-			if (GUI.Button(buttonNeqRect, "drop"))
+			if (GUI.Button(dropButtonRect, "drop"))
 			{
 				// A drop is a pickup with a quantity of -1.
 				theCharacter.pickupItemWithID(gameID, -1);
@@ -238,7 +238,7 @@ public class BBEditorGUI : MonoBehaviour
 			
 			buttonRect.y += gutter + buttonRect.height;
 			nameRect.y = buttonRect.y;
-			buttonNeqRect.y = buttonRect.y;
+			dropButtonRect.y = buttonRect.y;
 			
 		}
 		
