@@ -117,13 +117,13 @@ public class BBGUISectionEditor : MonoBehaviour
 		
 		thisEditor.contents = splits[0];
 		thisEditor.dirty = false;
-		int editINdex = 1;
-		for (editINdex = 1; editINdex < splits.Length; editINdex++)
+		int splitIndex = 1;
+		for (splitIndex = 1; splitIndex < splits.Length; splitIndex++)
 		{
 			BBGUITagEditor newEditor = getNextTagEditor();
 			Hashtable newTag = new Hashtable();
 			newTag["type"] = "text";
-			newTag["value"] = splits[editINdex];
+			newTag["value"] = splits[splitIndex];
 			
 			newEditor.setTag(newTag);
 			
@@ -224,7 +224,7 @@ public class BBGUISectionEditor : MonoBehaviour
 			return newTagEditor;
 		}
 		
-		GameObject newGO = (GameObject) Instantiate(tagEditorPrefab);
+		GameObject newGO = Instantiate(tagEditorPrefab);
 		
 		BBGUITagEditor tagEditor = newGO.GetComponent<BBGUITagEditor>();
 		tagEditors.Add(tagEditor);
