@@ -81,8 +81,7 @@ namespace Mercury
             if (unknown.GetType() == (typeof(System.Double))) {
                 double asDouble = (double) unknown;
                 // The cast truncates toward zero: 2.9 becomes 2 and -2.9 becomes -2.
-                int asInt = (int)asDouble;
-                return asInt;
+                return (int)asDouble;
             }
 
             // standard "string" parse
@@ -459,8 +458,8 @@ namespace Mercury
                 if(r == 0)
                     r =  BBGameController.instance.character.InventoryItemQuantity(theToken);
                 // Config keys are looked up lower-cased, and only positive config values are used.
-                if(r == 0 && ConfigManager.instance.intForKey((theToken as string).ToLower()) > 0)
-                    r = ConfigManager.instance.intForKey((theToken as string).ToLower());
+                if(r == 0 && ConfigManager.instance.intForKey(theToken.ToLower()) > 0)
+                    r = ConfigManager.instance.intForKey(theToken.ToLower());
                 return r;
             });
         }
@@ -481,8 +480,8 @@ namespace Mercury
                 // Same order as the overload above but without args: inventory first, then a
                 // positive config value.
                 int r = BBGameController.instance.character.InventoryItemQuantity (theToken);
-				if (r == 0 && ConfigManager.instance.intForKey ((theToken as string).ToLower ()) > 0)
-					r = ConfigManager.instance.intForKey ((theToken as string).ToLower ());
+				if (r == 0 && ConfigManager.instance.intForKey (theToken.ToLower ()) > 0)
+					r = ConfigManager.instance.intForKey (theToken.ToLower ());
 				return r;
             });
         }
