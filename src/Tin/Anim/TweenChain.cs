@@ -161,7 +161,7 @@ namespace Tin.Anim
                         float startOffset = Time.deltaTime/Units[numactual].CurveUnit.Time + currentTime - 1.0f;
                         // Do Particles?
                         if (Units[numactual].CurveUnit.ParticlesOnEnd != null) {
-                            GameObject g = MonoBehaviour.Instantiate (Units[numactual].CurveUnit.ParticlesOnEnd) as GameObject;
+                            GameObject g = MonoBehaviour.Instantiate (Units[numactual].CurveUnit.ParticlesOnEnd);
                             g.transform.position = Target.position;
                             // End particles follow the target, while start particles below are
                             // left unparented.
@@ -186,7 +186,7 @@ namespace Tin.Anim
                             }
                             // The completion callback fires for Stop and for the zero enum value,
                             // but not after Destroy or other end modes.
-                            if (end == Curve.CurveArrayEnd.Stop || (int)end == 0) 
+                            if (end == Curve.CurveArrayEnd.Stop || end == Curve.CurveArrayEnd.None) 
                             {
                                 if (CompleteAction != null) {
                                     CompleteAction.Invoke ();
@@ -198,7 +198,7 @@ namespace Tin.Anim
                     });
 
             if (Units[numactual].CurveUnit.ParticlesOnStart != null) {
-                GameObject g = MonoBehaviour.Instantiate (Units[numactual].CurveUnit.ParticlesOnStart) as GameObject;
+                GameObject g = MonoBehaviour.Instantiate (Units[numactual].CurveUnit.ParticlesOnStart);
                 g.transform.position = Target.position;
             }
         }
@@ -347,7 +347,7 @@ namespace Tin.Anim
                 u.Rotation.PathPoints = _PathPoints.Value;
                 u.Scale.PathPoints = _PathPoints.Value;
             }
-            if ((int)_OnEnd != 0) 
+            if (_OnEnd != Curve.CurveArrayEnd.None) 
             {
                 u.OnEnd = _OnEnd;
             }
