@@ -62,7 +62,7 @@ namespace Mercury
         public static MercuryEntity GetEntity(string name)
         {
             MercuryEntity mme;
-            if (MercuryEntity.entities.TryGetValue(Unsorted.ToKey(name), out mme))
+            if (MercuryEntity.entities.TryGetValue(SetKeys.ToKey(name), out mme))
                 return mme;
             return null;
         }

@@ -11,7 +11,7 @@ namespace Tin.Dictionaries
     {
     }
 
-    public static class Unsorted
+    public static class SetKeys
     {
         /// <summary>
         /// The form keys are stored under in the sets: lower case.

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace Tin.Dictionaries
 {
     /// <summary>
-    /// String-to-string map whose keys pass through Unsorted.ToKey; lookups must use the same
+    /// String-to-string map whose keys pass through SetKeys.ToKey; lookups must use the same
     /// normalisation to match.
     /// </summary>
     [System.Serializable]
@@ -36,17 +36,17 @@ namespace Tin.Dictionaries
 
         public new void Add(string key, string value)
         {
-            base.Add(Unsorted.ToKey(key), value);
+            base.Add(SetKeys.ToKey(key), value);
         }
 
         public new void Remove(string key)
         {
-            base.Remove(Unsorted.ToKey(key));
+            base.Remove(SetKeys.ToKey(key));
         }
 
         public new bool ContainsKey(string key)
         {
-            return base.ContainsKey(Unsorted.ToKey(key));
+            return base.ContainsKey(SetKeys.ToKey(key));
         }
 
         public void AddEntriesFromDictionary(Dictionary<string, object> otherSet)
@@ -124,27 +124,27 @@ namespace Tin.Dictionaries
         {
             get
             {
-                return base[Unsorted.ToKey(key)];
+                return base[SetKeys.ToKey(key)];
             }
             set
             {
-                base[Unsorted.ToKey(key)] = value;
+                base[SetKeys.ToKey(key)] = value;
             }
         }
 
         public new void Add(string key, bool value)
         {
-            base.Add(Unsorted.ToKey(key), value);
+            base.Add(SetKeys.ToKey(key), value);
         }
 
         public new void Remove(string key)
         {
-            base.Remove(Unsorted.ToKey(key));
+            base.Remove(SetKeys.ToKey(key));
         }
 
         public new bool ContainsKey(string key)
         {
-            return base.ContainsKey(Unsorted.ToKey(key));
+            return base.ContainsKey(SetKeys.ToKey(key));
         }
 
         public void AddEntriesFromDictionary(Dictionary<string, bool> otherSet)
@@ -209,27 +209,27 @@ namespace Tin.Dictionaries
         {
             get
             {
-                return base[Unsorted.ToKey(key)];
+                return base[SetKeys.ToKey(key)];
             }
             set
             {
-                base[Unsorted.ToKey(key)] = value;
+                base[SetKeys.ToKey(key)] = value;
             }
         }
 
         public new void Add(string key, object value)
         {
-            base.Add(Unsorted.ToKey(key), value);
+            base.Add(SetKeys.ToKey(key), value);
         }
 
         public new void Remove(string key)
         {
-            base.Remove(Unsorted.ToKey(key));
+            base.Remove(SetKeys.ToKey(key));
         }
 
         public new bool ContainsKey(string key)
         {
-            return base.ContainsKey(Unsorted.ToKey(key));
+            return base.ContainsKey(SetKeys.ToKey(key));
         }
 
 
@@ -304,27 +304,27 @@ namespace Tin.Dictionaries
         {
             get
             {
-                return base[Unsorted.ToKey(key)];
+                return base[SetKeys.ToKey(key)];
             }
             set
             {
-                base[Unsorted.ToKey(key)] = value;
+                base[SetKeys.ToKey(key)] = value;
             }
         }
 
         public new void Add(string key, UnityEngine.Object value)
         {
-            base.Add(Unsorted.ToKey(key), value);
+            base.Add(SetKeys.ToKey(key), value);
         }
 
         public new void Remove(string key)
         {
-            base.Remove(Unsorted.ToKey(key));
+            base.Remove(SetKeys.ToKey(key));
         }
 
         public new bool ContainsKey(string key)
         {
-            return base.ContainsKey(Unsorted.ToKey(key));
+            return base.ContainsKey(SetKeys.ToKey(key));
         }
 
 
@@ -396,27 +396,27 @@ namespace Tin.Dictionaries
         {
             get
             {
-                return base[Unsorted.ToKey(key)];
+                return base[SetKeys.ToKey(key)];
             }
             set
             {
-                base[Unsorted.ToKey(key)] = value;
+                base[SetKeys.ToKey(key)] = value;
             }
         }
 
         public new void Add(string key, Color value)
         {
-            base.Add(Unsorted.ToKey(key), value);
+            base.Add(SetKeys.ToKey(key), value);
         }
 
         public new void Remove(string key)
         {
-            base.Remove(Unsorted.ToKey(key));
+            base.Remove(SetKeys.ToKey(key));
         }
 
         public new bool ContainsKey(string key)
         {
-            return base.ContainsKey(Unsorted.ToKey(key));
+            return base.ContainsKey(SetKeys.ToKey(key));
         }
 
 
@@ -485,27 +485,27 @@ namespace Tin.Dictionaries
         {
             get
             {
-                return base[Unsorted.ToKey(key)];
+                return base[SetKeys.ToKey(key)];
             }
             set
             {
-                base[Unsorted.ToKey(key)] = value;
+                base[SetKeys.ToKey(key)] = value;
             }
         }
 
         public new void Add(string key, Dictionary<string, string> value)
         {
-            base.Add(Unsorted.ToKey(key), value);
+            base.Add(SetKeys.ToKey(key), value);
         }
 
         public new void Remove(string key)
         {
-            base.Remove(Unsorted.ToKey(key));
+            base.Remove(SetKeys.ToKey(key));
         }
 
         public new bool ContainsKey(string key)
         {
-            return base.ContainsKey(Unsorted.ToKey(key));
+            return base.ContainsKey(SetKeys.ToKey(key));
         }
 
 
@@ -556,27 +556,27 @@ namespace Tin.Dictionaries
         {
             get
             {
-                return base[Unsorted.ToKey(key)];
+                return base[SetKeys.ToKey(key)];
             }
             set
             {
-                base[Unsorted.ToKey(key)] = value;
+                base[SetKeys.ToKey(key)] = value;
             }
         }
 
         public new void Add(string key, MonoBehaviour value)
         {
-            base.Add(Unsorted.ToKey(key), value);
+            base.Add(SetKeys.ToKey(key), value);
         }
 
         public new void Remove(string key)
         {
-            base.Remove(Unsorted.ToKey(key));
+            base.Remove(SetKeys.ToKey(key));
         }
 
         public new bool ContainsKey(string key)
         {
-            return base.ContainsKey(Unsorted.ToKey(key));
+            return base.ContainsKey(SetKeys.ToKey(key));
         }
     }
 
@@ -606,27 +606,27 @@ namespace Tin.Dictionaries
         {
             get
             {
-                return base[Unsorted.ToKey(key)];
+                return base[SetKeys.ToKey(key)];
             }
             set
             {
-                base[Unsorted.ToKey(key)] = value;
+                base[SetKeys.ToKey(key)] = value;
             }
         }
 
         public new void Add(string key, AudioClip value)
         {
-            base.Add(Unsorted.ToKey(key), value);
+            base.Add(SetKeys.ToKey(key), value);
         }
 
         public new void Remove(string key)
         {
-            base.Remove(Unsorted.ToKey(key));
+            base.Remove(SetKeys.ToKey(key));
         }
 
         public new bool ContainsKey(string key)
         {
-            return base.ContainsKey(Unsorted.ToKey(key));
+            return base.ContainsKey(SetKeys.ToKey(key));
         }
 
 
@@ -655,29 +655,29 @@ namespace Tin.Dictionaries
         {
             get
             {
-                if (!base.ContainsKey(Unsorted.ToKey(key)))
-                    base.Add(Unsorted.ToKey(key), default(T));
-                return base[Unsorted.ToKey(key)];
+                if (!base.ContainsKey(SetKeys.ToKey(key)))
+                    base.Add(SetKeys.ToKey(key), default(T));
+                return base[SetKeys.ToKey(key)];
             }
             set
             {
-                base[Unsorted.ToKey(key)] = value;
+                base[SetKeys.ToKey(key)] = value;
             }
         }
 
         public new void Add(string key, T value)
         {
-            base.Add(Unsorted.ToKey(key), value);
+            base.Add(SetKeys.ToKey(key), value);
         }
 
         public new void Remove(string key)
         {
-            base.Remove(Unsorted.ToKey(key));
+            base.Remove(SetKeys.ToKey(key));
         }
 
         public new bool ContainsKey(string key)
         {
-            return base.ContainsKey(Unsorted.ToKey(key));
+            return base.ContainsKey(SetKeys.ToKey(key));
         }
     }
 }
