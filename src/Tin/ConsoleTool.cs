@@ -14,7 +14,7 @@ namespace Tin
     /// </summary>
     public class ConsoleTool : MonoBehaviour
     {
-        private bool actual = false;
+        private bool isVisible = false;
 
         public TweeningPanel ConsoleView;
         public InputField inputField;
@@ -38,7 +38,7 @@ namespace Tin
 
             UpdateLog(console.log);
 
-            actual = ConsoleView.visible;
+            isVisible = ConsoleView.visible;
 
             touchcode = new int[] { 6, 5, 4, 3, 6 };
 
@@ -264,11 +264,11 @@ namespace Tin
         public void SetVisible(bool? active = null)
         {
             // A null argument toggles; a value forces that state.
-            actual = active.HasValue ? active.Value : !actual;
+            isVisible = active.HasValue ? active.Value : !isVisible;
 
-            ConsoleView.visible = actual;
+            ConsoleView.visible = isVisible;
 
-            if (!actual)
+            if (!isVisible)
             {
                 // On hide, the log area's anchor is reset and typed text is discarded.
                 LogParent.anchorMin = Vector2.zero;
