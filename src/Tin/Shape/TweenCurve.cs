@@ -69,7 +69,7 @@ public class TweenCurve
         
     }
     
-    public static void AutoTranslate2(Transform t, TweenCurveUnit u)
+    public static void AutoTranslateUnit(Transform t, TweenCurveUnit u)
     {
         t.localRotation = Quaternion.Euler(u.Rotation.AutoCurve(u.Time));
         t.localScale = Vector3.one + u.Scale.AutoCurve(u.Time);
