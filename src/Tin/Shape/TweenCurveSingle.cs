@@ -35,7 +35,7 @@ namespace Tin.Shape {
 
         public bool Exists() {
             // A curve with no points counts as absent, so Exists is false for an empty array.
-            return (Field._curve.Length == 0 ? false : true);
+            return Field._curve.Length != 0;
         }
 
         public void Init () {

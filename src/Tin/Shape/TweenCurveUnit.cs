@@ -74,7 +74,7 @@ namespace Tin.Shape {
 
         public bool Exists() {
             // Existence is judged by the position curve alone; rotation and scale are not checked.
-            return (Position._curve.Length == 0 ? false : true);
+            return Position._curve.Length != 0;
         }
 
         public void Init () {
