@@ -209,7 +209,7 @@ namespace Tin {
 
             GameObject CreateObject () 
             {
-                GameObject g = GameObject.Instantiate (Object) as GameObject;
+                GameObject g = GameObject.Instantiate (Object);
                 var r = g.AddComponent<ObjectPoolReference> ();
                 r.Init (new PoolReference (this), Info);
                 ResetToParent (g);
