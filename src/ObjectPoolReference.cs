@@ -122,8 +122,7 @@ public class ObjectPoolReference : MonoBehaviour
 
   IEnumerator CheckLifetime(float life)
   {
-    float lf = life;
-    while ((lf -= Time.deltaTime) > 0)
+    while ((life -= Time.deltaTime) > 0)
       yield return null;
 
     Die();

@@ -67,8 +67,6 @@ namespace Tin
             // Starts at infinity so the first descender always becomes the running minimum.
             float maxDepth = Mathf.Infinity;
 
-            var debugColor = Color.green;
-
             for (var i = 0; i < info.characterCount; i++)
             {
                 // the current index of the character
