@@ -61,15 +61,15 @@ public static class TIN {
 		// Errors stays null until something is logged. It is created here so an empty print works.
 		if(Errors == null) Errors = new Dictionary<int, List<string>>();
 		if(args.Length > 0){
-			bool s;
-			int t = args[0].TryParseInt(out s);
-			if(s){
-				if(Errors.ContainsKey(t)){
-					foreach(string err in Errors[t]){
+			bool parsed;
+			int errorNumber = args[0].TryParseInt(out parsed);
+			if(parsed){
+				if(Errors.ContainsKey(errorNumber)){
+					foreach(string err in Errors[errorNumber]){
 						TIN.Log(err);
 					}
 				}else{
-					TIN.Log("No type " + t + " errors logged");
+					TIN.Log("No type " + errorNumber + " errors logged");
 				}
 			}else{
 				TIN.Log("Could not parse arg!");
