@@ -54,14 +54,14 @@ public class BBGameEngineCommand : MonoBehaviour {
 		//pick one at random
 		int pick = UnityEngine.Random.Range(0, pickArray.Count);
         // The item is fetched before the drop so its description is still readable for the notice.
-        BBInventoryItem b = BBGameController.instance.character.InventoryItem(pickArray[pick] as string);
+        BBInventoryItem droppedItem = BBGameController.instance.character.InventoryItem(pickArray[pick] as string);
 		BBGameController.instance.character.dropItemWithID(pickArray[pick] as string, 1);
 
         // Without the item record the drop still happens, but no notice is shown.
-        if (b == null) return;
+        if (droppedItem == null) return;
 
         string notice = ConfigManager.instance.stringForKey("forestSection370RandomDrop notice");
-        notice = notice.Replace("<insert>", b.inventoryDescription());
+        notice = notice.Replace("<insert>", droppedItem.inventoryDescription());
 
 		//show a message about dropping that item
 		PopupPanel.instance.SetPopupContents(notice);
