@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Obscurus = Tin.Data;
 using Tin;
 
 using Hashtable = System.Collections.Hashtable;
@@ -386,7 +385,7 @@ public class BBDiceThrower : MonoBehaviour {
 		
 		// Skin comes from the stored "DiceSkin" value, default 0. Each die receives it by
 		// SendMessage.
-		int skin = Obscurus.Get<int>("DiceSkin",0);
+		int skin = Data.Get<int>("DiceSkin",0);
 		isThrowing = true;
 		diceCount = numberOfDice;
 		Vector3 fv = throwVector;
