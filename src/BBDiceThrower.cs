@@ -93,11 +93,11 @@ public class BBDiceThrower : MonoBehaviour {
         // Captured before any slideCamera tween, so it stays the position the tray started from.
         diceCameraResetPosition = diceCamera.transform.localPosition;
 		for(int i=0;i<maxDice;i++){
-			dice[i] = Instantiate(dicePrefab) as GameObject;
+			dice[i] = Instantiate(dicePrefab);
 			dice[i].name = "die" + i;
 			dice[i].transform.position = diceCamera.transform.position;
 
-			diceShadows[i] = Instantiate(shadowPrefab) as GameObject;
+			diceShadows[i] = Instantiate(shadowPrefab);
 			jostleCountdown[i] = 0;
 		}
 
@@ -116,7 +116,7 @@ public class BBDiceThrower : MonoBehaviour {
 		reset();
 		if(continueDiceTesting == false){return;}
 		
-		for(int i=0;i<6;i++){
+		for(int i=0;i<maxDice;i++){
 			setDiceColor(Color.grey,i);
 		}
 
@@ -126,7 +126,7 @@ public class BBDiceThrower : MonoBehaviour {
 	}
 
 	public void TestDidFinishWithValues(ArrayList values){
-		for(int i=0;i<6;i++){
+		for(int i=0;i<maxDice;i++){
 			Color tColor = Color.magenta;
 			tColor *= 0.5f;
 			tColor.a = 1;
@@ -574,7 +574,7 @@ public class BBDiceThrower : MonoBehaviour {
 	/// </summary>
 	public int rollValue(GameObject die){
 		
-		float rollValue = 4;
+		int rollValue = 4;
 		float collectedValue = 0;
 
 		// 3 - 4
@@ -625,15 +625,14 @@ public class BBDiceThrower : MonoBehaviour {
 			}
 		}
 
-		return (int)rollValue;
+		return rollValue;
 			
 	}
 	#endregion 
 
 	#region Colors
 	public void setAllDiceColor(Color meshColor){
-		// The fixed 6 matches maxDice.
-		for(int i=0;i<6;i++){
+		for(int i=0;i<maxDice;i++){
 			setDiceColor(meshColor, i);
 		}
 	}
@@ -731,7 +730,7 @@ public class BBDiceThrower : MonoBehaviour {
 
 					//got results, attempt to run the delegate or try to process regularly
 					if (!((aroll ["delegate"] as String).IsNullOrEmpty())) {
-						if (!MercuryMouseActions.doChunk (aroll ["delegate"] as String, (results as Hashtable).ToDict ())) {
+						if (!MercuryMouseActions.doChunk (aroll ["delegate"] as String, results.ToDict ())) {
 							rollDelegate.SendMessage (aroll ["delegate"] as String, results);
 						}
 					} else if (!(aroll ["gameID"] as String).IsNullOrEmpty ()) {
