@@ -388,7 +388,7 @@ public class BBDiceThrower : MonoBehaviour {
 		int skin = Data.Get<int>("DiceSkin",0);
 		isThrowing = true;
 		diceCount = numberOfDice;
-		Vector3 fv = throwVector;
+		Vector3 throwForce = throwVector;
 		for(int i=0;i<diceCount;i++){
 			dice[i].SetActive(true);
             dice[i].SendMessage("activateDieForSkin", skin, SendMessageOptions.DontRequireReceiver);
@@ -397,8 +397,8 @@ public class BBDiceThrower : MonoBehaviour {
 			Vector3 forceVector = new Vector3(Random.Range(-randomVector.x,randomVector.x),Random.Range(-randomVector.y,randomVector.y),Random.Range(-randomVector.z,randomVector.z));
 			// Each component of the random offset is uniform within plus or minus randomVector.
 			// With the default down throwVector and zero randomVector the force is (0, -5, 0).
-			fv = (throwVector + forceVector) * 5;
-			dice[i].GetComponent<Rigidbody>().AddForce(fv);
+			throwForce = (throwVector + forceVector) * 5;
+			dice[i].GetComponent<Rigidbody>().AddForce(throwForce);
 			
 			Vector3 torque = Random.onUnitSphere * throwTorque;
 			dice[i].GetComponent<Rigidbody>().AddTorque(torque);
@@ -575,7 +575,7 @@ public class BBDiceThrower : MonoBehaviour {
 	public int rollValue(GameObject die){
 		
 		int rollValue = 4;
-		float collectedValue = 0;
+		float largestDot = 0;
 
 		// 3 - 4
 		float forwardDot = Vector3.Dot(die.transform.forward,Vector3.up);
@@ -607,18 +607,18 @@ public class BBDiceThrower : MonoBehaviour {
 		if(forwardDot > 0){
 			rollValue = 3;
 		}
-		collectedValue = forwardDot;
+		largestDot = forwardDot;
 		
-		if(Mathf.Abs(rightDot) > Mathf.Abs(collectedValue)){
-			collectedValue = rightDot;
+		if(Mathf.Abs(rightDot) > Mathf.Abs(largestDot)){
+			largestDot = rightDot;
 			rollValue = 2;
 			if(rightDot < 0){
 				rollValue = 5;
 			}
 		}
 
-		if(Mathf.Abs(upDot) > Mathf.Abs(collectedValue)){
-			collectedValue = upDot;
+		if(Mathf.Abs(upDot) > Mathf.Abs(largestDot)){
+			largestDot = upDot;
 			rollValue = 1;
 			if(upDot < 0){
 				rollValue = 6;
@@ -710,33 +710,33 @@ public class BBDiceThrower : MonoBehaviour {
 		//sort through each roll, testing filter as we go
 		//Outcomes act as rules
 		if (outcomes != null) {
-			foreach (Hashtable aroll in outcomes) {
+			foreach (Hashtable outcome in outcomes) {
 				// Every outcome whose condition passes is applied, not just the first. Keys from
 				// later matches overwrite earlier ones in results.
-				string conditional = (aroll ["condition"] != null) ? (aroll ["condition"] as string) : "1";
+				string conditional = (outcome ["condition"] != null) ? (outcome ["condition"] as string) : "1";
 				if (Mercury.MercuryFilter.evaluateString (conditional, results ["rolls"] as Hashtable) == 1) {
 					//roll passes, run attempt one to process the data
-					results ["title"] = aroll ["title"];
-					foreach (String key in aroll.Keys) {
+					results ["title"] = outcome ["title"];
+					foreach (String key in outcome.Keys) {
 						if (key == "condition") { continue; }//don't include conditional
-						if (aroll [key] is string) {
-							results [key] = Mercury.MercuryFilter.ReplaceValues (aroll [key] as String, results ["rolls"] as Hashtable);
-						} else if (aroll [key] is Hashtable) {
-							results [key] = Mercury.MercuryFilter.ReplaceValues (aroll [key] as Hashtable, results ["rolls"] as Hashtable);
-						} else if (aroll[key] is ArrayList) {
-							results [key] = Mercury.MercuryFilter.ReplaceValues(aroll[key] as ArrayList, results["rolls"] as Hashtable);
+						if (outcome [key] is string) {
+							results [key] = Mercury.MercuryFilter.ReplaceValues (outcome [key] as String, results ["rolls"] as Hashtable);
+						} else if (outcome [key] is Hashtable) {
+							results [key] = Mercury.MercuryFilter.ReplaceValues (outcome [key] as Hashtable, results ["rolls"] as Hashtable);
+						} else if (outcome[key] is ArrayList) {
+							results [key] = Mercury.MercuryFilter.ReplaceValues(outcome[key] as ArrayList, results["rolls"] as Hashtable);
 						}
 					}
 
 					//got results, attempt to run the delegate or try to process regularly
-					if (!((aroll ["delegate"] as String).IsNullOrEmpty())) {
-						if (!MercuryMouseActions.doChunk (aroll ["delegate"] as String, results.ToDict ())) {
-							rollDelegate.SendMessage (aroll ["delegate"] as String, results);
+					if (!((outcome ["delegate"] as String).IsNullOrEmpty())) {
+						if (!MercuryMouseActions.doChunk (outcome ["delegate"] as String, results.ToDict ())) {
+							rollDelegate.SendMessage (outcome ["delegate"] as String, results);
 						}
-					} else if (!(aroll ["gameID"] as String).IsNullOrEmpty ()) {
+					} else if (!(outcome ["gameID"] as String).IsNullOrEmpty ()) {
 						//no delegate, apply as default thing
-						int quantity = (aroll ["qty"] != null) ? (Mercury.MercuryFilter.ReplaceValues (aroll ["qty"] as String, results ["rolls"] as Hashtable).ParseInt ()) : 1;
-						var drop = new BBInventoryItem(aroll ["gameID"] as String, "roll", aroll ["gameID"] as String, quantity, 0);
+						int quantity = (outcome ["qty"] != null) ? (Mercury.MercuryFilter.ReplaceValues (outcome ["qty"] as String, results ["rolls"] as Hashtable).ParseInt ()) : 1;
+						var drop = new BBInventoryItem(outcome ["gameID"] as String, "roll", outcome ["gameID"] as String, quantity, 0);
 						BBGameController.instance.character.pickupItem(drop);
 					}
 				}
