@@ -60,10 +60,10 @@ public class RollLink : StoryLink
 			rolls = new Dictionary<string, int>();
 			diceCount = 0;
 			if (record["dice"] is Hashtable) {
-				var t = record["dice"] as Hashtable;
-				if (t != null) {
-					foreach (string key in t.Keys) {
-						int value = t[key].ParseInt();
+				var diceTable = record["dice"] as Hashtable;
+				if (diceTable != null) {
+					foreach (string key in diceTable.Keys) {
+						int value = diceTable[key].ParseInt();
 						rolls[key] = value;
 						diceCount += value;
 					}
@@ -80,15 +80,15 @@ public class RollLink : StoryLink
 			gameID = record["gameID"] as string;
 		}
 
-		var t2 = record["outcomes"] as Hashtable;
+		var outcomeTable = record["outcomes"] as Hashtable;
 		outcomes = new List<Hashtable>();
-		if (t2 != null) {
-			foreach (string key in t2.Keys) {
-				var ht = t2[key].ParseHash();
+		if (outcomeTable != null) {
+			foreach (string key in outcomeTable.Keys) {
+				var outcome = outcomeTable[key].ParseHash();
 				// The outcomes key becomes the outcome title, and entries come out in Hashtable
 				// order, which is not the order of the record.
-				ht["title"] = key;
-				outcomes.Add(ht);
+				outcome["title"] = key;
+				outcomes.Add(outcome);
 			}
 		}
 		basevalues = record["basevalues"].ParseHash();
@@ -145,43 +145,43 @@ public class RollLink : StoryLink
 
 	public virtual void RollDidCompleteWithTotal (ArrayList rollarray)
 	{
-		Hashtable rolls = new Hashtable();
+		Hashtable results = new Hashtable();
 		playerRoll = 0;
 
 		// Example: rolls {player:2, enemy:1} with dice [3,5,2] gives player 8, enemy 2 and
 		// playerRoll 8.
 		if (this.rolls != null) {
 			playerRoll = 0;
-			int sundried = 0;
+			int diceIndex = 0;
 			Hashtable rollHash = new Hashtable();
 			foreach (string key in this.rolls.Keys) {
-				int nums = 0; 
+				int groupTotal = 0; 
 				for(int i=0; i<this.rolls[key]; i++)
 				{
 					// Too few dice: the missing ones are logged and skipped, so that group's total
 					// comes out short instead of throwing.
-					if (sundried >= rollarray.Count) {
-						Debug.LogError("[Roll Link] Error - requires more dice than are given! Has " + rollarray.Count + ", requires " + sundried);
+					if (diceIndex >= rollarray.Count) {
+						Debug.LogError("[Roll Link] Error - requires more dice than are given! Has " + rollarray.Count + ", requires " + diceIndex);
 						continue;
 					}
 					// Only "player", "default" or empty-key groups add to playerRoll; other groups
 					// appear only in rollHash under their own key.
 					if (key == "player" || key == "default" || key == string.Empty) {
-						playerRoll += (int)rollarray[sundried];
+						playerRoll += (int)rollarray[diceIndex];
 					}
-					nums += (int)rollarray[sundried];
-					sundried++;
+					groupTotal += (int)rollarray[diceIndex];
+					diceIndex++;
 				}
-				rollHash[key] = nums;
+				rollHash[key] = groupTotal;
 			}
-			rolls["rolls"] = rollHash;
+			results["rolls"] = rollHash;
 		}else{
 			playerRoll = 0;
 			foreach (int num in rollarray) {
 				playerRoll += num;
 			}
-			rolls["rolls"] = new Hashtable();
-			(rolls["rolls"] as Hashtable)["player"] = playerRoll;
+			results["rolls"] = new Hashtable();
+			(results["rolls"] as Hashtable)["player"] = playerRoll;
 		}
 
 		// Every outcome whose condition evaluates to 1 is applied, not just the first, and later
@@ -190,17 +190,17 @@ public class RollLink : StoryLink
 			foreach (Hashtable outcome in outcomes) {
 				// An outcome with no condition always matches.
 				string condition = outcome["condition"] != null ? outcome["condition"] as string : "1";
-				if (condition.evaluateString(rolls["rolls"] as Hashtable) == 1) {
-					rolls["title"] = outcome["title"];
+				if (condition.evaluateString(results["rolls"] as Hashtable) == 1) {
+					results["title"] = outcome["title"];
 					foreach (string key in outcome.Keys) {
 						if (outcome[key] is string) {
-							rolls[key] = (outcome[key] as string).ReplaceValues(rolls["rolls"] as Hashtable);
+							results[key] = (outcome[key] as string).ReplaceValues(results["rolls"] as Hashtable);
 						}else if (outcome[key] is Hashtable) {
-							rolls[key] = (outcome[key] as Hashtable).ReplaceValues(rolls["rolls"] as Hashtable);
+							results[key] = (outcome[key] as Hashtable).ReplaceValues(results["rolls"] as Hashtable);
 						}else if (outcome[key] is ArrayList) {
-							rolls[key] = (outcome[key] as ArrayList).ReplaceValues(rolls["rolls"] as Hashtable);
+							results[key] = (outcome[key] as ArrayList).ReplaceValues(results["rolls"] as Hashtable);
 						}else{
-							rolls[key] = outcome[key];
+							results[key] = outcome[key];
 						}
 					}
 					// A delegate takes precedence over an item award; if doChunk does not handle
@@ -208,13 +208,13 @@ public class RollLink : StoryLink
 					// dictionary rolls.
 					if (!(outcome["delegate"] as string).IsNullOrEmpty()) {
 						// send a message to the current root game object.
-						if (!MercuryMouseActions.doChunk(outcome["delegate"] as string, rolls.ToDict())) {
-							delegateTarget.SendMessage(outcome["delegate"] as string, rolls, SendMessageOptions.RequireReceiver);
+						if (!MercuryMouseActions.doChunk(outcome["delegate"] as string, results.ToDict())) {
+							delegateTarget.SendMessage(outcome["delegate"] as string, results, SendMessageOptions.RequireReceiver);
 						}
 					}else if (!(outcome["gameID"] as string).IsNullOrEmpty()) {
 						// qty may use roll placeholders, for example "<player>"; if it is absent,
 						// one item is awarded.
-						int qty = outcome["qty"] != null ? (outcome["qty"] as string).ReplaceValues(rolls["rolls"] as Hashtable).ParseInt() : 1;
+						int qty = outcome["qty"] != null ? (outcome["qty"] as string).ReplaceValues(results["rolls"] as Hashtable).ParseInt() : 1;
 						BBInventoryItem item = new BBInventoryItem((string)outcome["gameID"], "roll", (string)outcome["gameID"], qty);
 						BBGameController.instance.character.pickupItem(item);
 					}
@@ -230,7 +230,7 @@ public class RollLink : StoryLink
 		this.ApplyRoll(playerRoll);
 		// Stored after ApplyRoll so that SimpleRollPopupContent can read the message chosen by the
 		// outcome.
-		actual_outcome = rolls;
+		actual_outcome = results;
 	}
 
 	protected virtual void ApplyRoll (int total)
@@ -261,9 +261,9 @@ public class RollLink : StoryLink
 			   {
 				   //failed the trial
 				   
-				   string result_pass_id = gameID + "FAIL";
+				   string fail_id = gameID + "FAIL";
 				   success = false;
-				   BBInventoryItem result_item = new BBInventoryItem(result_pass_id,"roll",result_pass_id,1);
+				   BBInventoryItem result_item = new BBInventoryItem(fail_id,"roll",fail_id,1);
 				   BBGameController.instance.character.pickupItem(result_item);
 			   }
 			}
