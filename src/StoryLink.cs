@@ -219,37 +219,37 @@ public class StoryLink
             if (linkType.GetValueOrDefault() == LinkType.BLOCK && linkType != null) {
                 return this.IsFreeRead();
             }
-            ArrayList arrayList = new ArrayList();
+            ArrayList prohibitedResults = new ArrayList();
 
             bool result;
-            foreach (Hashtable hashtable in this.conditions) {
-                if (hashtable["range"] != null) {
-                    result = this.CheckRange(hashtable["range"] as ArrayList, character);
+            foreach (Hashtable condition in this.conditions) {
+                if (condition["range"] != null) {
+                    result = this.CheckRange(condition["range"] as ArrayList, character);
                     if (!result) {
                         return this.IsFreeRead();
                     }
-                } else if (hashtable["required"] != null) {
-                    result = this.CheckRequired(hashtable["required"] as ArrayList, character);
+                } else if (condition["required"] != null) {
+                    result = this.CheckRequired(condition["required"] as ArrayList, character);
                     if (!result) {
                         return this.IsFreeRead();
                     }
                 } else {
-                    if (hashtable["prohibited"] != null) {
-                        result = this.CheckProhibited(hashtable["prohibited"] as ArrayList, character);
-                        arrayList.Add(result);
+                    if (condition["prohibited"] != null) {
+                        result = this.CheckProhibited(condition["prohibited"] as ArrayList, character);
+                        prohibitedResults.Add(result);
                     }
                 }
             }
             // Prohibited groups block only when every one of them found a forbidden item; a single
             // clean group lets the link pass.
-            if (arrayList.Count > 0) {
-                bool flag2 = true;
-                foreach (bool flag3 in arrayList) {
-                    if (flag3) {
-                        flag2 = false;
+            if (prohibitedResults.Count > 0) {
+                bool noGroupPasses = true;
+                foreach (bool groupPasses in prohibitedResults) {
+                    if (groupPasses) {
+                        noGroupPasses = false;
                     }
                 }
-                if (flag2) {
+                if (noGroupPasses) {
                     return this.IsFreeRead();
                 }
             }
@@ -286,21 +286,21 @@ public class StoryLink
     
     public bool CheckRequired(ArrayList items, Character character)
     {
-        foreach (object hashtable in items) {
-            if (hashtable.GetType() == typeof(string)) {
-                if (character.carryingItem(hashtable as string)) {
+        foreach (object entry in items) {
+            if (entry.GetType() == typeof(string)) {
+                if (character.carryingItem(entry as string)) {
                     return true;
                 }
-            } else if (hashtable.GetType() == typeof(Hashtable)) {
-                Hashtable hashtable2 = hashtable as Hashtable;
-                string text = hashtable2["gameID"] as string;
-                string text2 = hashtable2["qty"] as string;
+            } else if (entry.GetType() == typeof(Hashtable)) {
+                Hashtable requirement = entry as Hashtable;
+                string gameID = requirement["gameID"] as string;
+                string qty = requirement["qty"] as string;
                 // A qty such as ">gold" compares against the quantity of another item; it needs
                 // more than two characters, so ">x" falls through to the numeric parse.
-                if (text2 != null && text2.Length > 2) {
-                    string text3 = text2.Substring(0, 1);
-                    if (text3 == "<" || text3 == ">" || text3 == "=") {
-                        if (this.CheckComparison(text, text3, text2.Substring(1), character)) {
+                if (qty != null && qty.Length > 2) {
+                    string comparator = qty.Substring(0, 1);
+                    if (comparator == "<" || comparator == ">" || comparator == "=") {
+                        if (this.CheckComparison(gameID, comparator, qty.Substring(1), character)) {
                             return true;
                         }
                         // A failed comparison moves on to the next entry without trying a numeric
@@ -308,8 +308,8 @@ public class StoryLink
                         continue;
                     }
                 }
-                int quantityNeeded = BBSystemHelper.intFromHashObject(hashtable2["qty"]);
-                if (character.InventoryItemQuantity(text) >= quantityNeeded) {
+                int quantityNeeded = BBSystemHelper.intFromHashObject(requirement["qty"]);
+                if (character.InventoryItemQuantity(gameID) >= quantityNeeded) {
                     return true;
                 }
             }
