@@ -76,23 +76,23 @@ public class StoryLinkAction : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 		// past the end of pickupQty. With 3 IDs and quantities [2], all three get 2. A positive
 		// value picks up, and zero or a negative value drops its absolute value.
 		if (storyLink.type_override == "conjure" && storyLink.pickupGameID.Length > 0) {
-			int NewPickupQty = storyLink.pickupQty.Length > 0 ? storyLink.pickupQty[0] : 1;
-			BBGameController.Conjure(storyLink.conjureGameID, NewPickupQty);
+			int defaultPickupQty = storyLink.pickupQty.Length > 0 ? storyLink.pickupQty[0] : 1;
+			BBGameController.Conjure(storyLink.conjureGameID, defaultPickupQty);
 
 			for (int i=0; i < storyLink.pickupGameID.Length; i++)
 			{
-				int damageQty = storyLink.pickupQty.Length > i ? storyLink.pickupQty[i] : NewPickupQty;
+				int pickupQty = storyLink.pickupQty.Length > i ? storyLink.pickupQty[i] : defaultPickupQty;
 				Debug.Log("[RemoveThis] Story link pickup id: " + storyLink.pickupGameID[i]);
-				Debug.Log("[RemoveThis] Story link pickup qty: " + damageQty);
-				if(damageQty > 0) {
-					BBGameController.instance.character.pickupItemWithID(storyLink.pickupGameID[i], damageQty);
+				Debug.Log("[RemoveThis] Story link pickup qty: " + pickupQty);
+				if(pickupQty > 0) {
+					BBGameController.instance.character.pickupItemWithID(storyLink.pickupGameID[i], pickupQty);
 					// This test always holds in this branch, so each positive pickup is also
 					// conjured, always with the first quantity rather than its own.
 					if (storyLink.type_override == "conjure") {
-						BBGameController.Conjure(storyLink.pickupGameID[i], NewPickupQty);
+						BBGameController.Conjure(storyLink.pickupGameID[i], defaultPickupQty);
 					}
 				} else {
-					BBGameController.instance.character.dropItemWithID(storyLink.pickupGameID[i], Mathf.Abs(damageQty));
+					BBGameController.instance.character.dropItemWithID(storyLink.pickupGameID[i], Mathf.Abs(pickupQty));
 				}
 			}
 
@@ -106,16 +106,16 @@ public class StoryLinkAction : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 		if(storyLink.type == LinkType.SECTION) {
 			BBNotificationServer.instance.postNotification("BBPlayBoxCheck");
 			if (storyLink.pickupGameID.Length > 0) {
-				int pickupAmmount = storyLink.pickupQty.Length > 0 ? storyLink.pickupQty[0] : 1;
+				int defaultPickupQty = storyLink.pickupQty.Length > 0 ? storyLink.pickupQty[0] : 1;
 				for (int i=0; i < storyLink.pickupGameID.Length; i++)
 				{
-					int pickupQty = storyLink.pickupQty.Length > i ? storyLink.pickupQty[i] : pickupAmmount;
+					int pickupQty = storyLink.pickupQty.Length > i ? storyLink.pickupQty[i] : defaultPickupQty;
 					Debug.Log("[RemoveThis] Story link pickup id: " + storyLink.pickupGameID[i]);
 					Debug.Log("[RemoveThis] Story link pickup qty: " + pickupQty);
 					if(pickupQty > 0) {
 						BBGameController.instance.character.pickupItemWithID(storyLink.pickupGameID[i], pickupQty);
 						if (storyLink.type_override == "conjure") {
-							BBGameController.Conjure(storyLink.pickupGameID[i], pickupAmmount);
+							BBGameController.Conjure(storyLink.pickupGameID[i], defaultPickupQty);
 						}
 					} else {
 						BBGameController.instance.character.dropItemWithID(storyLink.pickupGameID[i], Mathf.Abs(pickupQty));
