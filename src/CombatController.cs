@@ -157,9 +157,9 @@ public class CombatController : MonoBehaviour {
             return;
         }
 
-        GameObject st = (GameObject)GameObject.Instantiate(config.prefab, container);
-        st.transform.localScale = Vector3.one;
-        UIStat stat = st.GetComponent<UIStat>();
+        GameObject statObject = GameObject.Instantiate(config.prefab, container);
+        statObject.transform.localScale = Vector3.one;
+        UIStat stat = statObject.GetComponent<UIStat>();
         stat.Setup(config);
         list.Add(stat);
     }
