@@ -57,7 +57,7 @@ public class DropController : MonoBehaviour {
 				itemOptions = new ArrayList();
 				// Takes a random run of 4 from the shuffled list; with 7 items the start index is
 				// 0 to 2.
-				if(itemOptionsTmp.Count > 4) {
+				if(itemOptionsTmp.Count > DROP_OPTIONS_NUM) {
 					itemOptions = itemOptionsTmp.GetRange(Random.Range(0, (itemOptionsTmp.Count - DROP_OPTIONS_NUM)), DROP_OPTIONS_NUM);
 				} else {
 					itemOptions = itemOptionsTmp;
@@ -157,8 +157,8 @@ public class DropController : MonoBehaviour {
 	
 	public void finalTap() {
 		// Needs an object tagged masterLayout; without one this throws.
-		BBMasterLayout library = GameObject.FindGameObjectWithTag("masterLayout").GetComponent<BBMasterLayout>();
-        library.rollDidComplete();
+		BBMasterLayout masterLayout = GameObject.FindGameObjectWithTag("masterLayout").GetComponent<BBMasterLayout>();
+        masterLayout.rollDidComplete();
 		BBNotificationServer.instance.postNotification("BBCrossfadeToBackground");
 	}
 }
