@@ -44,11 +44,11 @@ public class ItemLink : PopupLink
             return false;
 
         // A limit of zero or less disables the per-section cap.
-        int tradeCount = ConfigManager.instance.intForKey("maximumTradesPerSection");
-        if (tradeCount > 0)
+        int maxTrades = ConfigManager.instance.intForKey("maximumTradesPerSection");
+        if (maxTrades > 0)
         {
             int madeTrades = character.InventoryItemQuantity("tradeWasMade");
-            if (madeTrades >= tradeCount)
+            if (madeTrades >= maxTrades)
                 return false;
         }
 
@@ -68,8 +68,8 @@ public class ItemLink : PopupLink
         BBInventoryItem tradeFlag = new BBInventoryItem(tradeID, "trade", tradeID);
         character.pickupItem(tradeFlag);
 
-        BBInventoryItem tradeFlag1 = new BBInventoryItem("tradeWasMade", "trade", "tradeWasMade");
-        character.pickupItem(tradeFlag1);
+        BBInventoryItem tradeMadeFlag = new BBInventoryItem("tradeWasMade", "trade", "tradeWasMade");
+        character.pickupItem(tradeMadeFlag);
     }
 
     public override void DoPopup()
