@@ -84,8 +84,7 @@ public class CombatUI : MonoBehaviour {
 		}
 	}
 
-	public void InitPlayerStats(StatConfig[] stat) {
-		StatConfig[] stats = stat;
+	public void InitPlayerStats(StatConfig[] stats) {
 					
 		// make sure that the Player contains all the stats we need configured. 
 		for (int i = 0; i < stats.Length; i++) {
@@ -98,9 +97,8 @@ public class CombatUI : MonoBehaviour {
 
 	}
 
-	public void InitEnemyStats(StatConfig[] stat) {
+	public void InitEnemyStats(StatConfig[] stats) {
 		
-		StatConfig[] stats = stat;
 					
 		// make sure that the Enemy contains all the stats we need configured. 
 		for (int i = 0; i < stats.Length; i++) {
@@ -308,13 +306,13 @@ public class CombatUI : MonoBehaviour {
 	}
 
 	public void TakeHit(string target, int damage){
-		var type = GetStats(target);
+		var group = GetStats(target);
 
 		// The value passed is added by UpdateValueAsInt, so damage is expected as a negative
 		// amount; the result is clamped so it never drops below 0.
-		type["stamina"].UpdateValueAsInt(damage); 
-		if (type["stamina"].ValueAsInt() < 0) {
-			type["stamina"].SetValue(0);
+		group["stamina"].UpdateValueAsInt(damage); 
+		if (group["stamina"].ValueAsInt() < 0) {
+			group["stamina"].SetValue(0);
 		}
 
 	}
