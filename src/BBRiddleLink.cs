@@ -110,8 +110,6 @@ public class BBRiddleLink : PopupLink {
 		PopupPanel.IgnoreHide = true;
 	}
 
-	static Action abc;
-
 	void guessRiddle( string inputString) {
 
 		bool isCorrect = false;
