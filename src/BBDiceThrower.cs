@@ -677,24 +677,24 @@ public class BBDiceThrower : MonoBehaviour {
 		//take rolls and generate numerical values
 		if (rolls != null) {
 			rollval = 0;
-			int rollcounter = 0;
+			int diceIndex = 0;
 			Hashtable rollmap = new Hashtable ();
-			foreach(string item in rolls.Keys) {
-				int charrollval = 0;
-				for (int n = 0; n < rolls [item]; n++) {
+			foreach(string rollID in rolls.Keys) {
+				int groupTotal = 0;
+				for (int n = 0; n < rolls [rollID]; n++) {
 					// A shortfall is logged and the missing dice add nothing.
-					if (rollcounter >= rollarray.Count) {
-						UnityEngine.Debug.LogError ("[Roll Link] Error - requires more dice than are given! Has " + rollarray.Count + ", requires " + rollcounter);
+					if (diceIndex >= rollarray.Count) {
+						UnityEngine.Debug.LogError ("[Roll Link] Error - requires more dice than are given! Has " + rollarray.Count + ", requires " + diceIndex);
 						continue;
 					}
 
-					if (item == "player" || item == "default" || item == String.Empty) {
-						rollval += (int)rollarray [rollcounter];
+					if (rollID == "player" || rollID == "default" || rollID == String.Empty) {
+						rollval += (int)rollarray [diceIndex];
 					}
-					charrollval += (int)rollarray [rollcounter];
-					rollcounter++;
+					groupTotal += (int)rollarray [diceIndex];
+					diceIndex++;
 				}
-				rollmap [item] = charrollval;
+				rollmap [rollID] = groupTotal;
 			}
 			results ["rolls"] = rollmap;
 		} else {
