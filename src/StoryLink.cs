@@ -89,10 +89,10 @@ public class StoryLink
         }
         
         if (this.record["gameID"] != null) {
-            string iSrc = this.record["gameID"].ToString();
+            string gameIDText = this.record["gameID"].ToString();
             // gameID and qty are separate comma lists matched by index; their lengths are not
             // checked against each other.
-            string[] list = iSrc.Contains(",") ? iSrc.Split(new char[]{','}) : new string[]{iSrc};
+            string[] list = gameIDText.Contains(",") ? gameIDText.Split(new char[]{','}) : new string[]{gameIDText};
             pickupGameID = new string[list.Length];
             for (int i = 0; i < pickupGameID.Length; i++) {
                 pickupGameID[i] = list[i];
@@ -103,8 +103,8 @@ public class StoryLink
         this.conjureGameID = record["conjureID"] != null ? record["conjureID"] as string : pickupGameID.Length > 0 ? pickupGameID[0] : string.Empty;
         
         if (record["qty"] != null) {
-            string iSrc = record["qty"].ToString();
-            string[] list = iSrc.Contains(",") ? iSrc.Split(new char[]{','}) : new string[]{iSrc};
+            string qtyText = record["qty"].ToString();
+            string[] list = qtyText.Contains(",") ? qtyText.Split(new char[]{','}) : new string[]{qtyText};
             pickupQty = new int[list.Length];
             for (int i = 0; i < pickupQty.Length; i++) {
                 pickupQty[i] = MercuryFilter.IntFromWorldValue(list[i]);
@@ -347,8 +347,8 @@ public class StoryLink
             } else if (i.GetType() == typeof(Hashtable)) {
                 Hashtable hashtable = i as Hashtable;
                 string gameID = hashtable["gameID"] as string;
-                int num = int.Parse(string.Empty + hashtable["qty"]);
-                if (character.InventoryItemQuantity(gameID) >= num) {
+                int prohibitedQty = int.Parse(string.Empty + hashtable["qty"]);
+                if (character.InventoryItemQuantity(gameID) >= prohibitedQty) {
                     return false;
                 }
             }
