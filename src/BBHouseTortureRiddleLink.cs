@@ -106,9 +106,9 @@ public class BBHouseTortureRiddleLink : PopupLink
 			{
 				// The reward ID is built from the normalised guess, so for example a guess of "Red
 				// Door" fills the template with "reddoor".
-				string recieveItemID = ConfigManager.instance.stringForKey( "house of hell riddle item gameID" ).Replace( "<insert>", nospace_guessAttempt );
-				Debug.Log( "GOT IT!!" + nospace_guessAttempt + " " + recieveItemID );
-				BBGameController.instance.character.pickupItemWithID( recieveItemID, 1 );
+				string rewardItemID = ConfigManager.instance.stringForKey( "house of hell riddle item gameID" ).Replace( "<insert>", nospace_guessAttempt );
+				Debug.Log( "GOT IT!!" + nospace_guessAttempt + " " + rewardItemID );
+				BBGameController.instance.character.pickupItemWithID( rewardItemID, 1 );
 			}
 		}
 

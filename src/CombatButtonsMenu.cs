@@ -40,9 +40,9 @@ public class CombatButtonsMenu : MonoBehaviour {
 	public void SetChoiceInfo(string choice, string s, bool visible = true) {
     }
 
-    public void SetButtonActive(string choice, bool a) {
-        UIButton b = GetButton(choice);
+    public void SetButtonActive(string choice, bool active) {
+        UIButton button = GetButton(choice);
         // GetButton returns null for an unknown choice, so the choice must exist in Buttons.
-        b.SetAnimatedEnable(a);
+        button.SetAnimatedEnable(active);
     }
 }

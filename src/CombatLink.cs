@@ -50,12 +50,12 @@ public class CombatLink : RollLink {
 	}
 
 	public void PickupLinkItem (string suffix) {
-		BBInventoryItem newItem = new BBInventoryItem(gameID, "roll", gameID, 1, 0);
-		BBGameController.instance.character.pickupItem(newItem);
+		BBInventoryItem linkItem = new BBInventoryItem(gameID, "roll", gameID, 1, 0);
+		BBGameController.instance.character.pickupItem(linkItem);
 
 		string name = gameID + suffix;
-		BBInventoryItem newItem2 = new BBInventoryItem(name, "roll", name, 1, 0);
-		BBGameController.instance.character.pickupItem(newItem2);
+		BBInventoryItem outcomeItem = new BBInventoryItem(name, "roll", name, 1, 0);
+		BBGameController.instance.character.pickupItem(outcomeItem);
 	}
 
 }
