@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Obscurus = Tin.Data;
 using Tin;
 
 using Hashtable = System.Collections.Hashtable;
@@ -94,11 +93,11 @@ public class BBDiceThrower : MonoBehaviour {
         // Captured before any slideCamera tween, so it stays the position the tray started from.
         diceCameraResetPosition = diceCamera.transform.localPosition;
 		for(int i=0;i<maxDice;i++){
-			dice[i] = Instantiate(dicePrefab) as GameObject;
+			dice[i] = Instantiate(dicePrefab);
 			dice[i].name = "die" + i;
 			dice[i].transform.position = diceCamera.transform.position;
 
-			diceShadows[i] = Instantiate(shadowPrefab) as GameObject;
+			diceShadows[i] = Instantiate(shadowPrefab);
 			jostleCountdown[i] = 0;
 		}
 
@@ -117,7 +116,7 @@ public class BBDiceThrower : MonoBehaviour {
 		reset();
 		if(continueDiceTesting == false){return;}
 		
-		for(int i=0;i<6;i++){
+		for(int i=0;i<maxDice;i++){
 			setDiceColor(Color.grey,i);
 		}
 
@@ -127,7 +126,7 @@ public class BBDiceThrower : MonoBehaviour {
 	}
 
 	public void TestDidFinishWithValues(ArrayList values){
-		for(int i=0;i<6;i++){
+		for(int i=0;i<maxDice;i++){
 			Color tColor = Color.magenta;
 			tColor *= 0.5f;
 			tColor.a = 1;
@@ -386,10 +385,10 @@ public class BBDiceThrower : MonoBehaviour {
 		
 		// Skin comes from the stored "DiceSkin" value, default 0. Each die receives it by
 		// SendMessage.
-		int skin = Obscurus.Get<int>("DiceSkin",0);
+		int skin = Data.Get<int>("DiceSkin",0);
 		isThrowing = true;
 		diceCount = numberOfDice;
-		Vector3 fv = throwVector;
+		Vector3 throwForce = throwVector;
 		for(int i=0;i<diceCount;i++){
 			dice[i].SetActive(true);
             dice[i].SendMessage("activateDieForSkin", skin, SendMessageOptions.DontRequireReceiver);
@@ -398,8 +397,8 @@ public class BBDiceThrower : MonoBehaviour {
 			Vector3 forceVector = new Vector3(Random.Range(-randomVector.x,randomVector.x),Random.Range(-randomVector.y,randomVector.y),Random.Range(-randomVector.z,randomVector.z));
 			// Each component of the random offset is uniform within plus or minus randomVector.
 			// With the default down throwVector and zero randomVector the force is (0, -5, 0).
-			fv = (throwVector + forceVector) * 5;
-			dice[i].GetComponent<Rigidbody>().AddForce(fv);
+			throwForce = (throwVector + forceVector) * 5;
+			dice[i].GetComponent<Rigidbody>().AddForce(throwForce);
 			
 			Vector3 torque = Random.onUnitSphere * throwTorque;
 			dice[i].GetComponent<Rigidbody>().AddTorque(torque);
@@ -575,8 +574,8 @@ public class BBDiceThrower : MonoBehaviour {
 	/// </summary>
 	public int rollValue(GameObject die){
 		
-		float rollValue = 4;
-		float collectedValue = 0;
+		int rollValue = 4;
+		float largestDot = 0;
 
 		// 3 - 4
 		float forwardDot = Vector3.Dot(die.transform.forward,Vector3.up);
@@ -608,33 +607,32 @@ public class BBDiceThrower : MonoBehaviour {
 		if(forwardDot > 0){
 			rollValue = 3;
 		}
-		collectedValue = forwardDot;
+		largestDot = forwardDot;
 		
-		if(Mathf.Abs(rightDot) > Mathf.Abs(collectedValue)){
-			collectedValue = rightDot;
+		if(Mathf.Abs(rightDot) > Mathf.Abs(largestDot)){
+			largestDot = rightDot;
 			rollValue = 2;
 			if(rightDot < 0){
 				rollValue = 5;
 			}
 		}
 
-		if(Mathf.Abs(upDot) > Mathf.Abs(collectedValue)){
-			collectedValue = upDot;
+		if(Mathf.Abs(upDot) > Mathf.Abs(largestDot)){
+			largestDot = upDot;
 			rollValue = 1;
 			if(upDot < 0){
 				rollValue = 6;
 			}
 		}
 
-		return (int)rollValue;
+		return rollValue;
 			
 	}
 	#endregion 
 
 	#region Colors
 	public void setAllDiceColor(Color meshColor){
-		// The fixed 6 matches maxDice.
-		for(int i=0;i<6;i++){
+		for(int i=0;i<maxDice;i++){
 			setDiceColor(meshColor, i);
 		}
 	}
@@ -679,24 +677,24 @@ public class BBDiceThrower : MonoBehaviour {
 		//take rolls and generate numerical values
 		if (rolls != null) {
 			rollval = 0;
-			int rollcounter = 0;
+			int diceIndex = 0;
 			Hashtable rollmap = new Hashtable ();
-			foreach(string item in rolls.Keys) {
-				int charrollval = 0;
-				for (int n = 0; n < rolls [item]; n++) {
+			foreach(string rollID in rolls.Keys) {
+				int groupTotal = 0;
+				for (int n = 0; n < rolls [rollID]; n++) {
 					// A shortfall is logged and the missing dice add nothing.
-					if (rollcounter >= rollarray.Count) {
-						UnityEngine.Debug.LogError ("[Roll Link] Error - requires more dice than are given! Has " + rollarray.Count + ", requires " + rollcounter);
+					if (diceIndex >= rollarray.Count) {
+						UnityEngine.Debug.LogError ("[Roll Link] Error - requires more dice than are given! Has " + rollarray.Count + ", requires " + diceIndex);
 						continue;
 					}
 
-					if (item == "player" || item == "default" || item == String.Empty) {
-						rollval += (int)rollarray [rollcounter];
+					if (rollID == "player" || rollID == "default" || rollID == String.Empty) {
+						rollval += (int)rollarray [diceIndex];
 					}
-					charrollval += (int)rollarray [rollcounter];
-					rollcounter++;
+					groupTotal += (int)rollarray [diceIndex];
+					diceIndex++;
 				}
-				rollmap [item] = charrollval;
+				rollmap [rollID] = groupTotal;
 			}
 			results ["rolls"] = rollmap;
 		} else {
@@ -712,33 +710,33 @@ public class BBDiceThrower : MonoBehaviour {
 		//sort through each roll, testing filter as we go
 		//Outcomes act as rules
 		if (outcomes != null) {
-			foreach (Hashtable aroll in outcomes) {
+			foreach (Hashtable outcome in outcomes) {
 				// Every outcome whose condition passes is applied, not just the first. Keys from
 				// later matches overwrite earlier ones in results.
-				string conditional = (aroll ["condition"] != null) ? (aroll ["condition"] as string) : "1";
+				string conditional = (outcome ["condition"] != null) ? (outcome ["condition"] as string) : "1";
 				if (Mercury.MercuryFilter.evaluateString (conditional, results ["rolls"] as Hashtable) == 1) {
 					//roll passes, run attempt one to process the data
-					results ["title"] = aroll ["title"];
-					foreach (String key in aroll.Keys) {
+					results ["title"] = outcome ["title"];
+					foreach (String key in outcome.Keys) {
 						if (key == "condition") { continue; }//don't include conditional
-						if (aroll [key] is string) {
-							results [key] = Mercury.MercuryFilter.ReplaceValues (aroll [key] as String, results ["rolls"] as Hashtable);
-						} else if (aroll [key] is Hashtable) {
-							results [key] = Mercury.MercuryFilter.ReplaceValues (aroll [key] as Hashtable, results ["rolls"] as Hashtable);
-						} else if (aroll[key] is ArrayList) {
-							results [key] = Mercury.MercuryFilter.ReplaceValues(aroll[key] as ArrayList, results["rolls"] as Hashtable);
+						if (outcome [key] is string) {
+							results [key] = Mercury.MercuryFilter.ReplaceValues (outcome [key] as String, results ["rolls"] as Hashtable);
+						} else if (outcome [key] is Hashtable) {
+							results [key] = Mercury.MercuryFilter.ReplaceValues (outcome [key] as Hashtable, results ["rolls"] as Hashtable);
+						} else if (outcome[key] is ArrayList) {
+							results [key] = Mercury.MercuryFilter.ReplaceValues(outcome[key] as ArrayList, results["rolls"] as Hashtable);
 						}
 					}
 
 					//got results, attempt to run the delegate or try to process regularly
-					if (!((aroll ["delegate"] as String).IsNullOrEmpty())) {
-						if (!MercuryMouseActions.doChunk (aroll ["delegate"] as String, (results as Hashtable).ToDict ())) {
-							rollDelegate.SendMessage (aroll ["delegate"] as String, results);
+					if (!((outcome ["delegate"] as String).IsNullOrEmpty())) {
+						if (!MercuryMouseActions.doChunk (outcome ["delegate"] as String, results.ToDict ())) {
+							rollDelegate.SendMessage (outcome ["delegate"] as String, results);
 						}
-					} else if (!(aroll ["gameID"] as String).IsNullOrEmpty ()) {
+					} else if (!(outcome ["gameID"] as String).IsNullOrEmpty ()) {
 						//no delegate, apply as default thing
-						int quantity = (aroll ["qty"] != null) ? (Mercury.MercuryFilter.ReplaceValues (aroll ["qty"] as String, results ["rolls"] as Hashtable).ParseInt ()) : 1;
-						var drop = new BBInventoryItem(aroll ["gameID"] as String, "roll", aroll ["gameID"] as String, quantity, 0);
+						int quantity = (outcome ["qty"] != null) ? (Mercury.MercuryFilter.ReplaceValues (outcome ["qty"] as String, results ["rolls"] as Hashtable).ParseInt ()) : 1;
+						var drop = new BBInventoryItem(outcome ["gameID"] as String, "roll", outcome ["gameID"] as String, quantity, 0);
 						BBGameController.instance.character.pickupItem(drop);
 					}
 				}

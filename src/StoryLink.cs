@@ -1,504 +1,381 @@
-using UnityEngine;
+using System;
 using System.Collections;
 using System.Collections.Generic;
-using Tin;
+using UnityEngine;
 using Mercury;
+using Tin;
 
-public class RollLink : StoryLink
+public class StoryLink
 {
-	public string 	gameID = null;
-	public string 	comparison_value = null; /* used e.g. in trials and title words */
-	public int 		playerRoll = 0;
-	protected bool 	success = false;
+    public string type_override = string.Empty;
+    public Hashtable record;
+    public LinkType type;
+    public int? sectionID;
+    public string[] pickupGameID = new string[0];
+    public bool active;
+    public int[] pickupQty = new int[0];
+    public LinkType? linktype = null;
+    public BBSection section;
+    public ArrayList linkWords = new ArrayList();
+    public ArrayList extraIDs = new ArrayList();
+    public string conjureGameID;
+    ArrayList conditions = new ArrayList();
+    public GameObject delegateTarget = null;
+    public string delegateAction = string.Empty;
 
-	private List<Hashtable> outcomes = null;
-	private Hashtable actual_outcome = null;
-	private Hashtable basevalues = null;
-
-	private Dictionary<string, int> rolls = null;
-
-	public int diceCount = 2;
-
-    public RollLink(Hashtable aRecord) : base(aRecord)
+    public StoryLink(Hashtable aRecord, string _type)
     {
-		// dice arrives either as a JSON number, deserialised to double, or as a string; a
-		// non-numeric string throws here.
-		if (record["dice"] != null && record["dice"] as string != string.Empty ) {
-			if (record["dice"].GetType() == typeof(double)){
-				double d = (double)record["dice"];
-				diceCount = (int)d;   // no need to convert it, cuz the json did that.
-			}
-		    else {
-				diceCount = int.Parse(record["dice"] as string);
-            }
-			
-		}
-		
-		if (record["gameID"] != null) {
-			gameID = record["gameID"] as string;
-		}
-		
-		if (record["item"] != null) {
-			comparison_value = record["item"] as string;
-		}
-		
-		// statID overrides item when both are present, because both are stored in
-		// comparison_value.
-		if (record["statID"] != null) {
-			comparison_value = record["statID"] as string;
-		}
-
+        this.type_override = _type;
+        this.ParseRecord(aRecord);
     }
 
-	/// <summary>
-	/// Custom roll: dice may be a table mapping group name to count, and diceCount becomes the sum
-	/// of those counts.
-	/// </summary>
-	public RollLink(Hashtable aRecord, bool custom) : base(aRecord)
-	{
-		if (record["dice"] != null) {
-			rolls = new Dictionary<string, int>();
-			diceCount = 0;
-			if (record["dice"] is Hashtable) {
-				var t = record["dice"] as Hashtable;
-				if (t != null) {
-					foreach (string key in t.Keys) {
-						int value = t[key].ParseInt();
-						rolls[key] = value;
-						diceCount += value;
-					}
-				} else {
-					Debug.LogError("Error parsing rolls from custom roll link!");
-				}
-			} else {
-				rolls["player"] = record["dice"].ParseInt();
-				diceCount = record["dice"].ParseInt();
-			}
-		}
-		
-		if (record["gameID"] != null) {
-			gameID = record["gameID"] as string;
-		}
+    public StoryLink(Hashtable aRecord)
+    {
+        this.ParseRecord(aRecord);
+    }
 
-		var t2 = record["outcomes"] as Hashtable;
-		outcomes = new List<Hashtable>();
-		if (t2 != null) {
-			foreach (string key in t2.Keys) {
-				var ht = t2[key].ParseHash();
-				// The outcomes key becomes the outcome title, and entries come out in Hashtable
-				// order, which is not the order of the record.
-				ht["title"] = key;
-				outcomes.Add(ht);
-			}
+    public virtual LinkType ActiveLinkType()
+    {
+        return this.linktype ?? LinkType.ARROW;
+    }
+
+    /// <summary>
+    /// A non-empty expression decides the result alone: the link is blocked unless it evaluates to
+    /// 1 or free-read is on.
+    /// </summary>
+    public bool IsBlock()
+    {
+        if (this.record["expression"] != null && this.record["expression"] as string != string.Empty)
+        {
+            int num = (this.record["expression"] as string).evaluateString(null);
+            return num != 1 && !this.IsFreeRead();
+        }
+        if (this.type == LinkType.BLOCK)
+        {
+            return true;
+        }
+        return !this.IsActiveFor(BBGameController.instance.character);
+    }
+
+    void ParseRecord(Hashtable aRecord)
+    {
+        this.record = aRecord;
+        // This calls a virtual method from the constructor, before the subclass constructors have
+        // run, and linktype is still null here, so type is the subclass default.
+        this.type = this.ActiveLinkType();
+        
+        if (this.record["link"] != null) {
+            string linkText = record["link"] as string;
+            // TrimEnd with an empty array trims whitespace.
+            linkText = linkText.TrimEnd(new char[0]);
+            string[] components = linkText.Split(new char[]{' '});
+            linkWords.AddRange(components);
+        }
+        
+        if (this.record["conditions"] != null) {
+            conditions.AddRange(record["conditions"] as ArrayList);
+        }
+        
+        if ( this.record["sectionID"] != null ) {
+            if (this.record["sectionID"].GetType() == typeof(double)) {
+                this.sectionID = (int)(double)this.record["sectionID"];
+            } else {
+				// sectionID given as text is resolved as a world value, so it may be a variable
+				// and not a literal.
+				sectionID = (MercuryFilter.IntFromWorldValue(this.record["sectionID"] as string));
+            }
+        } else {
+            this.sectionID = null;
+        }
+        
+        if (this.record["gameID"] != null) {
+            string gameIDText = this.record["gameID"].ToString();
+            // gameID and qty are separate comma lists matched by index; their lengths are not
+            // checked against each other.
+            string[] list = gameIDText.Contains(",") ? gameIDText.Split(new char[]{','}) : new string[]{gameIDText};
+            pickupGameID = new string[list.Length];
+            for (int i = 0; i < pickupGameID.Length; i++) {
+                pickupGameID[i] = list[i];
+            }
+        }
+        
+        // conjureID falls back to the first pickup gameID, and then to empty.
+        this.conjureGameID = record["conjureID"] != null ? record["conjureID"] as string : pickupGameID.Length > 0 ? pickupGameID[0] : string.Empty;
+        
+        if (record["qty"] != null) {
+            string qtyText = record["qty"].ToString();
+            string[] list = qtyText.Contains(",") ? qtyText.Split(new char[]{','}) : new string[]{qtyText};
+            pickupQty = new int[list.Length];
+            for (int i = 0; i < pickupQty.Length; i++) {
+                pickupQty[i] = MercuryFilter.IntFromWorldValue(list[i]);
+            }
+        }
+        
+        if (record["extraIDs"] != null) {
+			string extraRecordIDs = record["extraIDs"] as string;
+			string[] splitExtraIDs = extraRecordIDs.Split (new char[] { ',' });
+			extraIDs.AddRange(splitExtraIDs); 
 		}
-		basevalues = record["basevalues"].ParseHash();
-	}
+        // icon sets linktype after type has already been computed, so it affects only later
+        // ActiveLinkType calls; unknown icons leave it null.
+        if (record["icon"] != null) {
+            switch ((record["icon"] as string)) {
+                case "arrow":
+                case "forward":
+                    this.linktype = LinkType.ARROW;
+                    break;
+                case "combat":
+                    this.linktype = LinkType.COMBAT;
+                    break;
+                case "item":
+                    this.linktype = LinkType.ITEM;
+                    break;
+                case "key":
+                    this.linktype = LinkType.KEY;
+                    break;
+                case "roll":
+                    this.linktype = LinkType.ROLL;
+                    break;
+                case "skill":
+                    this.linktype = LinkType.SKILL;
+                    break;
+                case "trade":
+                    this.linktype = LinkType.TRADE;
+                    break;
+                case "stat":
+                    this.linktype = LinkType.STAT;
+                    break;
+                case "block":
+                    this.linktype = LinkType.BLOCK;
+                    break;
+                case "riddle":
+                    this.linktype = LinkType.RIDDLE;
+                    break;
+            }
+        }
+        
+    }
 
-	public override LinkType ActiveLinkType () 
+	public void PickupExtraIDs ()
 	{
-		return linktype ?? LinkType.ROLL;
-	}
-
-	public virtual bool IsSimpleRoll ()
-	{
-		return true;
+		foreach(string extraID in extraIDs){
+			BBGameController.instance.character.pickupItemWithID(extraID, 1);
+		}
 	}
 
     /// <summary>
-    /// Once the gameID item is carried, that is after the roll has been picked up, this link turns
-    /// inactive; the base conditions are not checked here.
+    /// Free-read, from either the stored setting or the config, shows every link as active with its
+    /// normal type.
     /// </summary>
-    public override bool IsActiveFor(Character character)
+    public void UpdateStateForCharacter(Character character)
     {
-		//first test is for disabling links that we've already used on a previous pass through a text
-		if (character.carryingItem(gameID)){
-			return false;
-		}
-		return true;
+        bool freeReadActive = false;
+        if (Data.Get<int>("BBFreeReadActive", 0) == 1) {
+            freeReadActive = true;
+        }
+        if (ConfigManager.instance.boolForKey("freeReadModeActive")){
+            freeReadActive = true;
+        }
+        if (this.IsActiveFor(character) || freeReadActive) {
+            this.type = this.ActiveLinkType();
+            this.active = true;
+        } else {
+            this.type = LinkType.BLOCK;
+            this.active = false;
+        }
     }
-
-	public virtual void RollWithDiceThrower (BBDiceThrower thrower)
-	{
-	    BBNotificationServer.instance.postNotification("BBDisableNavButtons");
-		if (rolls != null) {
-			delegateTarget = thrower.rollDelegate;
-			thrower.RollFromDict(rolls);
-		}else{
-			// The non-dictionary thrower and QuickRoll clamp to 6 dice, and this changes diceCount
-			// permanently.
-			if (diceCount > 6) {
-				diceCount = 6;
-			}
-			thrower.throwDice(diceCount);
-		}
-	}
-	
-	public virtual void QuickRoll (BBDiceThrower thrower)
-	{
-		if (diceCount > 6) {
-			diceCount = 6;
-		}
-		
-		ArrayList rollArray = RandomDiceValues(diceCount);
-		thrower.rollAction(rollArray);
-	}
-
-	public virtual void RollDidCompleteWithTotal (ArrayList rollarray)
-	{
-		Hashtable rolls = new Hashtable();
-		playerRoll = 0;
-
-		// Example: rolls {player:2, enemy:1} with dice [3,5,2] gives player 8, enemy 2 and
-		// playerRoll 8.
-		if (this.rolls != null) {
-			playerRoll = 0;
-			int sundried = 0;
-			Hashtable rollHash = new Hashtable();
-			foreach (string key in this.rolls.Keys) {
-				int nums = 0; 
-				for(int i=0; i<this.rolls[key]; i++)
-				{
-					// Too few dice: the missing ones are logged and skipped, so that group's total
-					// comes out short instead of throwing.
-					if (sundried >= rollarray.Count) {
-						Debug.LogError("[Roll Link] Error - requires more dice than are given! Has " + rollarray.Count + ", requires " + sundried);
-						continue;
-					}
-					// Only "player", "default" or empty-key groups add to playerRoll; other groups
-					// appear only in rollHash under their own key.
-					if (key == "player" || key == "default" || key == string.Empty) {
-						playerRoll += (int)rollarray[sundried];
-					}
-					nums += (int)rollarray[sundried];
-					sundried++;
-				}
-				rollHash[key] = nums;
-			}
-			rolls["rolls"] = rollHash;
-		}else{
-			playerRoll = 0;
-			foreach (int num in rollarray) {
-				playerRoll += num;
-			}
-			rolls["rolls"] = new Hashtable();
-			(rolls["rolls"] as Hashtable)["player"] = playerRoll;
-		}
-
-		// Every outcome whose condition evaluates to 1 is applied, not just the first, and later
-		// matches overwrite keys such as "title" and "message".
-		if (outcomes != null) {
-			foreach (Hashtable outcome in outcomes) {
-				// An outcome with no condition always matches.
-				string condition = outcome["condition"] != null ? outcome["condition"] as string : "1";
-				if (condition.evaluateString(rolls["rolls"] as Hashtable) == 1) {
-					rolls["title"] = outcome["title"];
-					foreach (string key in outcome.Keys) {
-						if (outcome[key] is string) {
-							rolls[key] = (outcome[key] as string).ReplaceValues(rolls["rolls"] as Hashtable);
-						}else if (outcome[key] is Hashtable) {
-							rolls[key] = (outcome[key] as Hashtable).ReplaceValues(rolls["rolls"] as Hashtable);
-						}else if (outcome[key] is ArrayList) {
-							rolls[key] = (outcome[key] as ArrayList).ReplaceValues(rolls["rolls"] as Hashtable);
-						}else{
-							rolls[key] = outcome[key];
-						}
-					}
-					// A delegate takes precedence over an item award; if doChunk does not handle
-					// it, SendMessage requires a receiver on delegateTarget, which is set only for
-					// dictionary rolls.
-					if (!(outcome["delegate"] as string).IsNullOrEmpty()) {
-						// send a message to the current root game object.
-						if (!MercuryMouseActions.doChunk(outcome["delegate"] as string, rolls.ToDict())) {
-							delegateTarget.SendMessage(outcome["delegate"] as string, rolls, SendMessageOptions.RequireReceiver);
-						}
-					}else if (!(outcome["gameID"] as string).IsNullOrEmpty()) {
-						// qty may use roll placeholders, for example "<player>"; if it is absent,
-						// one item is awarded.
-						int qty = outcome["qty"] != null ? (outcome["qty"] as string).ReplaceValues(rolls["rolls"] as Hashtable).ParseInt() : 1;
-						BBInventoryItem item = new BBInventoryItem((string)outcome["gameID"], "roll", (string)outcome["gameID"], qty);
-						BBGameController.instance.character.pickupItem(item);
-					}
-				}
-			}
-		}
-		
-
-		
-		// The link item is picked up with the roll as its quantity before ApplyRoll runs, so later
-		// links see it through IsActiveFor.
-		this.PickupLinkItem(playerRoll);
-		this.ApplyRoll(playerRoll);
-		// Stored after ApplyRoll so that SimpleRollPopupContent can read the message chosen by the
-		// outcome.
-		actual_outcome = rolls;
-	}
-
-	protected virtual void ApplyRoll (int total)
-	{
-		// Item trial: passing needs total <= the carried quantity, and it awards gameID+"PASS",
-		// otherwise gameID+"FAIL".
-		if (this.comparison_value != null) {	//for item trials, used [as stat name] in stat trials
-			//this links to an item ID
-			BBInventoryItem item = BBGameController.instance.character.InventoryItem(this.comparison_value);
-		   // If the item is not yet carried, the roll total becomes its starting quantity, and no
-		   // pass or fail is decided.
-		   if (item == null)
-		   {
-			   //us the roll as the item quantity
-			   BBGameController.instance.character.pickupItemWithID(comparison_value, total, 0);
-			
-		   }else{
-			   if (total <= item.quantity) 
-			   {
-				   //passed the trial
-				   string pass_id = gameID + "PASS";
-				   success = true;
-				   
-				   BBInventoryItem result_item = new BBInventoryItem(pass_id,"roll",pass_id,1);
-				   BBGameController.instance.character.pickupItem(result_item);
-			   }
-			   else
-			   {
-				   //failed the trial
-				   
-				   string result_pass_id = gameID + "FAIL";
-				   success = false;
-				   BBInventoryItem result_item = new BBInventoryItem(result_pass_id,"roll",result_pass_id,1);
-				   BBGameController.instance.character.pickupItem(result_item);
-			   }
-			}
-		}
-	}
-	
-	public void PickupLinkItem (int quantity)
-	{
-		if (gameID.IsNullOrEmpty()) {
-			return;
-		}
-		
-		BBInventoryItem linkItem = new BBInventoryItem(gameID, "roll", gameID, quantity);
-		BBGameController.instance.character.pickupItem(linkItem);
-	}
-
-	public virtual string MultipartRollPopupIntroContent ()
-	{
-		string output = ConfigManager.instance.stringForKey("roll intro");
-		
-		return output;
-	}
-
-	public virtual string MultipartRollPopupIntroOKButton ()
-	{
-		return ConfigManager.instance.stringForKey("roll intro ok");
-	}
-
-	public string SimpleRollPopupContent ()
-	{
-		string output = actual_outcome != null ? ConfigMessage(actual_outcome["message"] as string) : ConfigMessage();
-		// All four placeholders show the player total; <passValue> is filled in last, after the
-		// world-value filter.
-		output = output.Replace("<insert>", ""+playerRoll)
-			.Replace("<rollValue>", ""+playerRoll)
-			.Replace("<roll>", ""+playerRoll)
-			.Replace("<skillValue>", ""+playerRoll);
-	    output = output.ReplaceValues(actual_outcome);
-	    output = MercuryFilter.StringFromWorldValue(output);
-	    output = output.Replace("<passValue>", comparison_value);
-		return output;
-	}
-
-	protected virtual string ConfigMessage (string input = null)
-	{
-		return input ?? ConfigManager.Get<string>("roll final");
-	}
-	
-	public virtual string SimpleRollPopupOkButton ()
-	{
-		return ConfigManager.instance.stringForKey("roll finish");
-	}
-	
-	public virtual string FinalSoundName ()
-	{
-		return null;
-	}
-	
-	public override void Finish ()
-	{
-		//override this function with any behaviours you want to perform when the user continues from this link
-		if (string.Equals(comparison_value, "Luck", System.StringComparison.OrdinalIgnoreCase)) {
-			BBGameController.instance.character.dropItemWithID(comparison_value, 1);
-
-		}
-	}
-
-	public static ArrayList RandomDiceValues (int diceCount)
-	{
-		ArrayList values = new ArrayList();
-		for (int i=0; i<diceCount; i++) {
-			// Range's int upper bound is exclusive, so the values run from 1 to 6.
-			int roll = Random.Range(1,7);
-			values.Add(roll);
-		}
-		
-		return values;
-	}
-
-
-}
-
-public class SkillLink : RollLink
-{
-	public string statID = "fitness";
-	public int diceResultsTotal=0;
-
-    public SkillLink(Hashtable aRecord) : base(aRecord)
+    
+    public bool IsFreeRead()
     {
-		if (record["statID"] != null){
-			statID = record["statID"] as string;
-		}
+        bool freeReadActive = false;
+        if (Data.Get<int>("BBFreeReadActive", 0) == 1) {
+            freeReadActive = true;
+        }
+        if (ConfigManager.instance.boolForKey("freeReadModeActive")){
+            freeReadActive = true;
+        }
+        return freeReadActive;
     }
-
-	public override LinkType ActiveLinkType() 
-	{
-		return linktype ?? LinkType.ROLL;
-	}
-
-	protected override string ConfigMessage (string input = null)
-	{
-        if (success == false){
-			return input ?? ConfigManager.Get<string>("skill roll fail");
-		}else{
-			return input ?? ConfigManager.Get<string>("skill roll pass");
-		}
-	}
-
-	public override string SimpleRollPopupOkButton ()
-	{
-		if (success) {
-			return ConfigManager.instance.stringForKey("skill roll pass finish");
-		}else{
-			return ConfigManager.instance.stringForKey("skill roll fail finish");
-		}
-	}
-}
-
-public class LuckRollLink : RollLink
-{
-		public string statID = "fitness";
-		public int diceResultsTotal=0;
-        private int luckStat;
-		
-		public LuckRollLink(Hashtable aRecord) : base(aRecord)
-		{
-			if (record["statID"] != null){
-				statID = record["statID"] as string;
-			}
-		}
-		
-		public override LinkType ActiveLinkType() 
-		{
-			return linktype ?? LinkType.ROLL;
-		}
-		
-		protected override string ConfigMessage (string input = null)
-		{
-			if (success == false){
-				return input ?? ConfigManager.Get<string>("luck roll fail");
-			}else{
-				return input ?? ConfigManager.Get<string>("luck roll pass");
-			}
-		}
-		
-		public override string SimpleRollPopupOkButton ()
-		{
-			if (success) {
-				return ConfigManager.instance.stringForKey("luck roll pass ok");
-			}else{
-				return ConfigManager.instance.stringForKey("luck roll fail ok");
-			}
-		}
-		
-}
-
-public class StatRollLink : RollLink
-{
-	public int baseValue = 0;
-	public string statID = null;
-	
-	private int newStatQuantity;
-	
-    public StatRollLink(Hashtable aRecord) : base(aRecord)
+    
+    /// <summary>
+    /// Conditions are ANDed: every range and required group must hold, and failing any one gives
+    /// the free-read result.
+    /// </summary>
+    public virtual bool IsActiveFor(Character character)
     {
-		if (record["base"] != null) {
-			if (record["base"].GetType() == typeof(double)){
-				double d = (double)record["base"];
-				baseValue = (int)d;   // no need to convert it, cuz the json did that.
-			}
-		    else {
-				baseValue = int.Parse(record["base"] as string);
+        if (character == null) {
+            return false;
+        }
+        if (this.record["expression"] != null && this.record["expression"] as string != string.Empty) {
+            int num = (this.record["expression"] as string).evaluateString(null);
+            return (num == 1 || this.IsFreeRead());
+        }
+        if (this.conditions.Count == 0) {
+            return true;
+        } else {
+            LinkType? linkType = this.linktype;
+            // A BLOCK icon blocks only when conditions exist; with no conditions, the check above
+            // has already returned true.
+            if (linkType.GetValueOrDefault() == LinkType.BLOCK && linkType != null) {
+                return this.IsFreeRead();
             }
-			
-		}
-		
-		if (record["statID"] != null){
-			statID = record["statID"] as string;
-		}
+            ArrayList prohibitedResults = new ArrayList();
+
+            bool result;
+            foreach (Hashtable condition in this.conditions) {
+                if (condition["range"] != null) {
+                    result = this.CheckRange(condition["range"] as ArrayList, character);
+                    if (!result) {
+                        return this.IsFreeRead();
+                    }
+                } else if (condition["required"] != null) {
+                    result = this.CheckRequired(condition["required"] as ArrayList, character);
+                    if (!result) {
+                        return this.IsFreeRead();
+                    }
+                } else {
+                    if (condition["prohibited"] != null) {
+                        result = this.CheckProhibited(condition["prohibited"] as ArrayList, character);
+                        prohibitedResults.Add(result);
+                    }
+                }
+            }
+            // Prohibited groups block only when every one of them found a forbidden item; a single
+            // clean group lets the link pass.
+            if (prohibitedResults.Count > 0) {
+                bool noGroupPasses = true;
+                foreach (bool groupPasses in prohibitedResults) {
+                    if (groupPasses) {
+                        noGroupPasses = false;
+                    }
+                }
+                if (noGroupPasses) {
+                    return this.IsFreeRead();
+                }
+            }
+        }
+        return true;
     }
 
-	public override LinkType ActiveLinkType() 
+    
+    /// <summary>
+    /// Any one entry satisfies the range; "3..5" means 3 to 5 inclusive, and "4" means exactly 4. A
+    /// malformed range throws.
+    /// </summary>
+    public bool CheckRange(ArrayList items, Character character)
+    {
+        foreach (var i in items) {
+            if (i.GetType() == typeof(string)) {
+                if (character.carryingItem(i as string)) {
+                    return true;
+                }
+            } else if (i.GetType() == typeof(Hashtable)) {
+                Hashtable rangeConditionItem = i as Hashtable;
+                string gameID = rangeConditionItem["gameID"] as string;
+                string range = rangeConditionItem["qtyRange"] as string;
+                string[] rangeParts = range.Split(new string[]{".."}, System.StringSplitOptions.None);
+                int min = int.Parse(rangeParts[0]);
+                int max = rangeParts.Length > 1 ? int.Parse(rangeParts[1]) : min;
+                if (character.InventoryItemQuantity(gameID) >= min && character.InventoryItemQuantity(gameID) <= max) {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+    
+    public bool CheckRequired(ArrayList items, Character character)
+    {
+        foreach (object entry in items) {
+            if (entry.GetType() == typeof(string)) {
+                if (character.carryingItem(entry as string)) {
+                    return true;
+                }
+            } else if (entry.GetType() == typeof(Hashtable)) {
+                Hashtable requirement = entry as Hashtable;
+                string gameID = requirement["gameID"] as string;
+                string qty = requirement["qty"] as string;
+                // A qty such as ">gold" compares against the quantity of another item; it needs
+                // more than two characters, so ">x" falls through to the numeric parse.
+                if (qty != null && qty.Length > 2) {
+                    string comparator = qty.Substring(0, 1);
+                    if (comparator == "<" || comparator == ">" || comparator == "=") {
+                        if (this.CheckComparison(gameID, comparator, qty.Substring(1), character)) {
+                            return true;
+                        }
+                        // A failed comparison moves on to the next entry without trying a numeric
+                        // threshold.
+                        continue;
+                    }
+                }
+                int quantityNeeded = BBSystemHelper.intFromHashObject(requirement["qty"]);
+                if (character.InventoryItemQuantity(gameID) >= quantityNeeded) {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    
+    public bool CheckComparison(string gameID, string comparator, string comparisonID, Character character)
+    {
+        int quantity = character.InventoryItemQuantity(gameID);
+        int comparisonTarget = character.InventoryItemQuantity(comparisonID);
+        if (comparator == "=" && quantity == comparisonTarget) {
+            return true;
+        }
+        if (comparator == "<" && quantity < comparisonTarget) {
+            return true;
+        }
+        if (comparator == ">" && quantity > comparisonTarget) {
+            return true;
+        }
+        return false;
+    }
+    
+    /// <summary>
+    /// Returns false on the first item carried, or on any item held at qty or more.
+    /// </summary>
+    public bool CheckProhibited(ArrayList items, Character character)
+    {
+        foreach (var i in items) {
+            if (i.GetType() == typeof(string)) {
+                if (character.carryingItem(i as string)) {
+                    return false;
+                }
+            } else if (i.GetType() == typeof(Hashtable)) {
+                Hashtable hashtable = i as Hashtable;
+                string gameID = hashtable["gameID"] as string;
+                int prohibitedQty = int.Parse(string.Empty + hashtable["qty"]);
+                if (character.InventoryItemQuantity(gameID) >= prohibitedQty) {
+                    return false;
+                }
+            }
+        }
+        return true;
+    }
+    
+    /// <summary>
+    /// Replaces the raw section number in the link text with the mapped display text, for example
+    /// "12" becomes "XII"; unmapped sections are left unchanged.
+    /// </summary>
+    public void SetDisplaySectionWithMap(Hashtable sectionMap)
+    {
+        string key = string.Empty + this.sectionID;
+        string text = sectionMap[key] as string;
+        if (text == null) {
+            return;
+        }
+        for (int i = 0; i < this.linkWords.Count; i++) {
+            this.linkWords[i] = (this.linkWords[i] as string).Replace(key, text);
+        }
+    }
+
+	public virtual void Finish ()
 	{
-		return linktype ?? LinkType.STAT;
-	}
-	
-	protected override void ApplyRoll (int total)
-	{
-		// Guarantees a minimum of one per die, which matters if the thrower returned fewer values;
-		// the second check repeats the first.
-		if (total < diceCount) {
-			total = diceCount;
-		}
 		
-		if (total < diceCount) {
-			total = diceCount;
-		}
-		
-		// playerRoll is overwritten with the clamped value before the base is added; for example 2
-		// dice, a roll of 7 and base 6 give a stat of 13.
-		playerRoll = total;
-		total += baseValue;
-		
-		newStatQuantity = total;
-		
-		// The new stat quantity is passed to pickupItemWithID under comparison_value, which comes
-		// from the record's statID.
-		BBGameController.instance.character.pickupItemWithID(comparison_value, newStatQuantity, 0);
-	}
-	
-	protected override string ConfigMessage (string input = null)
-	{
-		string output = input ?? ConfigManager.Get<string>("stat roll final");
-		output = output.Replace ("<insert>", ""+playerRoll);
-		output = output.Replace ("<base>", ""+baseValue);
-		output = output.Replace ("<total>", ""+newStatQuantity);
-		
-		Hashtable displayItem = BBGameController.instance.book.gameObjectWithID(statID);
-		if (displayItem == null)
-		{
-			Debug.Log("CANNOT FIND GAME ID: " + statID + ", this could be bad");
-		}else{
-			string displayName = displayItem["name"] as string;
-			output = output.Replace ("<name>", displayName);
-		}
-		
-		
-		return output;
 	}
 
-	/// <summary>
-	/// An empty body stops the base RollLink Finish from dropping Luck for stat rolls.
-	/// </summary>
-	public override void Finish ()
-	{
-		
-	}
+    
 }
