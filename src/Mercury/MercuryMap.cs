@@ -124,7 +124,7 @@ namespace Mercury
 				{
 					// Without map tags every marker starts at the same point; only the starting
 					// location's spread below moves them apart.
-					lobj.GetComponent<RectTransform>().anchoredPosition = (Vector2)(new Vector3(0, positionBuffer));
+					lobj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, positionBuffer);
 				}
 				location.sections = Locations[i].sectionID;
 
@@ -274,25 +274,25 @@ namespace Mercury
 
 			foreach (var l in LocationObjects)
 			{
-				if (((l.Value) as Component).GetComponent<RectTransform>().anchoredPosition.x < left.GetComponent<RectTransform>().anchoredPosition.x)
+				if (l.Value.GetComponent<RectTransform>().anchoredPosition.x < left.GetComponent<RectTransform>().anchoredPosition.x)
 				{
 					left = l.Value as MapLocation;
 				}
-				if (((l.Value) as Component).GetComponent<RectTransform>().anchoredPosition.x > right.GetComponent<RectTransform>().anchoredPosition.x)
+				if (l.Value.GetComponent<RectTransform>().anchoredPosition.x > right.GetComponent<RectTransform>().anchoredPosition.x)
 				{
 					right = l.Value as MapLocation;
 				}
-				if (((l.Value) as Component).GetComponent<RectTransform>().anchoredPosition.y < bottom.GetComponent<RectTransform>().anchoredPosition.y)
+				if (l.Value.GetComponent<RectTransform>().anchoredPosition.y < bottom.GetComponent<RectTransform>().anchoredPosition.y)
 				{
 					bottom = l.Value as MapLocation;
 				}
-				if (((l.Value) as Component).GetComponent<RectTransform>().anchoredPosition.y > top.GetComponent<RectTransform>().anchoredPosition.y)
+				if (l.Value.GetComponent<RectTransform>().anchoredPosition.y > top.GetComponent<RectTransform>().anchoredPosition.y)
 				{
 					top = l.Value as MapLocation;
 				}
 			}
 			// Throws if this object has no parent or the parent has no RectTransform.
-			RectTransform rect = ((transform.parent) as Component).GetComponent<RectTransform>();
+			RectTransform rect = transform.parent.GetComponent<RectTransform>();
 			var ppl = LocationParent.GetComponent<RectTransform>();
 			float width = ppl.rect.width;
 			float height = ppl.rect.height;
@@ -343,9 +343,9 @@ namespace Mercury
 			}
 			else
 			{
-				List<Vector2> vectors = new List<Vector2>();
-				vectors.Add(two);
-				linesDrawn.Add(one, vectors);
+				List<Vector2> targets = new List<Vector2>();
+				targets.Add(two);
+				linesDrawn.Add(one, targets);
 
 			}
 		}
@@ -368,9 +368,9 @@ namespace Mercury
 					{
 						Map.Link ld = Locations[i].exits[j];
 
-						Vector2 sourcePos = ((Vector2)((LocationObjects[ld.sourceID] as Component).GetComponent<RectTransform>()).position);
+						Vector2 sourcePos = LocationObjects[ld.sourceID].GetComponent<RectTransform>().position;
 
-						Vector2 targetPos = ((Vector2)((LocationObjects[ld.targetID] as Component).GetComponent<RectTransform>()).position);
+						Vector2 targetPos = LocationObjects[ld.targetID].GetComponent<RectTransform>().position;
 
 						// Positions are looked up before this check, so an unknown id throws even
 						// for a pair that would be skipped.
@@ -384,27 +384,27 @@ namespace Mercury
 						// short of the circles. Example: width 40, sourcedistance 5,
 						// targetdistance 2 moves the start 8 units toward the target and the end
 						// back by 20.
-						Vector2 xxx = dirsource * (LocationObjects[ld.sourceID] as Component).GetComponent<RectTransform>().rect.width;
+						Vector2 trim = dirsource * LocationObjects[ld.sourceID].GetComponent<RectTransform>().rect.width;
 						// Unit vector at right angles to the line; half of it is added to both
 						// middle points so the curve bows a little to one side.
-						Vector2 yyy = Vector3.Cross(targetPos - sourcePos, Vector3.forward).normalized;
-						sourcePos = sourcePos + xxx / sourcedistance;
+						Vector2 bow = Vector3.Cross(targetPos - sourcePos, Vector3.forward).normalized;
+						sourcePos = sourcePos + trim / sourcedistance;
 
-						targetPos = targetPos - xxx / targetdistance;
+						targetPos = targetPos - trim / targetdistance;
 						// Instantiate then SetParent keeps the world position, so the points are
 						// set in world coordinates from RectTransform.position.
 						var line = GameObject.Instantiate<GameObject>(LinkPrefab).GetComponent<UILine>();
-						((line as MaskableGraphic).rectTransform).SetParent(LinkParent.transform);
+						line.rectTransform.SetParent(LinkParent.transform);
 						line.LineThickness = LineWidth;
 						line.texture = lineTexture;
-						(line as MaskableGraphic).color = LineColor;
+						line.color = LineColor;
 
 						// Four points: the trimmed ends plus two points bowed off the line at 30%
 						// and 70% of its length.
 						line.Points = new Vector2[]{
 							sourcePos,
-							Vector2.Lerp(sourcePos,targetPos,0.3f)+yyy/2,
-							Vector2.Lerp(sourcePos,targetPos,0.7f)+yyy/2,
+							Vector2.Lerp(sourcePos,targetPos,0.3f)+bow/2,
+							Vector2.Lerp(sourcePos,targetPos,0.7f)+bow/2,
 							targetPos
 					};
 						vectors.Add(line);
