@@ -73,17 +73,17 @@ public class MapController : MonoBehaviour {
 	private void CenterOnLocation(RectTransform target) {
 		// Half the viewport size, used to offset the scroll so the target sits toward the middle
 		// of the view.
-		Vector2 viewportLocalPosition = ((RectTransform)mapContainer).rect.size * 0.5f;
-		Vector2 childLocalPosition = (scrollTransform.rect.size);
+		Vector2 halfViewportSize = ((RectTransform)mapContainer).rect.size * 0.5f;
+		Vector2 contentSize = scrollTransform.rect.size;
 		Vector3 result = scrollTransform.InverseTransformPoint(target.position);
 		// Nudges the point a quarter of the target's size so the centre aims at the marker body,
 		// not its pivot.
-		result+= new Vector3(target.rect.size.x, target.rect.size.y * 1f, 0) * 0.25f;
-		Vector2 pivotOffset = new Vector2(Mathf.Clamp01(result.x / (childLocalPosition.x - viewportLocalPosition.x)), 1 - Mathf.Clamp01(result.y / -(childLocalPosition.y - viewportLocalPosition.y)));
-		Vector2 pivotOffset2 = new Vector2(viewportLocalPosition.x / childLocalPosition.x, viewportLocalPosition.y / childLocalPosition.y);
+		result+= new Vector3(target.rect.size.x, target.rect.size.y, 0) * 0.25f;
+		Vector2 pivotOffset = new Vector2(Mathf.Clamp01(result.x / (contentSize.x - halfViewportSize.x)), 1 - Mathf.Clamp01(result.y / -(contentSize.y - halfViewportSize.y)));
+		Vector2 viewportShare = new Vector2(halfViewportSize.x / contentSize.x, halfViewportSize.y / contentSize.y);
 		// Normalized positions run 0 to 1; both axes are clamped after the viewport correction.
-		pivotOffset.x -= (1 - pivotOffset.x) * pivotOffset2.x;
-		pivotOffset.y += (pivotOffset.y)* pivotOffset2.y;
+		pivotOffset.x -= (1 - pivotOffset.x) * viewportShare.x;
+		pivotOffset.y += (pivotOffset.y)* viewportShare.y;
 		pivotOffset.x = Mathf.Clamp01(pivotOffset.x);
 		pivotOffset.y = Mathf.Clamp01(pivotOffset.y);
 		scroll.normalizedPosition = pivotOffset;
