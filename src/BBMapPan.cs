@@ -196,12 +196,11 @@ public class BBMapPan : MonoBehaviour
 
 	void panToPosition( GameObject panToObj )
 	{
-		Vector3 viewportPoint = panToObj.transform.position;
-		Vector3 worldPointPosition = new Vector3( viewportPoint.x, viewportPoint.y, 0 );
-		Vector3 currPos = worldPointPosition;
+		Vector3 targetPosition = panToObj.transform.position;
+		Vector3 worldPointPosition = new Vector3( targetPosition.x, targetPosition.y, 0 );
 		Vector3 curPos = movementTarget.transform.position;
-		curPos.x -= currPos.x;
-		curPos.y -= currPos.y;
+		curPos.x -= worldPointPosition.x;
+		curPos.y -= worldPointPosition.y;
 		movementTarget.transform.position = curPos;
 		snapbackInstant();
 	}
@@ -216,7 +215,7 @@ public class BBMapPan : MonoBehaviour
 		// Both corners are read before any move, so the tests below act on the map's current
 		// placement.
 		Vector3 currPosUL = panCam.WorldToViewportPoint( upperLeft.transform.position );
-		Vector3 currPosUR = panCam.WorldToViewportPoint( lowerRight.transform.position );
+		Vector3 currPosLR = panCam.WorldToViewportPoint( lowerRight.transform.position );
 
 		currPos = panCam.WorldToViewportPoint( upperLeft.transform.position );
 
@@ -226,7 +225,7 @@ public class BBMapPan : MonoBehaviour
 		bool pushed = false;
 		// When the map is narrower than the viewport it is centred horizontally, and pushed stops
 		// the lower-right test from overriding that.
-		if( currPosUR.x - currPosUL.x < 1 )
+		if( currPosLR.x - currPosUL.x < 1 )
 		{
 			pushed = true;
 			moveAmount.x = -movementTarget.transform.position.x;
@@ -248,7 +247,7 @@ public class BBMapPan : MonoBehaviour
 
 		vP = panCam.ViewportToWorldPoint( new Vector3( 1f, 0f, 0f ) );
 		// When the map is shorter than the viewport it is centred vertically.
-		if( currPosUL.y - currPosUR.y < 1 )
+		if( currPosUL.y - currPosLR.y < 1 )
 		{
 			moveAmount.y = -movementTarget.transform.position.y;
 			if( currPos.x > 0 && currPos.x < 1 )
@@ -282,7 +281,7 @@ public class BBMapPan : MonoBehaviour
 		Vector3 currPos;
 
 		Vector3 currPosUL = panCam.WorldToViewportPoint( upperLeft.transform.position );
-		Vector3 currPosUR = panCam.WorldToViewportPoint( lowerRight.transform.position );
+		Vector3 currPosLR = panCam.WorldToViewportPoint( lowerRight.transform.position );
 
 		currPos = panCam.WorldToViewportPoint( upperLeft.transform.position );
 
@@ -290,7 +289,7 @@ public class BBMapPan : MonoBehaviour
 
 		Vector3 vP = panCam.ViewportToWorldPoint( new Vector3( 0f, 1f, 0f ) );
 		bool pushed = false;
-		if( currPosUR.x - currPosUL.x < 1 )
+		if( currPosLR.x - currPosUL.x < 1 )
 		{
 			pushed = true;
 			moveAmount.x = -movementTarget.transform.position.x;
@@ -309,7 +308,7 @@ public class BBMapPan : MonoBehaviour
 		currPos = panCam.WorldToViewportPoint( lowerRight.transform.position );
 
 		vP = panCam.ViewportToWorldPoint( new Vector3( 1f, 0f, 0f ) );
-		if( currPosUL.y - currPosUR.y < 1 )
+		if( currPosUL.y - currPosLR.y < 1 )
 		{
 			moveAmount.y = -movementTarget.transform.position.y;
 			if( currPos.x > 0 && currPos.x < 1 )
