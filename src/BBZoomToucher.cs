@@ -272,14 +272,12 @@ public class BBZoomToucher : MonoBehaviour
 			// Get movement of the finger since last frame
 			Vector2 touchPos = touch.position;
 			Vector2 oldVector = touchDown1;
-			// Names are swapped: oldTouch is the current finger, so delta is still current minus
-			// previous.
-			Vector3 oldTouch = Camera.main.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, 0.0f));
-			Vector3 newTouch = Camera.main.ScreenToWorldPoint(new Vector3(oldVector.x, oldVector.y, 0.0f));
+			Vector3 newTouch = Camera.main.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, 0.0f));
+			Vector3 oldTouch = Camera.main.ScreenToWorldPoint(new Vector3(oldVector.x, oldVector.y, 0.0f));
 			
 			
 			// Move object across XY plane
-			Vector3 delta = oldTouch - newTouch;
+			Vector3 delta = newTouch - oldTouch;
 			transform.Translate( delta.x, delta.y, 0.0f );
 			
 			
@@ -349,8 +347,8 @@ public class BBZoomToucher : MonoBehaviour
 
 			
 			// Find center of touches						
-			Vector3 touch1WorldPos = (Vector3)(Camera.main.ScreenToWorldPoint(touchDown1));
-			Vector3 touch2WorldPos = (Vector3)(Camera.main.ScreenToWorldPoint(touchDown2));
+			Vector3 touch1WorldPos = Camera.main.ScreenToWorldPoint(touchDown1);
+			Vector3 touch2WorldPos = Camera.main.ScreenToWorldPoint(touchDown2);
 			touch1WorldPos.z = transform.position.z;
 			touch2WorldPos.z = transform.position.z;
 			Vector3 center = Vector3.Lerp(touch1WorldPos, touch2WorldPos, 0.5f);	
