@@ -95,7 +95,7 @@ public class BBMapScale : MonoBehaviour
 
 	void handleScaleMouse()
 	{
-		Debug.Log( "handleSingleMouse " );
+		Debug.Log( "handleScaleMouse" );
 
 		float scrollAmount = Input.GetAxis( "Mouse ScrollWheel" );
 
@@ -134,7 +134,7 @@ public class BBMapScale : MonoBehaviour
 			Vector3 downLocationvector3 = downLocation0 - downLocation1;
 			float downLocationdistance = downLocationvector3.magnitude;
 
-			Vector3 fingerDistance = (Vector3)( position0 - position1 );
+			Vector3 fingerDistance = position0 - position1;
 
 			float finalDist = fingerDistance.magnitude;
 
