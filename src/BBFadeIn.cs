@@ -13,7 +13,7 @@ public class BBFadeIn : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        theText = this.GetComponent(typeof(TextMesh)) as TextMesh;
+        theText = this.GetComponent<TextMesh>();
         // The font's shared material is changed, so all text using this font fades together.
         Color c = theText.font.material.color;
         c.a = 0.0f;

@@ -163,13 +163,13 @@ public class BBZoomSimple : MonoBehaviour {
 			}
             
 			Vector3 tilePosition = new Vector3(currentColumn, currentRow, currentZ);
-			GameObject zoomTile = GameObject.Instantiate(tilePrefab) as GameObject;
+			GameObject zoomTile = GameObject.Instantiate(tilePrefab);
 			zoomTile.name = "set_" + tileSet + " " + tileIndex + "_" + columnCount + "_" + rowCount;
 			// The negative y scale flips the tile vertically.
 			zoomTile.transform.localScale = new Vector3(newScale, -newScale, 0.1f);
 			zoomTile.transform.position = tilePosition;
 			zoomTile.transform.parent = gameObject.transform;
-			var tileComponent = zoomTile.AddComponent(typeof(BBZoomTile)) as BBZoomTile;
+			var tileComponent = zoomTile.AddComponent<BBZoomTile>();
 			// Columns count left to right and rows top to bottom, so "_2_0_3" is the bottom-left
 			// tile of set 2.
 			tileComponent.resourcePath = "" +
