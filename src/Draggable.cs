@@ -31,7 +31,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
 	RectTransform rectTransform;
 	Vector3 lastMousePos;
 
-	int pointerId = -1337;
+	int pointerId = NO_POINTER;
 
 	IEnumerator smoothRoutine;
 
