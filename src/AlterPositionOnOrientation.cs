@@ -12,7 +12,7 @@ public class AlterPositionOnOrientation : MonoBehaviour
 	public Vector2 landscapeAnchorMin;
 	public Vector2 landscapeAnchorMax;
 	public bool executeInEditor;
-	DeviceOrientation currenOrientation = DeviceOrientation.Portrait;
+	DeviceOrientation currentOrientation = DeviceOrientation.Portrait;
 	void Awake() {}
 	void Start ()
 	{
@@ -41,14 +41,14 @@ public class AlterPositionOnOrientation : MonoBehaviour
 			{
 				// In the editor orientation is guessed from the game view shape; a square view
 				// changes nothing.
-				if (Screen.width > Screen.height && currenOrientation == DeviceOrientation.Portrait)
+				if (Screen.width > Screen.height && currentOrientation == DeviceOrientation.Portrait)
 				{
-					currenOrientation = DeviceOrientation.LandscapeLeft;
+					currentOrientation = DeviceOrientation.LandscapeLeft;
 					UpdatePosition();
 				}
-				else if (Screen.width < Screen.height && currenOrientation == DeviceOrientation.LandscapeLeft)
+				else if (Screen.width < Screen.height && currentOrientation == DeviceOrientation.LandscapeLeft)
 				{
-					currenOrientation = DeviceOrientation.Portrait;
+					currentOrientation = DeviceOrientation.Portrait;
 					UpdatePosition();
 				}
 			}
@@ -69,7 +69,7 @@ public class AlterPositionOnOrientation : MonoBehaviour
 	
 	bool IsLandscape()
 	{
-		return currenOrientation == DeviceOrientation.LandscapeLeft;
+		return currentOrientation == DeviceOrientation.LandscapeLeft;
 	}
 	
 	Vector2 GetAnchorMax()
