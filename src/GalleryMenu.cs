@@ -132,8 +132,8 @@ public class GalleryMenu : MonoBehaviour
 
         // Screen.width / Screen.height is integer division, so the ratio is truncated: 1080x1920
         // gives 0 and 2 columns, 1920x1080 gives 1, rounded from 0.8 to 1, and 3 columns.
-        int childnum = OrientationController.instance.isLandscape ? 4 : (2 + Mathf.RoundToInt((Screen.width / Screen.height) * 0.8f));
-        ViewportParent.GetComponent<GridLayoutGroup>().constraintCount = childnum;
+        int columns = OrientationController.instance.isLandscape ? 4 : (2 + Mathf.RoundToInt((Screen.width / Screen.height) * 0.8f));
+        ViewportParent.GetComponent<GridLayoutGroup>().constraintCount = columns;
         //i don't understand math. just kidding, i was testing what looked best for differing orientations and aspect ratios
 
         //scroll back to top

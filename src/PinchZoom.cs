@@ -50,10 +50,10 @@ public class PinchZoom : MonoBehaviour
 
       // Positive when the fingers close, which shrinks the scale. Example: 200 px apart moving to
       // 150 gives 50 * 0.04 = 2 off the target scale, clamped, then eased in by the lerp.
-      float distns = prevdist - currdist;
-      distns *= velocity_scale;
+      float pinchDelta = prevdist - currdist;
+      pinchDelta *= velocity_scale;
 
-      scale_current = Mathf.Lerp(scale_current, Mathf.Clamp(scale_current - distns, MinScale, MaxScale), Time.deltaTime * ZoomLerpSpeed);
+      scale_current = Mathf.Lerp(scale_current, Mathf.Clamp(scale_current - pinchDelta, MinScale, MaxScale), Time.deltaTime * ZoomLerpSpeed);
     }
     else if (Input.touchCount == 1)
     {
