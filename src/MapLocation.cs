@@ -128,10 +128,10 @@ public class MapLocation : MonoBehaviour
 
 		for( int i = 0; i < sections.Count; i++ )
 		{
-			List<int> nullableEntry, nullableExit;
-			if( BBGameController.instance.Player.HasVisitedMapPosition( BBGameController.instance.book.ID, sections[ i ], out nullableEntry, out nullableExit ) )
+			List<int> entrySections, exitSections;
+			if( BBGameController.instance.Player.HasVisitedMapPosition( BBGameController.instance.book.ID, sections[ i ], out entrySections, out exitSections ) )
 			{
-				ChangeToGrey( nullableEntry, nullableExit );
+				ChangeToGrey( entrySections, exitSections );
 			}
 
 		}
