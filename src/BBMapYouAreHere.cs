@@ -43,7 +43,7 @@ public class BBMapYouAreHere : MonoBehaviour
     /// </summary>
     public Vector2 parsedPosition(string positionString)
     {
-        string[] components = positionString.Split(","[0]);
+        string[] components = positionString.Split(',');
         if (components.Length != 2)
         {
             return new Vector2(0, 0);

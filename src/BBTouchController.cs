@@ -140,11 +140,11 @@ public class BBTouchController : MonoBehaviour
         for (int i = 0; i < inputString.Length; i++) {
             keyCharacter = inputString[i];
             // Backspace on an empty string is ignored.
-            if (keyCharacter == "\b"[0] ){ //backspace, delete 1 from currentstring
+            if (keyCharacter == '\b' ){ //backspace, delete 1 from currentstring
                 if (currentInputString.Length != 0)
                     //delete the last character from the string
                     currentInputString = currentInputString.Substring(0, currentInputString.Length - 1);
-            }else if( (keyCharacter == "\n"[0] || keyCharacter == "\r"[0]) ){//newline or return, report back current input string
+            }else if( (keyCharacter == '\n' || keyCharacter == '\r') ){//newline or return, report back current input string
                 // Enter or return finishes input at once; characters after it in the same frame
                 // are dropped and no reportKeyEvent follows.
                 reportingKeyEvents = true;
