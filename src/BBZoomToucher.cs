@@ -354,7 +354,7 @@ public class BBZoomToucher : MonoBehaviour
 			Vector3 center = Vector3.Lerp(touch1WorldPos, touch2WorldPos, 0.5f);	
 
 			
-			// Get vector between cetner and this scaling node in 2D
+			// Get vector between center and this scaling node in 2D
 			Vector3 deltaVector = transform.position - center;
 			
 			// From center, travel along new delta and multiply by (scale-1)
