@@ -1957,25 +1957,25 @@ public class Character
         // The new amount is built from preBonusQuantity, so equipment bonuses are never stacked
         // into the stored quantity. For example, 3 held, 2 picked up and 5 slots give 5; with 4
         // slots it is capped at 4.
-        int extra_quantity = oldItem.preBonusQuantity + newItem.quantity;
+        int new_quantity = oldItem.preBonusQuantity + newItem.quantity;
         oldItem.slots += newItem.slots;
 
         // Slots act as a cap only when positive; zero or negative slots mean no cap from slots.
-        if (oldItem.slots > 0 && extra_quantity > oldItem.slots)
+        if (oldItem.slots > 0 && new_quantity > oldItem.slots)
         {
-            extra_quantity = oldItem.slots;
+            new_quantity = oldItem.slots;
         }
 
         // A carried item named "max_" plus this ID caps the quantity at its own quantity, but only
         // when that quantity is above zero.
         string max_gameID = maxItemGameIDforGameID(newItem.gameID);
         int max_item_qty = InventoryItemQuantity(max_gameID);
-        if (max_item_qty > 0 && extra_quantity > max_item_qty)
+        if (max_item_qty > 0 && new_quantity > max_item_qty)
         {
-            extra_quantity = max_item_qty;
+            new_quantity = max_item_qty;
         }
 
-        oldItem.resetQuantity(extra_quantity);
+        oldItem.resetQuantity(new_quantity);
     }
 
     public string maxItemGameIDforGameID(string gameID)
@@ -1990,29 +1990,29 @@ public class Character
 
         // Mirrors incrementItem: the result drops below zero only for items tagged canbenegative,
         // and a carried "min_" item with a positive quantity sets a floor.
-        int extra_quantity = oldItem.preBonusQuantity - newItem.quantity;
+        int new_quantity = oldItem.preBonusQuantity - newItem.quantity;
         oldItem.slots -= newItem.slots;
 
-        if (oldItem.slots > 0 && extra_quantity > oldItem.slots)
+        if (oldItem.slots > 0 && new_quantity > oldItem.slots)
         {
-            extra_quantity = oldItem.slots;
+            new_quantity = oldItem.slots;
         }
 
         // Without the canbenegative tag the quantity stops at 0; the item stays in the inventory
         // and carryingItem reports it as not carried.
-        if (extra_quantity < 0 && !oldItem.HasTag("canbenegative"))
+        if (new_quantity < 0 && !oldItem.HasTag("canbenegative"))
         {
-            extra_quantity = 0;
+            new_quantity = 0;
         }
 
         string min_gameID = minItemGameIDforGameID(newItem.gameID);
         int min_item_qty = InventoryItemQuantity(min_gameID);
 
-        if (min_item_qty > 0 && extra_quantity < min_item_qty)
+        if (min_item_qty > 0 && new_quantity < min_item_qty)
         {
-            extra_quantity = min_item_qty;
+            new_quantity = min_item_qty;
         }
-        oldItem.resetQuantity(extra_quantity);
+        oldItem.resetQuantity(new_quantity);
     }
 
     public string minItemGameIDforGameID(string gameID)
