@@ -674,21 +674,21 @@ public class Character
     /// </summary>
     private void loadPersistentItems()
     {
-        string persist_key = PlayerPrefs.GetString("BBPERSISTENT_DEFAULT_KEY", string.Empty);
+        string persistent_list = PlayerPrefs.GetString("BBPERSISTENT_DEFAULT_KEY", string.Empty);
 
-        if (persist_key == null || persist_key.Length < 1)
+        if (persistent_list == null || persistent_list.Length < 1)
         {
             return;
         }
-        string[] requisitions = persist_key.Split(',');
-        foreach (string requisition in requisitions)
+        string[] persistent_ids = persistent_list.Split(',');
+        foreach (string persistent_id in persistent_ids)
         {
-            BBInventoryItem inventory_item = InventoryItem(requisition);
+            BBInventoryItem inventory_item = InventoryItem(persistent_id);
             if (inventory_item != null)
             {
                 continue;
             }
-            pickupItemWithID(requisition, 1);
+            pickupItemWithID(persistent_id, 1);
         }
     }
 
@@ -704,27 +704,27 @@ public class Character
         // but does not keep their order.
         if (item.type == "persistent")
         {
-            string persist_key = PlayerPrefs.GetString("BBPERSISTENT_DEFAULT_KEY", string.Empty);
-            string[] requisitions = persist_key.Split(',');
-            Hashtable requisition_hash = new Hashtable();
-            foreach (string requisition in requisitions)
+            string persistent_list = PlayerPrefs.GetString("BBPERSISTENT_DEFAULT_KEY", string.Empty);
+            string[] persistent_ids = persistent_list.Split(',');
+            Hashtable persistent_id_set = new Hashtable();
+            foreach (string persistent_id in persistent_ids)
             {
-                requisition_hash[ requisition ] = requisition;
+                persistent_id_set[ persistent_id ] = persistent_id;
             }
-            requisition_hash[ item.gameID ] = item.gameID;
-            string updated_requisitions = string.Empty;
-            foreach (string requisition in requisition_hash.Values)
+            persistent_id_set[ item.gameID ] = item.gameID;
+            string updated_list = string.Empty;
+            foreach (string persistent_id in persistent_id_set.Values)
             {
-                if (updated_requisitions.Length > 0)
+                if (updated_list.Length > 0)
                 {
-                    updated_requisitions = updated_requisitions + "," + requisition;
+                    updated_list = updated_list + "," + persistent_id;
                 }
                 else
                 {
-                    updated_requisitions = requisition;
+                    updated_list = persistent_id;
                 }
             }
-            PlayerPrefs.SetString("BBPERSISTENT_DEFAULT_KEY", updated_requisitions);
+            PlayerPrefs.SetString("BBPERSISTENT_DEFAULT_KEY", updated_list);
         }
 
         TIN.Bug("character", "Picking up " + item.quantity + " of " + item.name + "/" + item.gameID + "/" + item.type);
