@@ -62,9 +62,9 @@ public class Character
             if (map_archive != null)
             {
                 mapList = new List<Tin.IntPair>();
-                foreach (object les in map_archive)
+                foreach (object leg in map_archive)
                 {
-                    mapList.Add(Tin.IntPair.Parse(les as string));
+                    mapList.Add(Tin.IntPair.Parse(leg as string));
                 }
                 if (mapList.Count > 0)
                 {
@@ -203,9 +203,9 @@ public class Character
         string eq_types = ConfigManager.instance.stringForKey("equipment_Reading");
         equipTypes.AddRange(eq_types.Split(','));
 
-        var ig = BBGameController.instance.book.bookData._InventoryLayout;
-        if (ig == null) ig = BBGameController.instance.InvLayout;
-        foreach (var group in ig.InventoryGroups)
+        var layout = BBGameController.instance.book.bookData._InventoryLayout;
+        if (layout == null) layout = BBGameController.instance.InvLayout;
+        foreach (var group in layout.InventoryGroups)
         {
             if (!group.Equippable) continue;
             foreach (string item in group.categories)
@@ -862,14 +862,14 @@ public class Character
             for (int i = 0; i < item.action.Count; ++i)
             {
                 // call raw
-                Hashtable raws = item.action[ i ] as Hashtable;
+                Hashtable actionEntry = item.action[ i ] as Hashtable;
                 // Action-driven items lose a unit only for onUseItem effects that doChunk reports
                 // as done.
-                if (raws.ContainsKey("cause") && string.Equals(
-                        raws["cause"] as string, "onUseItem"))
+                if (actionEntry.ContainsKey("cause") && string.Equals(
+                        actionEntry["cause"] as string, "onUseItem"))
                 {
-                    Hashtable actor = raws[ "effect" ] as Hashtable;
-                    if (MercuryMouseActions.doChunk(actor))
+                    Hashtable effect = actionEntry[ "effect" ] as Hashtable;
+                    if (MercuryMouseActions.doChunk(effect))
                     {
                         item.resetQuantity(item.quantity - 1);
                     }
@@ -893,9 +893,9 @@ public class Character
       }
     }
 
-    public void purgeTemporaryItems(int sectionID, bool ovrd = false)
+    public void purgeTemporaryItems(int sectionID, bool force = false)
     {
-        if(recentlyVisitedSection(sectionID) && !ovrd)
+        if(recentlyVisitedSection(sectionID) && !force)
         {
             return;
         }
