@@ -117,21 +117,15 @@ public class Character
 
         foreach (string key in inventory.Keys)
         {
-            BBInventoryItem item = (inventory[ key ] as BBInventoryItem);
-            BBInventoryItem item2 = item.deepCopy();
-            clone.inventory[ key ] = item2;
+            clone.inventory[ key ] = (inventory[ key ] as BBInventoryItem).deepCopy();
         }
         foreach (string key in stashedInventory.Keys)
         {
-            BBInventoryItem item = (stashedInventory[ key ] as BBInventoryItem);
-            BBInventoryItem item2 = item.deepCopy();
-            clone.stashedInventory[ key ] = item2;
+            clone.stashedInventory[ key ] = (stashedInventory[ key ] as BBInventoryItem).deepCopy();
         }
         foreach (string key in superStashedInventory.Keys)
         {
-            BBInventoryItem item = (superStashedInventory[ key ] as BBInventoryItem);
-            BBInventoryItem item2 = item.deepCopy();
-            clone.superStashedInventory[ key ] = item2;
+            clone.superStashedInventory[ key ] = (superStashedInventory[ key ] as BBInventoryItem).deepCopy();
         }
         clone.sections = sections;
         clone.sections_ordered = sections_ordered;
@@ -1217,22 +1211,19 @@ public class Character
             // but equipping nothing doesn't lead us to anything like that...
 
             string default_weapon = ConfigManager.instance.stringForKey("default no weapon");
-            BBInventoryItem item = new BBInventoryItem(default_weapon, "melee", default_weapon, 1, 0);
-            return item;
+            return new BBInventoryItem(default_weapon, "melee", default_weapon, 1, 0);
         }
         // we do the same for armour
         // (make use of "NOTHING" object, not data-object...)
         if (itemType == "armour")
         {
             string default_armour = ConfigManager.instance.stringForKey("default no armour");
-            BBInventoryItem item = new BBInventoryItem (default_armour, "melee", default_armour, 1, 0);
-            return item;
+            return new BBInventoryItem (default_armour, "melee", default_armour, 1, 0);
         }
         if (itemType == "rangedAttackStat")
         {
             string default_ranged = ConfigManager.instance.stringForKey("default no ranged");
-            BBInventoryItem item = new BBInventoryItem (default_ranged, "rangedAttackStat", default_ranged, 1, 0);
-            return item;
+            return new BBInventoryItem (default_ranged, "rangedAttackStat", default_ranged, 1, 0);
         }
 
         return null;
@@ -1886,15 +1877,13 @@ public class Character
 
     public Sprite sprite()
     {
-        string spriteName = string.Empty;
         BBInventoryItem item = mostRecentItemOfType("characterSprite");
         if (item == null)
         {
             return ResourceMaster.GetPortrait(ref BBGameController.instance.Player.SpriteNumber);
         }
-        spriteName = item.name;
 
-        return ResourceMaster.GetPortraitByName(spriteName);
+        return ResourceMaster.GetPortraitByName(item.name);
     }
 
     public BBInventoryItem InventoryItem(string gameID)
@@ -1980,8 +1969,7 @@ public class Character
 
     public string maxItemGameIDforGameID(string gameID)
     {
-        string max_gameID = "max_" + gameID;
-        return max_gameID;
+        return "max_" + gameID;
     }
 
     public void decrementItem(BBInventoryItem newItem)
@@ -2017,8 +2005,7 @@ public class Character
 
     public string minItemGameIDforGameID(string gameID)
     {
-        string min_gameID = "min_" + gameID;
-        return min_gameID;
+        return "min_" + gameID;
     }
 
     public void dumpInventory()
