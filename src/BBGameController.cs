@@ -73,7 +73,7 @@ public class BBGameController : MonoBehaviour
     public static string GetBookPrefix() { return _bookPrefix; }
 
     public static Book GetBook() { return instance.book; }
-    public static MercuryCloudBook GetBookData() { return (instance.book as Book).bookData; }
+    public static MercuryCloudBook GetBookData() { return instance.book.bookData; }
 
     public static BBGameController instance { get {
             if (sharedInstance == null)
@@ -395,9 +395,7 @@ public class BBGameController : MonoBehaviour
     public static Book readCustomBook(string prefix, BookSetup bookSetup)
     {
         //load the book object
-        Book tempBook = bookWithName(_bookPrefix);
-
-        return tempBook;
+        return bookWithName(_bookPrefix);
     }
 
     public static Book GenerateBook(string s)
@@ -602,7 +600,6 @@ public class BBGameController : MonoBehaviour
 
     public static Book CreateBookFromCloud(MercuryCloudBook cloud)
     {
-        BBGameController ctrl = instance;
         string lang = PlayerPrefs.GetString("au.com.privivel.language", "en");
         string newBookName = cloud.ID;
 
@@ -611,7 +608,7 @@ public class BBGameController : MonoBehaviour
 
         Book tempBook = new Book(newBookName, cloud);
 
-        if (instance as BBGameController)
+        if (instance)
         {
             TIN.Bug("gamecontroller", "CANNOT FIND BOOK IN CACHE. LOADING NEW ONE. " + newBookName);
         }
@@ -661,7 +658,6 @@ public class BBGameController : MonoBehaviour
     public static void reloadMainBook()
     {
         TIN.Bug("gamecontroller", "RELOAD MAIN BOOK -------------------------------------------->");
-        BBGameController ctrl = instance;
         string lang = PlayerPrefs.GetString("au.com.privivel.language", "en");
         foreach (Book loaded in new List<Book>(LoadedBooks.Values))
         {
@@ -673,7 +669,6 @@ public class BBGameController : MonoBehaviour
 
     public static Book bookWithName(string bookName)
     {
-        BBGameController ctrl = instance; 
         string lang = PlayerPrefs.GetString("au.com.privivel.language", "en");
         string newBookName = bookName;
         if (lang != "en")
@@ -685,8 +680,7 @@ public class BBGameController : MonoBehaviour
             newBookName = bookName;
         }
         TIN.Bug("gamecontroller", "CANNOT FIND BOOK IN CACHE. LOADING NEW ONE. " + newBookName);
-        Book tempBook = new Book(newBookName, false);
-        return tempBook;
+        return new Book(newBookName, false);
     }
 
     public void BBGameSaveNotification()
