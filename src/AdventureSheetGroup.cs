@@ -48,8 +48,8 @@ public class AdventureSheetGroup : MonoBehaviour
     /// Clears every pooled row before switching categories, so the rows are rebuilt from scratch.
     /// </summary>
     public void SetCategories(string[] s) {
-        List<string> o = new List<string>(Objects.Keys);
-        foreach(var key in o) {
+        List<string> keys = new List<string>(Objects.Keys);
+        foreach(var key in keys) {
             Objects[key].gameObject.PoolDestroy();
             Objects.Remove(key);
         }
@@ -65,35 +65,35 @@ public class AdventureSheetGroup : MonoBehaviour
     public void UpdateDisplay() {
         
         // update existing ones 
-        List<string> i = new List<string>(Objects.Keys);
+        List<string> keys = new List<string>(Objects.Keys);
         List<string> updated = new List<string>();
-        foreach(var a in i) {
-            var item_qty = BBGameController.instance.character.InventoryItemQuantity(a);
-            if (item_qty == 0 && Objects[a] != null) {
-                Objects[a].gameObject.PoolDestroy();
-                Objects.Remove(a);
+        foreach(var key in keys) {
+            var item_qty = BBGameController.instance.character.InventoryItemQuantity(key);
+            if (item_qty == 0 && Objects[key] != null) {
+                Objects[key].gameObject.PoolDestroy();
+                Objects.Remove(key);
             } 
-            else if(updated.Contains(a)) {
-                Objects[a].gameObject.PoolDestroy();
-                Objects.Remove(a);
+            else if(updated.Contains(key)) {
+                Objects[key].gameObject.PoolDestroy();
+                Objects.Remove(key);
 
             }
             else {
-                Objects[a].UpdateDisplay(BBGameController.instance.character.InventoryItem(a));
-                if (Objects[a].can_activate)
+                Objects[key].UpdateDisplay(BBGameController.instance.character.InventoryItem(key));
+                if (Objects[key].can_activate)
                 {
                     // Activatable rows move to sibling index 1, which keeps index 0 for the first
                     // child, assumed to be the header.
-                    Objects[a].transform.SetSiblingIndex(1);
+                    Objects[key].transform.SetSiblingIndex(1);
                 }
-                updated.Add(a);
+                updated.Add(key);
             }
         }
-        foreach (var b in categories) {
-            if(b == "hidden" && !_config.ShowHiddenItems) {
+        foreach (var category in categories) {
+            if(category == "hidden" && !_config.ShowHiddenItems) {
                 continue;
             }
-            var items = BBGameController.instance.character.allItemsOfType(b);
+            var items = BBGameController.instance.character.allItemsOfType(category);
             foreach (var item in items) {
                 if (item.quantity == 0) {
                     continue;
@@ -114,15 +114,15 @@ public class AdventureSheetGroup : MonoBehaviour
             Debug.Log("hiding " + _config.configTitle);
             gameObject.SetActive(false);
         } else {
-            bool foundgood = true;
-            foreach (var c in allitems) {
-                if (c.type != "hidden" && c.quantity > 0) {
-                    foundgood = false;
+            bool onlyHiddenOrEmpty = true;
+            foreach (var item in allitems) {
+                if (item.type != "hidden" && item.quantity > 0) {
+                    onlyHiddenOrEmpty = false;
                 }
 
             }
 
-            if (foundgood && !_config.ShowHiddenItems && !_config.ShowWhenEmpty) {
+            if (onlyHiddenOrEmpty && !_config.ShowHiddenItems && !_config.ShowWhenEmpty) {
                 gameObject.SetActive(false);
             }
         }
