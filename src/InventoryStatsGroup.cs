@@ -33,10 +33,8 @@ public class InventoryStatsGroup : MonoBehaviour {
 
     private void AddNewStat(StatConfig statConfig)
     {
-        var parent = verticalContainer;
-
-        var prefab = Instantiate(statConfig.prefab, parent);
-        var stat = prefab.GetComponent<InventoryStat>();
+        var statObject = Instantiate(statConfig.prefab, verticalContainer);
+        var stat = statObject.GetComponent<InventoryStat>();
 
         stat.Setup(statConfig);
 
