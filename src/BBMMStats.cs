@@ -24,15 +24,15 @@ public class BBMMStats : MonoBehaviour
 	
 	void checkMMFiles()
 	{
-		string mmSectionIDFilePath = Application.persistentDataPath + "/stats.txt";
-		if (!File.Exists(mmSectionIDFilePath))
+		string statsFilePath = Application.persistentDataPath + "/stats.txt";
+		if (!File.Exists(statsFilePath))
 		{
 			statsMesh.text = "MM Files not found. You will need\nto start Mercury Mouse before you\ncan use the reader.";
 			return;
 		}
 		
 		
-		string result = File.ReadAllText(mmSectionIDFilePath);
+		string result = File.ReadAllText(statsFilePath);
 		statsMesh.text = result;
 		
 	}
