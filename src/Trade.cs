@@ -131,8 +131,8 @@ public class TradeLink : PopupLink {
 
 		if (record["hide"] != null) {
 			// Recognised hide values are "title", "description", "item in" and "item out".
-			foreach (var treeList in Mercury.MercuryFilter.ParseArray(record["hide"])) {
-				hidingValues.Add(treeList as string);
+			foreach (var hideValue in Mercury.MercuryFilter.ParseArray(record["hide"])) {
+				hidingValues.Add(hideValue as string);
 			}
 		}
 
