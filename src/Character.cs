@@ -880,10 +880,10 @@ public class Character
 
     public void useItemSpecialCases(BBInventoryItem item)
     {
-      string ff_pf_gameID = ConfigManager.instance.stringForKey("ff potion of fortune gameID");
-      if(ff_pf_gameID!= null && ff_pf_gameID == item.gameID) {
-          string ff_pfmf_gameID = ConfigManager.instance.stringForKey("ff potion of fortune max luck gameID");
-          pickupItemWithID(ff_pfmf_gameID, 1);
+      string fortunePotionID = ConfigManager.instance.stringForKey("ff potion of fortune gameID");
+      if(fortunePotionID!= null && fortunePotionID == item.gameID) {
+          string maxLuckItemID = ConfigManager.instance.stringForKey("ff potion of fortune max luck gameID");
+          pickupItemWithID(maxLuckItemID, 1);
       }
     }
 
