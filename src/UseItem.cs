@@ -23,11 +23,11 @@ public class UseItem : MonoBehaviour
           valueLabel.text = valueLabel.text.Replace("provisions", ConfigManager.instance.stringForKey("cheese sandwiches"));
 
       // Set the button sprite using a magic crappy key association 
-      string keyValue = ConfigManager.instance.stringForKey("linkImage_" + newItem.gameID);
+      string linkImageBase = ConfigManager.instance.stringForKey("linkImage_" + newItem.gameID);
         // Items without a configured link image keep the prefab's sprite.
-        if (keyValue != null)
+        if (linkImageBase != null)
         {
-            SetButtonSprite(keyValue);
+            SetButtonSprite(linkImageBase);
         }
 
     }
