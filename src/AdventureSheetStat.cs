@@ -38,9 +38,9 @@ public class AdventureSheetStat : MonoBehaviour
         }
         set {
             _addedstat = value;
-            int m = _addedstat + _tempstat;
+            int shownBonus = _addedstat + _tempstat;
             if (AddedValue) {
-                AddedValue.text = (m > 0) ? "+" + m.ToString() : (m < 0) ? m.ToString() : string.Empty;
+                AddedValue.text = (shownBonus > 0) ? "+" + shownBonus.ToString() : (shownBonus < 0) ? shownBonus.ToString() : string.Empty;
             }
         }
     }
