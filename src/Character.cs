@@ -62,9 +62,9 @@ public class Character
             if (map_archive != null)
             {
                 mapList = new List<Tin.IntPair>();
-                foreach (object les in map_archive)
+                foreach (object leg in map_archive)
                 {
-                    mapList.Add(Tin.IntPair.Parse(les as string));
+                    mapList.Add(Tin.IntPair.Parse(leg as string));
                 }
                 if (mapList.Count > 0)
                 {
@@ -117,21 +117,15 @@ public class Character
 
         foreach (string key in inventory.Keys)
         {
-            BBInventoryItem item = (inventory[ key ] as BBInventoryItem);
-            BBInventoryItem item2 = item.deepCopy();
-            clone.inventory[ key ] = item2;
+            clone.inventory[ key ] = (inventory[ key ] as BBInventoryItem).deepCopy();
         }
         foreach (string key in stashedInventory.Keys)
         {
-            BBInventoryItem item = (stashedInventory[ key ] as BBInventoryItem);
-            BBInventoryItem item2 = item.deepCopy();
-            clone.stashedInventory[ key ] = item2;
+            clone.stashedInventory[ key ] = (stashedInventory[ key ] as BBInventoryItem).deepCopy();
         }
         foreach (string key in superStashedInventory.Keys)
         {
-            BBInventoryItem item = (superStashedInventory[ key ] as BBInventoryItem);
-            BBInventoryItem item2 = item.deepCopy();
-            clone.superStashedInventory[ key ] = item2;
+            clone.superStashedInventory[ key ] = (superStashedInventory[ key ] as BBInventoryItem).deepCopy();
         }
         clone.sections = sections;
         clone.sections_ordered = sections_ordered;
@@ -203,9 +197,9 @@ public class Character
         string eq_types = ConfigManager.instance.stringForKey("equipment_Reading");
         equipTypes.AddRange(eq_types.Split(','));
 
-        var ig = BBGameController.instance.book.bookData._InventoryLayout;
-        if (ig == null) ig = BBGameController.instance.InvLayout;
-        foreach (var group in ig.InventoryGroups)
+        var layout = BBGameController.instance.book.bookData._InventoryLayout;
+        if (layout == null) layout = BBGameController.instance.InvLayout;
+        foreach (var group in layout.InventoryGroups)
         {
             if (!group.Equippable) continue;
             foreach (string item in group.categories)
@@ -674,21 +668,21 @@ public class Character
     /// </summary>
     private void loadPersistentItems()
     {
-        string persist_key = PlayerPrefs.GetString("BBPERSISTENT_DEFAULT_KEY", string.Empty);
+        string persistent_list = PlayerPrefs.GetString("BBPERSISTENT_DEFAULT_KEY", string.Empty);
 
-        if (persist_key == null || persist_key.Length < 1)
+        if (persistent_list == null || persistent_list.Length < 1)
         {
             return;
         }
-        string[] requisitions = persist_key.Split(',');
-        foreach (string requisition in requisitions)
+        string[] persistent_ids = persistent_list.Split(',');
+        foreach (string persistent_id in persistent_ids)
         {
-            BBInventoryItem inventory_item = InventoryItem(requisition);
+            BBInventoryItem inventory_item = InventoryItem(persistent_id);
             if (inventory_item != null)
             {
                 continue;
             }
-            pickupItemWithID(requisition, 1);
+            pickupItemWithID(persistent_id, 1);
         }
     }
 
@@ -704,27 +698,27 @@ public class Character
         // but does not keep their order.
         if (item.type == "persistent")
         {
-            string persist_key = PlayerPrefs.GetString("BBPERSISTENT_DEFAULT_KEY", string.Empty);
-            string[] requisitions = persist_key.Split(',');
-            Hashtable requisition_hash = new Hashtable();
-            foreach (string requisition in requisitions)
+            string persistent_list = PlayerPrefs.GetString("BBPERSISTENT_DEFAULT_KEY", string.Empty);
+            string[] persistent_ids = persistent_list.Split(',');
+            Hashtable persistent_id_set = new Hashtable();
+            foreach (string persistent_id in persistent_ids)
             {
-                requisition_hash[ requisition ] = requisition;
+                persistent_id_set[ persistent_id ] = persistent_id;
             }
-            requisition_hash[ item.gameID ] = item.gameID;
-            string updated_requisitions = string.Empty;
-            foreach (string requisition in requisition_hash.Values)
+            persistent_id_set[ item.gameID ] = item.gameID;
+            string updated_list = string.Empty;
+            foreach (string persistent_id in persistent_id_set.Values)
             {
-                if (updated_requisitions.Length > 0)
+                if (updated_list.Length > 0)
                 {
-                    updated_requisitions = updated_requisitions + "," + requisition;
+                    updated_list = updated_list + "," + persistent_id;
                 }
                 else
                 {
-                    updated_requisitions = requisition;
+                    updated_list = persistent_id;
                 }
             }
-            PlayerPrefs.SetString("BBPERSISTENT_DEFAULT_KEY", updated_requisitions);
+            PlayerPrefs.SetString("BBPERSISTENT_DEFAULT_KEY", updated_list);
         }
 
         TIN.Bug("character", "Picking up " + item.quantity + " of " + item.name + "/" + item.gameID + "/" + item.type);
@@ -862,14 +856,14 @@ public class Character
             for (int i = 0; i < item.action.Count; ++i)
             {
                 // call raw
-                Hashtable raws = item.action[ i ] as Hashtable;
+                Hashtable actionEntry = item.action[ i ] as Hashtable;
                 // Action-driven items lose a unit only for onUseItem effects that doChunk reports
                 // as done.
-                if (raws.ContainsKey("cause") && string.Equals(
-                        raws["cause"] as string, "onUseItem"))
+                if (actionEntry.ContainsKey("cause") && string.Equals(
+                        actionEntry["cause"] as string, "onUseItem"))
                 {
-                    Hashtable actor = raws[ "effect" ] as Hashtable;
-                    if (MercuryMouseActions.doChunk(actor))
+                    Hashtable effect = actionEntry[ "effect" ] as Hashtable;
+                    if (MercuryMouseActions.doChunk(effect))
                     {
                         item.resetQuantity(item.quantity - 1);
                     }
@@ -886,16 +880,16 @@ public class Character
 
     public void useItemSpecialCases(BBInventoryItem item)
     {
-      string ff_pf_gameID = ConfigManager.instance.stringForKey("ff potion of fortune gameID");
-      if(ff_pf_gameID!= null && ff_pf_gameID == item.gameID) {
-          string ff_pfmf_gameID = ConfigManager.instance.stringForKey("ff potion of fortune max luck gameID");
-          pickupItemWithID(ff_pfmf_gameID, 1);
+      string fortunePotionID = ConfigManager.instance.stringForKey("ff potion of fortune gameID");
+      if(fortunePotionID!= null && fortunePotionID == item.gameID) {
+          string maxLuckItemID = ConfigManager.instance.stringForKey("ff potion of fortune max luck gameID");
+          pickupItemWithID(maxLuckItemID, 1);
       }
     }
 
-    public void purgeTemporaryItems(int sectionID, bool ovrd = false)
+    public void purgeTemporaryItems(int sectionID, bool force = false)
     {
-        if(recentlyVisitedSection(sectionID) && !ovrd)
+        if(recentlyVisitedSection(sectionID) && !force)
         {
             return;
         }
@@ -1217,22 +1211,19 @@ public class Character
             // but equipping nothing doesn't lead us to anything like that...
 
             string default_weapon = ConfigManager.instance.stringForKey("default no weapon");
-            BBInventoryItem item = new BBInventoryItem(default_weapon, "melee", default_weapon, 1, 0);
-            return item;
+            return new BBInventoryItem(default_weapon, "melee", default_weapon, 1, 0);
         }
         // we do the same for armour
         // (make use of "NOTHING" object, not data-object...)
         if (itemType == "armour")
         {
             string default_armour = ConfigManager.instance.stringForKey("default no armour");
-            BBInventoryItem item = new BBInventoryItem (default_armour, "melee", default_armour, 1, 0);
-            return item;
+            return new BBInventoryItem (default_armour, "melee", default_armour, 1, 0);
         }
         if (itemType == "rangedAttackStat")
         {
             string default_ranged = ConfigManager.instance.stringForKey("default no ranged");
-            BBInventoryItem item = new BBInventoryItem (default_ranged, "rangedAttackStat", default_ranged, 1, 0);
-            return item;
+            return new BBInventoryItem (default_ranged, "rangedAttackStat", default_ranged, 1, 0);
         }
 
         return null;
@@ -1886,15 +1877,13 @@ public class Character
 
     public Sprite sprite()
     {
-        string spriteName = string.Empty;
         BBInventoryItem item = mostRecentItemOfType("characterSprite");
         if (item == null)
         {
             return ResourceMaster.GetPortrait(ref BBGameController.instance.Player.SpriteNumber);
         }
-        spriteName = item.name;
 
-        return ResourceMaster.GetPortraitByName(spriteName);
+        return ResourceMaster.GetPortraitByName(item.name);
     }
 
     public BBInventoryItem InventoryItem(string gameID)
@@ -1957,31 +1946,30 @@ public class Character
         // The new amount is built from preBonusQuantity, so equipment bonuses are never stacked
         // into the stored quantity. For example, 3 held, 2 picked up and 5 slots give 5; with 4
         // slots it is capped at 4.
-        int extra_quantity = oldItem.preBonusQuantity + newItem.quantity;
+        int new_quantity = oldItem.preBonusQuantity + newItem.quantity;
         oldItem.slots += newItem.slots;
 
         // Slots act as a cap only when positive; zero or negative slots mean no cap from slots.
-        if (oldItem.slots > 0 && extra_quantity > oldItem.slots)
+        if (oldItem.slots > 0 && new_quantity > oldItem.slots)
         {
-            extra_quantity = oldItem.slots;
+            new_quantity = oldItem.slots;
         }
 
         // A carried item named "max_" plus this ID caps the quantity at its own quantity, but only
         // when that quantity is above zero.
         string max_gameID = maxItemGameIDforGameID(newItem.gameID);
         int max_item_qty = InventoryItemQuantity(max_gameID);
-        if (max_item_qty > 0 && extra_quantity > max_item_qty)
+        if (max_item_qty > 0 && new_quantity > max_item_qty)
         {
-            extra_quantity = max_item_qty;
+            new_quantity = max_item_qty;
         }
 
-        oldItem.resetQuantity(extra_quantity);
+        oldItem.resetQuantity(new_quantity);
     }
 
     public string maxItemGameIDforGameID(string gameID)
     {
-        string max_gameID = "max_" + gameID;
-        return max_gameID;
+        return "max_" + gameID;
     }
 
     public void decrementItem(BBInventoryItem newItem)
@@ -1990,35 +1978,34 @@ public class Character
 
         // Mirrors incrementItem: the result drops below zero only for items tagged canbenegative,
         // and a carried "min_" item with a positive quantity sets a floor.
-        int extra_quantity = oldItem.preBonusQuantity - newItem.quantity;
+        int new_quantity = oldItem.preBonusQuantity - newItem.quantity;
         oldItem.slots -= newItem.slots;
 
-        if (oldItem.slots > 0 && extra_quantity > oldItem.slots)
+        if (oldItem.slots > 0 && new_quantity > oldItem.slots)
         {
-            extra_quantity = oldItem.slots;
+            new_quantity = oldItem.slots;
         }
 
         // Without the canbenegative tag the quantity stops at 0; the item stays in the inventory
         // and carryingItem reports it as not carried.
-        if (extra_quantity < 0 && !oldItem.HasTag("canbenegative"))
+        if (new_quantity < 0 && !oldItem.HasTag("canbenegative"))
         {
-            extra_quantity = 0;
+            new_quantity = 0;
         }
 
         string min_gameID = minItemGameIDforGameID(newItem.gameID);
         int min_item_qty = InventoryItemQuantity(min_gameID);
 
-        if (min_item_qty > 0 && extra_quantity < min_item_qty)
+        if (min_item_qty > 0 && new_quantity < min_item_qty)
         {
-            extra_quantity = min_item_qty;
+            new_quantity = min_item_qty;
         }
-        oldItem.resetQuantity(extra_quantity);
+        oldItem.resetQuantity(new_quantity);
     }
 
     public string minItemGameIDforGameID(string gameID)
     {
-        string min_gameID = "min_" + gameID;
-        return min_gameID;
+        return "min_" + gameID;
     }
 
     public void dumpInventory()
