@@ -9,7 +9,7 @@ public class BBConfigTextMesh : MonoBehaviour
 
     void Start()
     {
-        theMesh = GetComponent(typeof(UnityEngine.TextMesh)) as UnityEngine.TextMesh;
+        theMesh = GetComponent<UnityEngine.TextMesh>();
 
         theMesh.text = ConfigManager.instance.stringForKey(configKey);
 

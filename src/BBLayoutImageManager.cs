@@ -133,7 +133,7 @@ public class BBLayoutImageManager : MonoBehaviour
                 newImageGame = Instantiate(nonMaskedImagePrefab);
             }
 
-            BBInlineImage newImage = newImageGame.GetComponent(typeof(BBInlineImage)) as BBInlineImage;
+            BBInlineImage newImage = newImageGame.GetComponent<BBInlineImage>();
             newImageGame.name = "InlineImage" + allImages.Count;
             allImages.Add(newImage);
         }

@@ -72,7 +72,7 @@ public class FullScreenImage : MonoBehaviour, IPointerClickHandler {
 	void SetTexture(Texture t, Color c) {
 		fitter.aspectMode = AspectRatioFitter.AspectMode.FitInParent;
 		// Width / height, for example 1024x512 gives 2.
-		fitter.aspectRatio = (float)t.width / (float)t.height;
+		fitter.aspectRatio = (float)t.width / t.height;
 		targetRaw.texture = t;
 		targetRaw.color = c;
 		// FitInParent sets the real size, so the size delta only needs a small placeholder.

@@ -158,7 +158,7 @@ public class OptionsMenu : MonoBehaviour {
 
 	public void CreateWindowButton(string k) {
 		// INSTANTIATE BUTTON
-		GameObject w_button = (GameObject)Instantiate(windowbutton_prefab, windowbutton_parent, false);
+		GameObject w_button = Instantiate(windowbutton_prefab, windowbutton_parent, false);
 
 		w_button.GetComponentInChildren<LocalisedTMP>().SetLabelContentKey("title_settings_" + k.ToLower());
 
@@ -174,7 +174,7 @@ public class OptionsMenu : MonoBehaviour {
 	public void ShowLastWindow() {
 		// Falls back to "general" when the stored window's tab button exists but is inactive, e.g.
 		// "book" saved last while no book is now loaded.
-		if (!ShowWindow(Data.Get<string>("last options window", "general") as string)) {
+		if (!ShowWindow(Data.Get<string>("last options window", "general"))) {
 			ShowWindow("general");
 		}
 	}

@@ -337,7 +337,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     /// </summary>
     IEnumerator RefreshRoutine()
     {         
-        Page pageObject = (Page)Instantiate(pages[pageIndex], pages[pageIndex].transform.position, pages[pageIndex].transform.rotation, pages[pageIndex].transform.parent);
+        Page pageObject = Instantiate(pages[pageIndex], pages[pageIndex].transform.position, pages[pageIndex].transform.rotation, pages[pageIndex].transform.parent);
         pageObject.transform.SetSiblingIndex(pages[pageIndex].transform.GetSiblingIndex());
         pageObject.gameObject.SetActive(true);
         pageObject.name = "Page-" + (pageIndex + 1);
