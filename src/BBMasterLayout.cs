@@ -150,7 +150,6 @@ public class BBMasterLayout : MonoBehaviour {
 
     // Turn active page and flip the in active page to next page
     public void turnto(int sectionID) {
-        int old = gameController.section.sectionID;
         // IDs below -1 are handled without changing section. -1 itself is stored as the section
         // before the death handling runs.
         if (sectionID < -1) {
@@ -182,7 +181,6 @@ public class BBMasterLayout : MonoBehaviour {
     }
 
 	public void turnto(StoryLink link) {
-        int old = gameController.section.sectionID;
         // Here any negative ID, including -1, goes to the special handler without changing
         // section. This differs from turnto(int).
         if (link.sectionID != null && link.sectionID < 0) {

@@ -377,7 +377,6 @@ public class Page : MonoBehaviour {
 	}
 
 	void PlaceButton (TextMeshProUGUI textComp, StoryLinkAction button) {
-		string checkStr = textComp.text;
 		TMP_CharacterInfo info;
 
 		textComp.ForceMeshUpdate ();

@@ -346,9 +346,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     
 
        
-        bool left = true;
 
-        int lastPageIndex = pageIndex;
 
 
 
@@ -363,7 +361,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
         UpdatePageObjects(true);
 
-        currentPos.x = (left ? pageRight.x : pageLeft.x);
+        currentPos.x = pageRight.x;
         pageFlipTransform.anchoredPosition = currentPos;
         // Waits roughly 15 frames at the current frame time.
         yield return new WaitForSeconds(Time.deltaTime * 15);
@@ -390,7 +388,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
         //- Animate
         Vector2 startPos = pageFlipTransform.anchoredPosition;
-        Vector2 finalPos = (left ? pageLeft : pageRight);
+        Vector2 finalPos = pageLeft;
 
         for (float t = 0; t <= 1; t += Time.deltaTime * turnSpeed)
         {
