@@ -40,7 +40,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     //- PAGE PRIVATE
 
     int pointerId = NO_POINTER;
-    Vector3 lastMousePos;
+    Vector3 dragStartPos;
     IEnumerator turnRoutine;
     Page oldpage;
 
@@ -113,16 +113,16 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         Vector3 globalMousePos;
         if (RectTransformUtility.ScreenPointToWorldPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out globalMousePos))
         {
-            // The first point on the plane captures the pointer and fixes the origin. lastMousePos
+            // The first point on the plane captures the pointer and fixes the origin. dragStartPos
             // is never moved afterwards, so delta is measured from the drag start, not from the
             // last frame.
             if (pointerId == NO_POINTER)
             {
-                lastMousePos = globalMousePos;
+                dragStartPos = globalMousePos;
                 pointerId = eventData.pointerId;
             }
 
-            var delta = globalMousePos - lastMousePos;
+            var delta = globalMousePos - dragStartPos;
 
             // isDrag limits one gesture to one turn. Example: a start x of 1.0 and a current x of
             // 0.8 give a delta of -0.2. That is past 0.15, so the page turns forward.
@@ -143,20 +143,20 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     void UpdateHead()
     {
         var rt = pages[pageIndex].maskImage.rectTransform;
-        Vector2 localMousePos = new Vector2();
+        Vector2 localHeadPos = new Vector2();
 
-        var mouse = RectTransformUtility.WorldToScreenPoint(Camera.main, head.position);
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, mouse, Camera.main, out localMousePos);
+        var headScreenPos = RectTransformUtility.WorldToScreenPoint(Camera.main, head.position);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, headScreenPos, Camera.main, out localHeadPos);
 
-        var drag_min = rt.rect.min;
-        var drag_max = rt.rect.max;
+        var rectMin = rt.rect.min;
+        var rectMax = rt.rect.max;
 
-        var distance = Mathf.Abs(drag_min.x) + Mathf.Abs(drag_max.x);
-        var point = Mathf.Abs(drag_min.x) + localMousePos.x;
+        var distance = Mathf.Abs(rectMin.x) + Mathf.Abs(rectMax.x);
+        var point = Mathf.Abs(rectMin.x) + localHeadPos.x;
 
-        float normalizedMousePos = Mathf.Clamp((point) / distance, 0f, 1f);
+        float headFill = Mathf.Clamp((point) / distance, 0f, 1f);
 
-        pages[pageIndex].maskImage.fillAmount = normalizedMousePos;
+        pages[pageIndex].maskImage.fillAmount = headFill;
     }
 
     public void OnEndDrag(PointerEventData eventData)
@@ -434,17 +434,17 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     /// </summary>
     void ChangePage(bool left)
     {
-        var cached = pages[pageIndex];
+        var previousPage = pages[pageIndex];
 
         pageIndex += (left ? 1 : -1);
 
-        int originPageIndex = cached.transform.GetSiblingIndex();
+        int originSiblingIndex = previousPage.transform.GetSiblingIndex();
 
-        pages[pageIndex].transform.SetSiblingIndex(originPageIndex);
+        pages[pageIndex].transform.SetSiblingIndex(originSiblingIndex);
 
-        cached.maskImage.fillAmount = 1;
+        previousPage.maskImage.fillAmount = 1;
 
-        cached.transform.SetSiblingIndex(left ? 0 : originPageIndex - 1);
+        previousPage.transform.SetSiblingIndex(left ? 0 : originSiblingIndex - 1);
 
         if (!left)
             pages[pageIndex].maskImage.fillAmount = 0;
