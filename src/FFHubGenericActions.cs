@@ -129,24 +129,24 @@ public class FFHubGenericActions : MercuryMouseActions
 
         foreach (string k in c.inventory.Keys)
         {
-            BBInventoryItem ii = c.InventoryItem(k);
+            BBInventoryItem item = c.InventoryItem(k);
 
-            if (ignore != null && (ignore.Contains(ii.type) || ignore.Contains(ii.gameID)))
+            if (ignore != null && (ignore.Contains(item.type) || ignore.Contains(item.gameID)))
             {
                 continue;
             }
 
-            if (default_ignores.Contains(ii.type) || default_ignores.Contains(ii.gameID))
+            if (default_ignores.Contains(item.type) || default_ignores.Contains(item.gameID))
             {
                 // A default-ignored item is still dropped when "force drop" names its type or
                 // gameID.
-                if (forceDrop == null || (!forceDrop.Contains(ii.type) && !forceDrop.Contains(ii.gameID)))
+                if (forceDrop == null || (!forceDrop.Contains(item.type) && !forceDrop.Contains(item.gameID)))
                 {
                     continue;
                 }
             }
 
-            c.dropItemWithID(ii.gameID, ii.quantity);
+            c.dropItemWithID(item.gameID, item.quantity);
         }
     }
 
@@ -159,7 +159,7 @@ public class FFHubGenericActions : MercuryMouseActions
         if (!hash.ContainsKey("value"))
             return;
 
-        string test = hash["value"] as string;
+        string suffix = hash["value"] as string;
 
         Character c = BBGameController.instance.character;
 
@@ -173,11 +173,11 @@ public class FFHubGenericActions : MercuryMouseActions
             BBInventoryItem i = c.InventoryItem(k);
             if (i == null || i.name.IsNullOrEmpty()) continue;
             // A name equal in length to the suffix would leave an empty name, so it is skipped.
-            if (i.name.Length <= test.Length) continue;
-            if (string.Equals(i.name.Substring(i.name.Length - test.Length), test))
+            if (i.name.Length <= suffix.Length) continue;
+            if (string.Equals(i.name.Substring(i.name.Length - suffix.Length), suffix))
             {
                 // Example: with value "_lit", "torch_lit" x2 becomes "torch" x2.
-                string newItem = i.name.Substring(0, i.name.Length - test.Length);
+                string newItem = i.name.Substring(0, i.name.Length - suffix.Length);
                 int qty = i.quantity;
 
                 c.dropItem(i);
@@ -498,9 +498,9 @@ public class FFHubGenericActions : MercuryMouseActions
 
         if (args.ContainsKey("message"))
         {
-            string p = args["message"] as string;
-            p = MercuryFilter.ReplaceValues(p, new Hashtable(args));
-            PopupPanel.PopupSingleButton(p, "OK", () => { MercuryMouseActions.outcomeAction(new Hashtable(args)); });
+            string message = args["message"] as string;
+            message = MercuryFilter.ReplaceValues(message, new Hashtable(args));
+            PopupPanel.PopupSingleButton(message, "OK", () => { MercuryMouseActions.outcomeAction(new Hashtable(args)); });
         }
 
         BBMasterLayout.instance.rollDidComplete();
