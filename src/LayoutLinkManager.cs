@@ -51,11 +51,11 @@ public class LayoutLinkManager : MonoBehaviour
 
   public void RefreshLinks()
   {
-    foreach (var v in links.Keys)
+    foreach (var link in links.Keys)
     {
-      var linkImage = links[v];
-      if (linkImage == null) continue;
-      RefreshLink(linkImage);
+      var button = links[link];
+      if (button == null) continue;
+      RefreshLink(button);
     }
   }
 
@@ -159,26 +159,26 @@ public class LayoutLinkManager : MonoBehaviour
     return linkAction;
   }
 
-  public void ReturnStoryLink(StoryLinkAction storyLink)
+  public void ReturnStoryLink(StoryLinkAction button)
   {
-    links.Remove(storyLink.storyLink);
-    inUseButtons.Remove(storyLink);
+    links.Remove(button.storyLink);
+    inUseButtons.Remove(button);
 
 
-    if (!unusedButtons.Contains(storyLink))
+    if (!unusedButtons.Contains(button))
     {
-      unusedButtons.Add(storyLink);
+      unusedButtons.Add(button);
     }
 
     // Detached from its parent so it is not destroyed or laid out along with it.
-    storyLink.transform.SetParent(null, true);
-    storyLink.transform.position = Vector2.down * 1000;
-    storyLink.gameObject.SetActive(false);
+    button.transform.SetParent(null, true);
+    button.transform.position = Vector2.down * 1000;
+    button.gameObject.SetActive(false);
   }
 
-  public void RefreshLink(StoryLinkAction linkImage)
+  public void RefreshLink(StoryLinkAction button)
   {
-    StoryLinkAction storyLinkAction = linkImage.gameObject.GetComponent<StoryLinkAction>();
+    StoryLinkAction storyLinkAction = button.gameObject.GetComponent<StoryLinkAction>();
     storyLinkAction.storyLink.UpdateStateForCharacter(gameController.character);
 
 
@@ -192,7 +192,7 @@ public class LayoutLinkManager : MonoBehaviour
       storyLinkAction.gameObject.name = "Autoplay_activeLink";
     }
 
-    linkImage.SendMessage("setChildrenAlpha", 1.0f, SendMessageOptions.DontRequireReceiver);
+    button.SendMessage("setChildrenAlpha", 1.0f, SendMessageOptions.DontRequireReceiver);
     storyLinkAction.ScaleButton(ScaleForButton());
 
     storyLinkAction.SetSprite(storyLinkAction.storyLink);
