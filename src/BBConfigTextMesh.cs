@@ -15,14 +15,14 @@ public class BBConfigTextMesh : MonoBehaviour
 
         theMesh.color = textColor;
 
-        Vector3 scaleDelta = transform.localScale;
+        Vector3 scale = transform.localScale;
         // Shrinks the scale by 0.5 per step until the text fits maxWidth, never past zero.
-        while (GetComponent<Renderer>().bounds.size.x > maxWidth && scaleDelta.x >= 0.5f)
+        while (GetComponent<Renderer>().bounds.size.x > maxWidth && scale.x >= 0.5f)
         {
-            scaleDelta.x -= 0.5f;
-            scaleDelta.y -= 0.5f;
-            scaleDelta.z -= 0.5f;
-            transform.localScale = scaleDelta;
+            scale.x -= 0.5f;
+            scale.y -= 0.5f;
+            scale.z -= 0.5f;
+            transform.localScale = scale;
         }
         
         FontController.SetLabelFont(theMesh);

@@ -47,10 +47,10 @@ public class BBInlineImage : MonoBehaviour
             return;
         }
 
-        string exeptionStrings = ConfigManager.instance.stringForKey("image zoom exception list");
-        if (exeptionStrings != null)
+        string exceptionListText = ConfigManager.instance.stringForKey("image zoom exception list");
+        if (exceptionListText != null)
         {
-            string[] exceptionList = exeptionStrings.Split(',');
+            string[] exceptionList = exceptionListText.Split(',');
             foreach (string exceptionString in exceptionList)
             {
                 if (exceptionString == imageName)
@@ -74,18 +74,18 @@ public class BBInlineImage : MonoBehaviour
     /// </summary>
     public void loadTexture()
     {
-        string tempString = imageName;
+        string textureName = imageName;
 
-        Debug.Log(tempString);
+        Debug.Log(textureName);
 
         if (PlayerPrefs.GetInt("BBSkinMode", 0) == 1)
         {
-            tempString = imageName.Replace("_colour", string.Empty);
+            textureName = imageName.Replace("_colour", string.Empty);
         }
 
-        fullRezImageName = tempString;
+        fullRezImageName = textureName;
 
-        BBResourceLoader.FindImage(this, tempString, imageRenderer.material, 0.2f);
+        BBResourceLoader.FindImage(this, textureName, imageRenderer.material, 0.2f);
 
         setSize();
 
@@ -97,10 +97,10 @@ public class BBInlineImage : MonoBehaviour
         finalHeight += colourButton.GetComponent<Collider>().bounds.extents.y * 2; 
 
         // The collider is sized after the height padding so taps on the button area hit it.
-        BoxCollider tempBox = gameObject.GetComponent<BoxCollider>();
-        if (tempBox != null)
+        BoxCollider box = gameObject.GetComponent<BoxCollider>();
+        if (box != null)
         {
-            tempBox.size = new Vector3(finalWidth, finalHeight, 1);
+            box.size = new Vector3(finalWidth, finalHeight, 1);
         }
 
         // Forces unused textures out after each load; this is costly when many images load in one
@@ -139,9 +139,9 @@ public class BBInlineImage : MonoBehaviour
 
         if (finalWidth > BBGameScreen.Width())
         {
-            float widthDiff = BBGameScreen.Width() / finalWidth;
-            finalWidth *= widthDiff;
-            finalHeight *= widthDiff;
+            float widthScale = BBGameScreen.Width() / finalWidth;
+            finalWidth *= widthScale;
+            finalHeight *= widthScale;
         }
 
         colourButton.transform.position = transform.position - new Vector3(maxWidth / 2, maxHeight / 2, colourButton.transform.position.z);

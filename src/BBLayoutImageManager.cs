@@ -123,18 +123,18 @@ public class BBLayoutImageManager : MonoBehaviour
         if (allImages.Count <= imageIndex)
         {
 
-            GameObject newImageGame;
+            GameObject newImageObject;
             if (doMaskImages)
             {
-                newImageGame = Instantiate(maskedImagePrefab);
+                newImageObject = Instantiate(maskedImagePrefab);
             }
             else
             {
-                newImageGame = Instantiate(nonMaskedImagePrefab);
+                newImageObject = Instantiate(nonMaskedImagePrefab);
             }
 
-            BBInlineImage newImage = newImageGame.GetComponent<BBInlineImage>();
-            newImageGame.name = "InlineImage" + allImages.Count;
+            BBInlineImage newImage = newImageObject.GetComponent<BBInlineImage>();
+            newImageObject.name = "InlineImage" + allImages.Count;
             allImages.Add(newImage);
         }
 

@@ -100,20 +100,20 @@ public class BBMercuryMouseIntegration : MonoBehaviour
 			yield return new WaitForSeconds(interval);
 		}
 		
-		DateTime lastModDate = System.IO.File.GetCreationTime(lockPath);
-		long lastModTicks = lastModDate.Ticks;
-		Debug.Log("ticks " + lastModTicks + " " + mmLockFileCreationTime);
+		DateTime lockCreationDate = System.IO.File.GetCreationTime(lockPath);
+		long lockCreationTicks = lockCreationDate.Ticks;
+		Debug.Log("ticks " + lockCreationTicks + " " + mmLockFileCreationTime);
 		
 		// The lock file's creation time marks the export; if it matches the last one seen, the
 		// data has already been loaded.
-		if (lastModTicks == mmLockFileCreationTime)
+		if (lockCreationTicks == mmLockFileCreationTime)
 		{
 			// don't load, this is the old content
 			yield break;
 		}
-		mmLockFileCreationTime = lastModTicks;
+		mmLockFileCreationTime = lockCreationTicks;
 		
-		status = "Parsing new Data..." + lastModDate;
+		status = "Parsing new Data..." + lockCreationDate;
 		
 		
 		
