@@ -382,23 +382,23 @@ public class Page : MonoBehaviour {
 		textComp.ForceMeshUpdate ();
 		info = TMP_Extensions.lastCharacter (textComp);
 		TMP_LineInfo line = textComp.textInfo.lineInfo [info.lineNumber];
-		Vector3 bottomRight = line.lineExtents.max;
+		Vector3 lineEnd = line.lineExtents.max;
 		// Right edge of the last line, vertically centred on that line.
-		bottomRight.y = Mathf.Lerp (line.lineExtents.min.y, line.lineExtents.max.y, 0.5f);
-		Vector3 buttonPos = textComp.transform.localToWorldMatrix.MultiplyPoint3x4 (bottomRight);
+		lineEnd.y = Mathf.Lerp (line.lineExtents.min.y, line.lineExtents.max.y, 0.5f);
+		Vector3 buttonPos = textComp.transform.localToWorldMatrix.MultiplyPoint3x4 (lineEnd);
 		button.transform.SetParent (buttonContainer, true);
 		button.transform.position = buttonPos;
-		Vector2 btnAnchoredPosition = button.transform.localPosition;
+		Vector2 buttonLocalPos = button.transform.localPosition;
 		float fontSize = GetFontSize ();
 		float fontSizeScale = fontSize / defaultFontSize;
 		// The button scales with the font relative to the default size, then to 75%. For example,
 		// a 20 font with a 40 default gives a scale of 0.375.
 		button.transform.localScale = fontSizeScale * Vector3.one * 0.75f;
-		btnAnchoredPosition.x += button.GetComponent<RectTransform> ().rect.width / 2f * fontSizeScale;
+		buttonLocalPos.x += button.GetComponent<RectTransform> ().rect.width / 2f * fontSizeScale;
 		// Nudged right by half its scaled width plus 7% of its width, so it sits just after the
 		// text.
-		btnAnchoredPosition.x += button.GetComponent<RectTransform> ().rect.width * 0.07f;
-		button.transform.localPosition = btnAnchoredPosition;
+		buttonLocalPos.x += button.GetComponent<RectTransform> ().rect.width * 0.07f;
+		button.transform.localPosition = buttonLocalPos;
 		button.gameObject.SetActive (true);
 		button.transform.GetComponent<PageFade> ().SetAlpha (0f);
 	}
