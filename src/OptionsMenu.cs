@@ -34,7 +34,7 @@ public class OptionsMenu : MonoBehaviour {
 		instance = this;
 		// SET IT TO FILL THE SCREEN
 		RectTransform bgrect = transform as RectTransform;
-		// With anchorMin presumably at zero, full anchors plus zero sizeDelta make the panel
+		// With anchorMin at zero, full anchors plus zero sizeDelta make the panel
 		// stretch to the parent's full rect.
 		bgrect.anchorMax = Vector2.one;
 		bgrect.sizeDelta = Vector2.zero;
@@ -136,19 +136,19 @@ public class OptionsMenu : MonoBehaviour {
 
 			// THIS CREATES / UPDATES OPTIONS MENU, DID NOT WANT TO DO IN AWAKE/SETLANGUAGE, TO AVOID NULLS
 			// DISABLE OBJECTS IF NOT YET LOADED
-			List<string> optionsup = new List<string>();
+			List<string> shownOptions = new List<string>();
 			// Every Platform returned must be a key here, or the lookup throws. Option keys not
 			// listed for the platform are hidden below.
-			optionsup.AddRange(platform_options[TinConfigs.GetPlatform()]);
+			shownOptions.AddRange(platform_options[TinConfigs.GetPlatform()]);
 			
 			foreach (string k in Buttons.Keys) {
 				if (!Buttons.ContainsKey(k)) { continue; }
-				((GameObject)Buttons[k]).SetActive(optionsup.Contains(k));
+				((GameObject)Buttons[k]).SetActive(shownOptions.Contains(k));
 			}
 
 			foreach (string k in OptionsObjects.Keys) {
 				if (!OptionsObjects.ContainsKey(k)) { continue; }
-				((GameObject)OptionsObjects[k]).SetActive(optionsup.Contains(k));
+				((GameObject)OptionsObjects[k]).SetActive(shownOptions.Contains(k));
 			}
 
 			ShowLastWindow();
@@ -219,8 +219,8 @@ public class OptionsMenu : MonoBehaviour {
 		ActionControl.CheckFadeback();
 	}
 
-	public void ChangeBookBundle(int vel) {
-		currentbundles_num += vel;
+	public void ChangeBookBundle(int step) {
+		currentbundles_num += step;
 		// Wraps both ways: with 3 bundles, index 2 plus 1 gives 0 and index 0 minus 1 gives 2. An
 		// empty or null currentbundles throws here.
 		if (currentbundles_num >= currentbundles.Length) {
