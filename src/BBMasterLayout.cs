@@ -83,7 +83,7 @@ public class BBMasterLayout : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// This only sets the flag, and it is never cleared in the code shown.
+	/// This only sets the flag; nothing reads or clears it.
 	/// </summary>
 	public void forceUpdate() {
 		if(!isForceUpdate) {
