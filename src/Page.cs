@@ -33,7 +33,7 @@ public class Page : MonoBehaviour {
 	int textIndex = 0;
 	public int TextIndex { get { return textIndex; } }
 	public TextMeshProUGUI ThisText { get { return inUseTexts[textIndex]; } }
-	public string ThisText_string { get { return pageContent[textIndex]; } }
+	public string ThisTextContent { get { return pageContent[textIndex]; } }
 	string[] pageContent;
 
 	Canvas canvas;
@@ -135,7 +135,7 @@ public class Page : MonoBehaviour {
 		Backing.sprite = retro ? ActionControl.CurrentSkin.RetroPageSkin (landscapePage) : ActionControl.CurrentSkin.PageSkin (landscapePage);
 	}
 
-	int old_textIndex = -1;
+	int rectTextIndex = -1;
 	Rect textRect;
 	RectTransform textRectTransform;
 	/// <summary>
@@ -143,8 +143,8 @@ public class Page : MonoBehaviour {
 	/// may stay the same while the box changes.
 	/// </summary>
 	void UpdateTextRect (bool force = false) {
-		if (textIndex != old_textIndex || force) {
-			old_textIndex = textIndex;
+		if (textIndex != rectTextIndex || force) {
+			rectTextIndex = textIndex;
 			textRectTransform = inUseTexts [textIndex].rectTransform;
 			textRect = textRectTransform.rect;
 		}

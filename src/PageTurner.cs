@@ -519,7 +519,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         return page;
     }
 
-    public bool AddInitial(string t, string prefix="", string suffix="")
+    public bool AddInitial(string word, string prefix="", string suffix="")
     {
 
 
@@ -536,7 +536,7 @@ public class PageTurner : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
             return false;
         }
 
-        if (pages[pageContentIndex].AddInitial(t, prefix, suffix) == true)
+        if (pages[pageContentIndex].AddInitial(word, prefix, suffix) == true)
         {
             HasSetInitial = true;
 
