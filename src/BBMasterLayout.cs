@@ -92,12 +92,12 @@ public class BBMasterLayout : MonoBehaviour {
 	}
 
 	[Tin.ConsoleCommand("jumpto", "Jumps to section {0}", "debug")]
-	public static void jumpto( params string[] o) {
-		if (o.Length == 0) {
+	public static void jumpto( params string[] args) {
+		if (args.Length == 0) {
 			TIN.Log ("Needs a section argument");
 			return;
 		} else {
-			instance.jumpToSection (Mercury.MercuryFilter.ParseInt(o[0]));
+			instance.jumpToSection (Mercury.MercuryFilter.ParseInt(args[0]));
 		}
 	}
 
@@ -111,7 +111,7 @@ public class BBMasterLayout : MonoBehaviour {
 	/// Fades the current line out and turns to the link after 0.05 seconds. The fade-in is paired
 	/// with the next reflow through layoutLineNeedsFadeIn.
 	/// </summary>
-	public void LinkAction (StoryLink s)
+	public void LinkAction (StoryLink link)
 	{
 		imageManager.clearCache();
 
@@ -120,7 +120,7 @@ public class BBMasterLayout : MonoBehaviour {
 		BBNotificationServer.instance.postNotification ("BBLayoutLineShouldFadeOut");
 		layoutLineNeedsFadeIn = true;
 		BBAnimationHelper.playAfterDelay (this, 0.05f, () => {
-			turnto(s);
+			turnto(link);
 		});
 	}
 
