@@ -179,24 +179,24 @@ public class OptionsMenu : MonoBehaviour {
 		}
 	}
 
-	public bool ShowWindow(string s) {
+	public bool ShowWindow(string window) {
 		// Only a tab whose button exists and is inactive is refused; a name with no button at all
 		// still goes on and turns off every window whose key differs.
-		if (windowbuttons.ContainsKey(s) && windowbuttons[s].activeSelf == false) {
+		if (windowbuttons.ContainsKey(window) && windowbuttons[window].activeSelf == false) {
 			return false;
 		}
 
 		// DISABLE OTHER WINDOWS
 		foreach (string k in Windows.Keys) {
-			if (k == s) {
-				((GameObject)Windows[s]).SetActive(true);
+			if (k == window) {
+				((GameObject)Windows[window]).SetActive(true);
 			} else {
 				((GameObject)Windows[k]).SetActive(false);
 			}
 		}
 		// ALSO ENABLE/DISABLE BUTTONS
 		foreach (string k in windowbuttons.Keys) {
-			if (k == s) {
+			if (k == window) {
 				windowbuttons[k].GetComponent<Image>().color = Color.white;
 			} else {
 				windowbuttons[k].GetComponent<Image>().color = Color.grey;
@@ -208,7 +208,7 @@ public class OptionsMenu : MonoBehaviour {
         ActionControl.CheckFadeback();
 
 		// REMEMBER WHERE WE WERE IF WE GO AWAY AND COME BACK
-		Data.Set("last options window", s);
+		Data.Set("last options window", window);
 
 		return true;
 	}
