@@ -52,16 +52,16 @@ public class FFHubGenericActions : MercuryMouseActions
     /// </summary>
     public void customRoll(Dictionary<string, object> hash)
     {
-        Hashtable h = Mercury.MercuryFilter.ParseHash(hash["value"]);
+        Hashtable value = Mercury.MercuryFilter.ParseHash(hash["value"]);
 
         List<Hashtable> outcomes = new List<Hashtable>();
 
         // A missing or non-table "outcomes" leaves the list empty; the dice still roll.
-        if (h["outcomes"] as Hashtable != null)
+        if (value["outcomes"] as Hashtable != null)
         {
-            foreach (string k in (h["outcomes"] as Hashtable).Keys)
+            foreach (string k in (value["outcomes"] as Hashtable).Keys)
             {
-                Hashtable o = Mercury.MercuryFilter.ParseHash((h["outcomes"] as Hashtable)[k]);
+                Hashtable o = Mercury.MercuryFilter.ParseHash((value["outcomes"] as Hashtable)[k]);
                 o["title"] = k;
                 if (hash.ContainsKey("gameID")) o["gameID"] = hash["gameID"];
                 outcomes.Add(o);
@@ -72,9 +72,9 @@ public class FFHubGenericActions : MercuryMouseActions
 
         // "dice" is either a table of counts per roller, or one number that becomes the player's
         // count, e.g. 2 gives {player: 2}.
-        if (h["dice"] is Hashtable)
+        if (value["dice"] is Hashtable)
         {
-            Hashtable diceTable = h["dice"] as Hashtable;
+            Hashtable diceTable = value["dice"] as Hashtable;
 
             foreach (string k in diceTable.Keys)
             {
@@ -83,7 +83,7 @@ public class FFHubGenericActions : MercuryMouseActions
         }
         else
         {
-            dice["player"] = Mercury.MercuryFilter.ParseInt(h["dice"]);
+            dice["player"] = Mercury.MercuryFilter.ParseInt(value["dice"]);
         }
 
         // Resets the thrower and points rollDelegate at this object before rolling, so leftover
