@@ -198,12 +198,12 @@ public class PopupPanel : MonoBehaviour
 		targetsAreNotGameobjects = false;
 	}
 
-	public void YieldForInput(System.Action<string> outaction, string title="", string desc="", string button = "OK")
+	public void YieldForInput(System.Action<string> onInput, string title="", string desc="", string button = "OK")
 	{
 		SetPopupTitle(title);
         SetInputLabel(desc);
         // The callback receives the field text, or null if the field is inactive.
-        SetButton(0, button, ()=> { outaction.Invoke(InputString()); });
+        SetButton(0, button, ()=> { onInput.Invoke(InputString()); });
 
 
 
