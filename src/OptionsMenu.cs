@@ -156,17 +156,17 @@ public class OptionsMenu : MonoBehaviour {
 		}
 	}
 
-	public void CreateWindowButton(string k) {
+	public void CreateWindowButton(string window) {
 		// INSTANTIATE BUTTON
-		GameObject w_button = Instantiate(windowbutton_prefab, windowbutton_parent, false);
+		GameObject windowButton = Instantiate(windowbutton_prefab, windowbutton_parent, false);
 
-		w_button.GetComponentInChildren<LocalisedTMP>().SetLabelContentKey("title_settings_" + k.ToLower());
+		windowButton.GetComponentInChildren<LocalisedTMP>().SetLabelContentKey("title_settings_" + window.ToLower());
 
 		// ACTION
-		w_button.GetComponent<Button>().onClick.AddListener(() => { ShowWindow(k); });
+		windowButton.GetComponent<Button>().onClick.AddListener(() => { ShowWindow(window); });
 
 		// ADD TO DICTIONARY
-		windowbuttons[k] = w_button;
+		windowbuttons[window] = windowButton;
 	}
 
 
