@@ -83,7 +83,7 @@ public class BBMasterLayout : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// This only sets the flag, and it is never cleared in the code shown.
+	/// This only sets the flag; nothing reads or clears it.
 	/// </summary>
 	public void forceUpdate() {
 		if(!isForceUpdate) {
@@ -92,12 +92,12 @@ public class BBMasterLayout : MonoBehaviour {
 	}
 
 	[Tin.ConsoleCommand("jumpto", "Jumps to section {0}", "debug")]
-	public static void jumpto( params string[] o) {
-		if (o.Length == 0) {
+	public static void jumpto( params string[] args) {
+		if (args.Length == 0) {
 			TIN.Log ("Needs a section argument");
 			return;
 		} else {
-			instance.jumpToSection (Mercury.MercuryFilter.ParseInt(o[0]));
+			instance.jumpToSection (Mercury.MercuryFilter.ParseInt(args[0]));
 		}
 	}
 
@@ -111,7 +111,7 @@ public class BBMasterLayout : MonoBehaviour {
 	/// Fades the current line out and turns to the link after 0.05 seconds. The fade-in is paired
 	/// with the next reflow through layoutLineNeedsFadeIn.
 	/// </summary>
-	public void LinkAction (StoryLink s)
+	public void LinkAction (StoryLink link)
 	{
 		imageManager.clearCache();
 
@@ -120,7 +120,7 @@ public class BBMasterLayout : MonoBehaviour {
 		BBNotificationServer.instance.postNotification ("BBLayoutLineShouldFadeOut");
 		layoutLineNeedsFadeIn = true;
 		BBAnimationHelper.playAfterDelay (this, 0.05f, () => {
-			turnto(s);
+			turnto(link);
 		});
 	}
 
@@ -150,7 +150,6 @@ public class BBMasterLayout : MonoBehaviour {
 
     // Turn active page and flip the in active page to next page
     public void turnto(int sectionID) {
-        int old = gameController.section.sectionID;
         // IDs below -1 are handled without changing section. -1 itself is stored as the section
         // before the death handling runs.
         if (sectionID < -1) {
@@ -182,7 +181,6 @@ public class BBMasterLayout : MonoBehaviour {
     }
 
 	public void turnto(StoryLink link) {
-        int old = gameController.section.sectionID;
         // Here any negative ID, including -1, goes to the special handler without changing
         // section. This differs from turnto(int).
         if (link.sectionID != null && link.sectionID < 0) {

@@ -34,7 +34,7 @@ public class OptionsMenu : MonoBehaviour {
 		instance = this;
 		// SET IT TO FILL THE SCREEN
 		RectTransform bgrect = transform as RectTransform;
-		// With anchorMin presumably at zero, full anchors plus zero sizeDelta make the panel
+		// With anchorMin at zero, full anchors plus zero sizeDelta make the panel
 		// stretch to the parent's full rect.
 		bgrect.anchorMax = Vector2.one;
 		bgrect.sizeDelta = Vector2.zero;
@@ -136,19 +136,19 @@ public class OptionsMenu : MonoBehaviour {
 
 			// THIS CREATES / UPDATES OPTIONS MENU, DID NOT WANT TO DO IN AWAKE/SETLANGUAGE, TO AVOID NULLS
 			// DISABLE OBJECTS IF NOT YET LOADED
-			List<string> optionsup = new List<string>();
+			List<string> shownOptions = new List<string>();
 			// Every Platform returned must be a key here, or the lookup throws. Option keys not
 			// listed for the platform are hidden below.
-			optionsup.AddRange(platform_options[TinConfigs.GetPlatform()]);
+			shownOptions.AddRange(platform_options[TinConfigs.GetPlatform()]);
 			
 			foreach (string k in Buttons.Keys) {
 				if (!Buttons.ContainsKey(k)) { continue; }
-				((GameObject)Buttons[k]).SetActive(optionsup.Contains(k));
+				((GameObject)Buttons[k]).SetActive(shownOptions.Contains(k));
 			}
 
 			foreach (string k in OptionsObjects.Keys) {
 				if (!OptionsObjects.ContainsKey(k)) { continue; }
-				((GameObject)OptionsObjects[k]).SetActive(optionsup.Contains(k));
+				((GameObject)OptionsObjects[k]).SetActive(shownOptions.Contains(k));
 			}
 
 			ShowLastWindow();
@@ -156,17 +156,17 @@ public class OptionsMenu : MonoBehaviour {
 		}
 	}
 
-	public void CreateWindowButton(string k) {
+	public void CreateWindowButton(string window) {
 		// INSTANTIATE BUTTON
-		GameObject w_button = (GameObject)Instantiate(windowbutton_prefab, windowbutton_parent, false);
+		GameObject windowButton = Instantiate(windowbutton_prefab, windowbutton_parent, false);
 
-		w_button.GetComponentInChildren<LocalisedTMP>().SetLabelContentKey("title_settings_" + k.ToLower());
+		windowButton.GetComponentInChildren<LocalisedTMP>().SetLabelContentKey("title_settings_" + window.ToLower());
 
 		// ACTION
-		w_button.GetComponent<Button>().onClick.AddListener(() => { ShowWindow(k); });
+		windowButton.GetComponent<Button>().onClick.AddListener(() => { ShowWindow(window); });
 
 		// ADD TO DICTIONARY
-		windowbuttons[k] = w_button;
+		windowbuttons[window] = windowButton;
 	}
 
 
@@ -174,29 +174,29 @@ public class OptionsMenu : MonoBehaviour {
 	public void ShowLastWindow() {
 		// Falls back to "general" when the stored window's tab button exists but is inactive, e.g.
 		// "book" saved last while no book is now loaded.
-		if (!ShowWindow(Data.Get<string>("last options window", "general") as string)) {
+		if (!ShowWindow(Data.Get<string>("last options window", "general"))) {
 			ShowWindow("general");
 		}
 	}
 
-	public bool ShowWindow(string s) {
+	public bool ShowWindow(string window) {
 		// Only a tab whose button exists and is inactive is refused; a name with no button at all
 		// still goes on and turns off every window whose key differs.
-		if (windowbuttons.ContainsKey(s) && windowbuttons[s].activeSelf == false) {
+		if (windowbuttons.ContainsKey(window) && windowbuttons[window].activeSelf == false) {
 			return false;
 		}
 
 		// DISABLE OTHER WINDOWS
 		foreach (string k in Windows.Keys) {
-			if (k == s) {
-				((GameObject)Windows[s]).SetActive(true);
+			if (k == window) {
+				((GameObject)Windows[window]).SetActive(true);
 			} else {
 				((GameObject)Windows[k]).SetActive(false);
 			}
 		}
 		// ALSO ENABLE/DISABLE BUTTONS
 		foreach (string k in windowbuttons.Keys) {
-			if (k == s) {
+			if (k == window) {
 				windowbuttons[k].GetComponent<Image>().color = Color.white;
 			} else {
 				windowbuttons[k].GetComponent<Image>().color = Color.grey;
@@ -208,7 +208,7 @@ public class OptionsMenu : MonoBehaviour {
         ActionControl.CheckFadeback();
 
 		// REMEMBER WHERE WE WERE IF WE GO AWAY AND COME BACK
-		Data.Set("last options window", s);
+		Data.Set("last options window", window);
 
 		return true;
 	}
@@ -219,8 +219,8 @@ public class OptionsMenu : MonoBehaviour {
 		ActionControl.CheckFadeback();
 	}
 
-	public void ChangeBookBundle(int vel) {
-		currentbundles_num += vel;
+	public void ChangeBookBundle(int step) {
+		currentbundles_num += step;
 		// Wraps both ways: with 3 bundles, index 2 plus 1 gives 0 and index 0 minus 1 gives 2. An
 		// empty or null currentbundles throws here.
 		if (currentbundles_num >= currentbundles.Length) {

@@ -33,7 +33,7 @@ public class Page : MonoBehaviour {
 	int textIndex = 0;
 	public int TextIndex { get { return textIndex; } }
 	public TextMeshProUGUI ThisText { get { return inUseTexts[textIndex]; } }
-	public string ThisText_string { get { return pageContent[textIndex]; } }
+	public string ThisTextContent { get { return pageContent[textIndex]; } }
 	string[] pageContent;
 
 	Canvas canvas;
@@ -135,7 +135,7 @@ public class Page : MonoBehaviour {
 		Backing.sprite = retro ? ActionControl.CurrentSkin.RetroPageSkin (landscapePage) : ActionControl.CurrentSkin.PageSkin (landscapePage);
 	}
 
-	int old_textIndex = -1;
+	int rectTextIndex = -1;
 	Rect textRect;
 	RectTransform textRectTransform;
 	/// <summary>
@@ -143,8 +143,8 @@ public class Page : MonoBehaviour {
 	/// may stay the same while the box changes.
 	/// </summary>
 	void UpdateTextRect (bool force = false) {
-		if (textIndex != old_textIndex || force) {
-			old_textIndex = textIndex;
+		if (textIndex != rectTextIndex || force) {
+			rectTextIndex = textIndex;
 			textRectTransform = inUseTexts [textIndex].rectTransform;
 			textRect = textRectTransform.rect;
 		}
@@ -377,29 +377,28 @@ public class Page : MonoBehaviour {
 	}
 
 	void PlaceButton (TextMeshProUGUI textComp, StoryLinkAction button) {
-		string checkStr = textComp.text;
 		TMP_CharacterInfo info;
 
 		textComp.ForceMeshUpdate ();
 		info = TMP_Extensions.lastCharacter (textComp);
 		TMP_LineInfo line = textComp.textInfo.lineInfo [info.lineNumber];
-		Vector3 bottomRight = line.lineExtents.max;
+		Vector3 lineEnd = line.lineExtents.max;
 		// Right edge of the last line, vertically centred on that line.
-		bottomRight.y = Mathf.Lerp (line.lineExtents.min.y, line.lineExtents.max.y, 0.5f);
-		Vector3 buttonPos = textComp.transform.localToWorldMatrix.MultiplyPoint3x4 (bottomRight);
+		lineEnd.y = Mathf.Lerp (line.lineExtents.min.y, line.lineExtents.max.y, 0.5f);
+		Vector3 buttonPos = textComp.transform.localToWorldMatrix.MultiplyPoint3x4 (lineEnd);
 		button.transform.SetParent (buttonContainer, true);
 		button.transform.position = buttonPos;
-		Vector2 btnAnchoredPosition = button.transform.localPosition;
+		Vector2 buttonLocalPos = button.transform.localPosition;
 		float fontSize = GetFontSize ();
 		float fontSizeScale = fontSize / defaultFontSize;
 		// The button scales with the font relative to the default size, then to 75%. For example,
 		// a 20 font with a 40 default gives a scale of 0.375.
 		button.transform.localScale = fontSizeScale * Vector3.one * 0.75f;
-		btnAnchoredPosition.x += button.GetComponent<RectTransform> ().rect.width / 2f * fontSizeScale;
+		buttonLocalPos.x += button.GetComponent<RectTransform> ().rect.width / 2f * fontSizeScale;
 		// Nudged right by half its scaled width plus 7% of its width, so it sits just after the
 		// text.
-		btnAnchoredPosition.x += button.GetComponent<RectTransform> ().rect.width * 0.07f;
-		button.transform.localPosition = btnAnchoredPosition;
+		buttonLocalPos.x += button.GetComponent<RectTransform> ().rect.width * 0.07f;
+		button.transform.localPosition = buttonLocalPos;
 		button.gameObject.SetActive (true);
 		button.transform.GetComponent<PageFade> ().SetAlpha (0f);
 	}
