@@ -74,8 +74,8 @@ public class AssetBundleMain : MonoBehaviour {
 			return "_android";
 		}
 	}
-	public static string GetPlatformSuffix( Tin.Platform t ) {
-		switch( t ) {
+	public static string GetPlatformSuffix( Tin.Platform platform ) {
+		switch( platform ) {
 			case Platform.Mac:
 				return "_standaloneosx";
 			case Platform.iOS:
@@ -103,7 +103,7 @@ public class AssetBundleMain : MonoBehaviour {
 
 		// always called into cloud to update our list
 		Action<bool> 
-		abm = delegate( bool success ) {
+		chooseBooklist = delegate( bool success ) {
 			if( success ) {
 				bool debug_mode = BBGameController.instance.Player.Permissions.Contains("debug");
 				TIN.Log("SYS ID: " + SystemInfo.deviceUniqueIdentifier + ", DEBUG MODE: " + debug_mode );
@@ -132,7 +132,7 @@ public class AssetBundleMain : MonoBehaviour {
 		S3Manifests = new Hashtable();
 		LocalManifests = new Hashtable();
 
-		UpdateNetStatus( abm );
+		UpdateNetStatus( chooseBooklist );
 
 		while( netstatus == null )
 			yield return null;
@@ -188,24 +188,24 @@ public class AssetBundleMain : MonoBehaviour {
 
 	IEnumerator CheckBooklist( string targetlist ) {
 
-		bool permissions_found = false;
+		bool booklist_done = false;
 
 		Action<string, string> errorAction = (downloadID, errorContent) => {
 			Debug.LogError("Failure downloading book permission list " + downloadID + "! " + errorContent);
-			permissions_found = true;
+			booklist_done = true;
 		};
 
 		Action<string, WWW> successAction = (downloadID, www) => {
-			Hashtable inventory_hash = BBJSONParser.JsonDecode(www.text) as Hashtable;
+			Hashtable booklist_hash = BBJSONParser.JsonDecode(www.text) as Hashtable;
 
 			S3Manifests = new Hashtable();
 
-			if( inventory_hash != null )
-			foreach (string k in inventory_hash.Keys) {
-				S3Manifests[k] = inventory_hash[k];
+			if( booklist_hash != null )
+			foreach (string k in booklist_hash.Keys) {
+				S3Manifests[k] = booklist_hash[k];
 			}
 
-			permissions_found = true;
+			booklist_done = true;
 		};
 
 		string outpath = targetlist + "_" + 40;
@@ -213,7 +213,7 @@ public class AssetBundleMain : MonoBehaviour {
 		// asset bundle
 		MercuryCloud.DownloadFile( bundleURL + outpath , successAction, errorAction , outpath ); 
 
-		while( !permissions_found )
+		while( !booklist_done )
 			yield return null;
 	}
 
@@ -229,7 +229,7 @@ public class AssetBundleMain : MonoBehaviour {
 			if( BBGameController.LoadedBooks.ContainsKey(cloudbook.ID) )
 				continue;
 
-			Book aBook = BBGameController.GenerateBook( cloudbook );
+			BBGameController.GenerateBook( cloudbook );
 					
 			yield return null;
 		}
@@ -243,7 +243,7 @@ public class AssetBundleMain : MonoBehaviour {
 		foreach( string id in S3Manifests.Keys ) {
 
 			// skip if we have this book
-			if( BBGameController.LoadedBooks.ContainsKey(id as string ) ) {
+			if( BBGameController.LoadedBooks.ContainsKey(id) ) {
 				continue;
 			}
 
@@ -252,7 +252,7 @@ public class AssetBundleMain : MonoBehaviour {
 				TIN.Bug("assetbundlemain", "Could not find local bundle for " + id);
 			}
 			else {
-				Book aBook = BBGameController.GenerateBook( (string)id );
+				Book aBook = BBGameController.GenerateBook( id );
 			
 				if( !LocalManifests.ContainsKey( aBook.ID ) )
 					aBook.MarketStatus = BookMarketStatus.NEW;
@@ -289,9 +289,9 @@ public class AssetBundleMain : MonoBehaviour {
 				TIN.Bug("assetbundlemain.checkforstreamingassetbooks","Found manifest for " + id);
 			
 			// see if the book already loaded
-			if( BBGameController.LoadedBooks.ContainsKey(id as string ) ) {
+			if( BBGameController.LoadedBooks.ContainsKey(id) ) {
 
-				Book target_book = BBGameController.LoadedBooks[id as string];
+				Book target_book = BBGameController.LoadedBooks[id];
 
 			
 				// see if we need to reload book version
@@ -361,7 +361,7 @@ public class AssetBundleMain : MonoBehaviour {
 		foreach( string id in S3Manifests.Keys ) {
 			
 			// skip if we have this book
-			if( BBGameController.LoadedBooks.ContainsKey(id as string ) ) {
+			if( BBGameController.LoadedBooks.ContainsKey(id) ) {
 				continue;
 			}
 			
@@ -371,7 +371,7 @@ public class AssetBundleMain : MonoBehaviour {
 			}
 
 			Debug.Log("Generating book from online: " + id );
-			Book aBook = BBGameController.GenerateBook( id as string );
+			Book aBook = BBGameController.GenerateBook( id );
 			
 			if( !LocalManifests.ContainsKey( aBook.ID ) )
 				aBook.MarketStatus = BookMarketStatus.NEW;
@@ -522,13 +522,13 @@ public class AssetBundleMain : MonoBehaviour {
 				continue;
 
 			bool 
-			target_bundle = b.GetImageBundle() == bundle;
+			is_image_bundle = b.GetImageBundle() == bundle;
 			
 			// try to find bundles inside book data cache
-			if( !CheckForBundleCache( bundle , target_bundle || loadAll , b.ID + "/" , generic_suffix ) ) {
+			if( !CheckForBundleCache( bundle , is_image_bundle || loadAll , b.ID + "/" , generic_suffix ) ) {
 					
 				// grab only visible bundles from network
-				if( target_bundle ) {
+				if( is_image_bundle ) {
 					TIN.Bug( new string[] {"assetbundlemain" , b.ID} , 
 					        "Downloading bundle " + bundle.Title);
 					bundle.Downloader = DownloadBundle( bundle , b.ID + "/" , generic_suffix);
@@ -542,8 +542,8 @@ public class AssetBundleMain : MonoBehaviour {
 	}
 
 	// this can be augmented to do other checks? if app has updated past cache, unload!
-	public static void CheckLocalBundles( string path , AssetBundleInfo[] b , bool load = false ) {
-		foreach( var bundle in b ) {
+	public static void CheckLocalBundles( string path , AssetBundleInfo[] bundles , bool load = false ) {
+		foreach( var bundle in bundles ) {
 
 			if( bundle.status == AssetStatus.READY )
 				continue;
@@ -574,9 +574,9 @@ public class AssetBundleMain : MonoBehaviour {
 	}
 
 	// check each directory for local bundles
-	public static void CheckBundleDirectories( string[] paths , AssetBundleInfo[] b , bool load = false ) {
+	public static void CheckBundleDirectories( string[] paths , AssetBundleInfo[] bundles , bool load = false ) {
 		foreach( var p in paths )
-		foreach( var bundle in b ) {
+		foreach( var bundle in bundles ) {
 			
 			if( bundle.status == AssetStatus.READY )
 				continue;
@@ -670,33 +670,33 @@ public class AssetBundleMain : MonoBehaviour {
 	
 	
 	// launch the async loading here
-	public static IEnumerator LoadBundleFromFile( AssetBundleInfo c , string path ) {
+	public static IEnumerator LoadBundleFromFile( AssetBundleInfo bundle , string path ) {
 		
-		string[] logs = new string[] {"assetbundlemain" , c.BundleID};
+		string[] logs = new string[] {"assetbundlemain" , bundle.BundleID};
 
 		if( !File.Exists( path ) ) {
 			if( Application.platform == RuntimePlatform.Android )
-				path = Tin.Data.StreamingDirectory() + c.BundleID;
+				path = Tin.Data.StreamingDirectory() + bundle.BundleID;
 			else
-				Tin.Data.CopyFile( 	Tin.Data.StreamingDirectory() + c.BundleID , path , true );
+				Tin.Data.CopyFile( 	Tin.Data.StreamingDirectory() + bundle.BundleID , path , true );
 		}
 
-		TIN.Bug( logs , "Loading bundle " + c.BundleID + " async");
+		TIN.Bug( logs , "Loading bundle " + bundle.BundleID + " async");
 		var req = AssetBundle.LoadFromFileAsync(path);
 			
 		while( !req.isDone ) {
-			c.status = AssetStatus.CHECKING;
-			c.progress = req.progress;
+			bundle.status = AssetStatus.CHECKING;
+			bundle.progress = req.progress;
 				yield return null;
 		}
 			
-		c.progress = 1f;
-		c.status = AssetStatus.READY;
-		c.asset = req.assetBundle;
-		c.path = path;
-		c.ManifestVersion = -1;
+		bundle.progress = 1f;
+		bundle.status = AssetStatus.READY;
+		bundle.asset = req.assetBundle;
+		bundle.path = path;
+		bundle.ManifestVersion = -1;
 		
-		TIN.Bug( logs , "Loaded bundle" + c.BundleID + " from " + c.path);
+		TIN.Bug( logs , "Loaded bundle" + bundle.BundleID + " from " + bundle.path);
 	}
 
 
@@ -775,7 +775,7 @@ public class AssetBundleMain : MonoBehaviour {
 	
 		info.status = AssetStatus.DOWNLOADING;
 		info.progress = 0f;
-		return ((AssetBundleMain)AssetBundleMain.instance).StartCoroutine( BBDownloader.doDownload( target_url , manifestSuccessAction, manifestErrorAction , info.ManifestID,
+		return AssetBundleMain.instance.StartCoroutine( BBDownloader.doDownload( target_url , manifestSuccessAction, manifestErrorAction , info.ManifestID,
 		   delegate( float progress_manifest ) {
 		}, 700 ) );
 
@@ -837,9 +837,9 @@ public class AssetBundleMain : MonoBehaviour {
 		info.progress = 0f;
 		info.status = AssetStatus.DOWNLOADING;
 
-		return ((AssetBundleMain)AssetBundleMain.instance).StartCoroutine( BBDownloader.doDownload( target_url, downloadedAssetAction, assetErrorAction , info.BundleID + suffix,
-		 delegate( float progress_filter ) {
-			info.progress = progress_filter;
+		return AssetBundleMain.instance.StartCoroutine( BBDownloader.doDownload( target_url, downloadedAssetAction, assetErrorAction , info.BundleID + suffix,
+		 delegate( float progress ) {
+			info.progress = progress;
 		}, 700 ) );
 	}
 
