@@ -49,8 +49,8 @@ public class Book {
 
 	public string DataVersion { get { return dataVersion; } }
 	
-	public void SetDataVersion(string i) {
-		dataVersion = i;
+	public void SetDataVersion(string version) {
+		dataVersion = version;
 	}
 		
 	public int SectionCount {
@@ -212,10 +212,10 @@ public class Book {
 			// With no image bundle chosen yet, the first choice is applied only if it is not
 			// missing, and without updating the cloud.
 			if(GetImageBundle() == null) {
-				AssetBundleInfo addatabundle = GetBundleChoices()[0];
-				if(addatabundle.status != AssetStatus.MISSING) {
+				AssetBundleInfo firstChoice = GetBundleChoices()[0];
+				if(firstChoice.status != AssetStatus.MISSING) {
 
-					BBGameController.instance.SetImages(this, addatabundle, update_cloud: false);
+					BBGameController.instance.SetImages(this, firstChoice, update_cloud: false);
 				}
 			}
 			// if the books image bundle is missing, request it
@@ -563,7 +563,7 @@ public class Book {
 		
 		// Assets missing from the image bundle are looked up in the book's other assets.
 		if (imgOBJ == null && bookData.OtherAssets.ContainsKey(assetname)) {
-			imgOBJ = (UnityEngine.Object)bookData.OtherAssets[assetname];
+			imgOBJ = bookData.OtherAssets[assetname];
 		}
 		
 		return (imgOBJ as T);
