@@ -68,7 +68,7 @@ public class BookButtonCreator : MonoBehaviour {
         instance = this;
         // A reload event re-reads the stored sort order, but SetSortOrder skips the work when that
         // order is unchanged.
-        _event = Tin.Events.EventDispatcher.AddEvent(EventFlag.Global.ReloadBook, SetSortOrder);
+        reloadEvent = Tin.Events.EventDispatcher.AddEvent(EventFlag.Global.ReloadBook, SetSortOrder);
     }
 
     void Start() {
@@ -134,7 +134,7 @@ public class BookButtonCreator : MonoBehaviour {
             currentShelf = CreateShelf();
         }
 
-        GameObject buttonObj = (GameObject)Instantiate(buttonPrefab, currentShelf.transform);
+        GameObject buttonObj = Instantiate(buttonPrefab, currentShelf.transform);
         OpenBookButton button = buttonObj.GetComponent<OpenBookButton>();
         button.SetBook(book);
 
@@ -147,7 +147,7 @@ public class BookButtonCreator : MonoBehaviour {
         if (shelves == null) {
             shelves = new List<HorizontalLayoutGroup>();
         }
-        GameObject shelfObj = (GameObject)Instantiate(shelfPrefab, verticalContainer.transform);
+        GameObject shelfObj = Instantiate(shelfPrefab, verticalContainer.transform);
         shelfObj.transform.SetAsLastSibling();
         shelves.Add(shelfObj.GetComponentInChildren<HorizontalLayoutGroup>());
         // The HorizontalLayoutGroup sits on a child, and the shelf root is its parent, which
@@ -228,14 +228,14 @@ public class BookButtonCreator : MonoBehaviour {
     }
 
     /// <summary>
-    /// num -1 means advance to the next style; over forces a rebuild even when the style is
+    /// num -1 means advance to the next style; force rebuilds even when the style is
     /// unchanged.
     /// </summary>
-    public void ChangeStyle(int num = -1, bool over = false) {
+    public void ChangeStyle(int num = -1, bool force = false) {
         if (num == -1) {
             num = styleorder+1;
         }
-        if (styleorder == num && !over) return;
+        if (styleorder == num && !force) return;
         styleorder = num;
 
         if (styleorder > 1) {
@@ -315,8 +315,7 @@ public class BookButtonCreator : MonoBehaviour {
             if (a.Key.bookData.FFClassicsNumber < 1) return f.Key.bookData.FFClassicsNumber < 1 ? 0 : 1;
             if (f.Key.bookData.FFClassicsNumber < 1) return -1;
             // Orders books by ascending FFClassicsNumber.
-            int date = a.Key.bookData.FFClassicsNumber.CompareTo(f.Key.bookData.FFClassicsNumber);
-            return date;
+            return a.Key.bookData.FFClassicsNumber.CompareTo(f.Key.bookData.FFClassicsNumber);
         });
         ReorderBooks(b);
     }
@@ -400,7 +399,7 @@ public class BookButtonCreator : MonoBehaviour {
         sizeSlider.value = Data.Get<float>("library size");
     }
     public GameObject AddSpine(Book book) {
-        GameObject buttonObj = (GameObject)Instantiate(spinePrefab, verticalContainer.transform);
+        GameObject buttonObj = Instantiate(spinePrefab, verticalContainer.transform);
         OpenBookButton button = buttonObj.GetComponent<OpenBookButton>();
         button.SetBook(book);
         
@@ -409,7 +408,7 @@ public class BookButtonCreator : MonoBehaviour {
 
 
     void OnDestroy() {
-        Tin.Events.EventDispatcher.RemoveReceiver(_event);
+        Tin.Events.EventDispatcher.RemoveReceiver(reloadEvent);
 
         OrientationController.instance.OnOrientationChange -= ChangeOrientation;
     }
@@ -458,6 +457,6 @@ public class BookButtonCreator : MonoBehaviour {
         yield return null;
     }
     
-    TinEvent _event;
+    TinEvent reloadEvent;
     int styleorder;
 }
