@@ -40,13 +40,13 @@ public class BBFactoryResetAction : ConsoleCommands
         
         PopupPanel.instance.SetPopupContents("This will sandblast your install, removing all settings and save files. As close to deleting and reinstalling as you can get.\nIt will also close the app, you will have to relaunch it.");
         PopupPanel.instance.buttonCount = 2;
-        System.Action lambdaLetsDoIt = () =>
+        System.Action resetAction = () =>
         {
             PlayerPrefs.DeleteAll();
             
-            string filePath = BBSystemHelper.documentsDirectory();
+            string documentsDir = BBSystemHelper.documentsDirectory();
             // Only top-level files are deleted; subfolders and their contents remain.
-            string[] filePaths = Directory.GetFiles(filePath);
+            string[] filePaths = Directory.GetFiles(documentsDir);
             
             foreach(string f in filePaths)
             {
@@ -64,16 +64,16 @@ public class BBFactoryResetAction : ConsoleCommands
         };
         
         // Cancel does nothing beyond closing the popup.
-        System.Action lambdaNoNoNo = () =>
+        System.Action cancelAction = () =>
         {
         };
 
         
         PopupPanel.instance.SetButtonLabel(0, "Lets do this" );
-        PopupPanel.instance.SetButtonAction(0, lambdaLetsDoIt );
+        PopupPanel.instance.SetButtonAction(0, resetAction );
         
         PopupPanel.instance.SetButtonLabel(1, "Um. no." );
-        PopupPanel.instance.SetButtonAction(1, lambdaNoNoNo );
+        PopupPanel.instance.SetButtonAction(1, cancelAction );
         
 
         PopupPanel.instance.ShowPopup();
