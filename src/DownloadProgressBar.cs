@@ -24,7 +24,7 @@ public class DownloadProgressBar : MonoBehaviour {
 	public List<GameObject> arrows;
 	public GameObject BarParent;
 
-	bool actual = false;
+	bool shown = false;
 
 	public Action<AssetBundleInfo> ClickProgressAction;
 
@@ -130,13 +130,13 @@ public class DownloadProgressBar : MonoBehaviour {
 
 	public void Toggle(bool? active) {
 		// A null argument flips the current state; true or false set it directly.
-		actual = active.HasValue ? active.Value : !actual;
+		shown = active.HasValue ? active.Value : !shown;
 		
-		BarParent.SetActive(actual);
+		BarParent.SetActive(shown);
 		if (DownloadImage != null && Bundle != null) {
 			// The download image only shows while the bar is visible and HideDownloadButton is
 			// off.
-			DownloadImage.enabled = (actual && !HideDownloadButton);
+			DownloadImage.enabled = (shown && !HideDownloadButton);
 		}
 	}
 
