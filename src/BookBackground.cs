@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class BookBackground : MonoBehaviour {
 
 	void Awake() {
-		// Cover is cast to Texture for the RawImage; it must be a texture asset.
-		GetComponent<RawImage>().texture = (Texture)BBGameController.instance.book.bookData.Cover;
+		// Shows the current book's cover.
+		GetComponent<RawImage>().texture = BBGameController.instance.book.bookData.Cover;
 	}
 }

@@ -16,7 +16,6 @@ public class PlayBookButton : MonoBehaviour
         {
 
             Dictionary<string, System.Action> choices = new Dictionary<string, System.Action>();
-            AssetBundleInfo[] bundles = BBGameController.instance.book.GetBundleChoices();
 
             choices["Go to Settings"] = () =>
             {
@@ -82,11 +81,11 @@ public class PlayBookButton : MonoBehaviour
 		}
 	}
 
-    System.Action SetBundleAction(AssetBundleInfo a)
+    System.Action SetBundleAction(AssetBundleInfo bundle)
     {
         return () =>
         {
-            BBGameController.instance.SetImages(null, a);
+            BBGameController.instance.SetImages(null, bundle);
             PopupPanel.instance.Hide();
             // Re-runs OnClick so the start flow continues after the choice.
             OnClick();
