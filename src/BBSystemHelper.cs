@@ -335,7 +335,7 @@ public class BBSystemHelper : MonoBehaviour
 
         if(unknownType.GetType() == typeof(int))
         {
-            return (float)(int) unknownType;
+            return (int) unknownType;
         }
 
         if(unknownType.GetType() == typeof(double))
@@ -410,7 +410,7 @@ public class BBSystemHelper : MonoBehaviour
     /// </summary>
     public static List<string> extractZipFileFromBytes(byte[] bytes, string password, string outFolder)
     {
-        List<string> good = new List<string>();
+        List<string> extractedPaths = new List<string>();
         ZipFile zf = null;
         try
         {
@@ -441,7 +441,7 @@ public class BBSystemHelper : MonoBehaviour
                 byte[] buffer = new byte[4096];
                 Stream zipStream = zf.GetInputStream(zipEntry);
 
-                good.Add(fullZipToPath);
+                extractedPaths.Add(fullZipToPath);
                 string directoryName = Path.GetDirectoryName(fullZipToPath);
                 if (directoryName.Length > 0)
                     Directory.CreateDirectory(directoryName);
@@ -462,7 +462,7 @@ public class BBSystemHelper : MonoBehaviour
                 zf.Close(); // Ensure we release resources
             }
         }
-        return good;
+        return extractedPaths;
     }
 
     
@@ -472,7 +472,7 @@ public class BBSystemHelper : MonoBehaviour
     /// </summary>
     public static List<string> extractZipFile(string archiveFilenameIn, string password, string outFolder)
     {
-        List<string> good = new List<string>();
+        List<string> extractedPaths = new List<string>();
         ZipFile zf = null;
         try
         {
@@ -500,7 +500,7 @@ public class BBSystemHelper : MonoBehaviour
                 byte[] buffer = new byte[4096];
                 Stream zipStream = zf.GetInputStream(zipEntry);
 
-                good.Add(fullZipToPath);
+                extractedPaths.Add(fullZipToPath);
                 string directoryName = Path.GetDirectoryName(fullZipToPath);
                 if (directoryName.Length > 0)
                     Directory.CreateDirectory(directoryName);
@@ -521,7 +521,7 @@ public class BBSystemHelper : MonoBehaviour
                 zf.Close(); // Ensure we release resources
             }
         }
-        return good;
+        return extractedPaths;
     }
 
     /// <summary>
