@@ -347,9 +347,9 @@ public class CloudDownloader : MonoBehaviour
 
     }
 
-    public string manifestURL(Book config)
+    public string manifestURL(Book book)
     {
-        string fileUrl = bookURL + config.ID + "/manifest.txt";
+        string fileUrl = bookURL + book.ID + "/manifest.txt";
         return fileUrl;
     }
 
