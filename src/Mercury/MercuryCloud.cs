@@ -271,9 +271,9 @@ namespace Mercury
         private static string locallanguage = "en";
         public static void SetLanguage(string l) { locallanguage = l; }
 
-        public static void DownloadBook(string id, System.Func<CloudFile, bool> manifest, System.Action<CloudFile> book)
+        public static void DownloadBook(string id, System.Func<CloudFile, bool> manifestcompare, System.Action<CloudFile> bookaction)
         {
-            GetProcess(id).action = book;
+            GetProcess(id).action = bookaction;
 
             // we disqualify book if language is in book id (highly inefficient)
             string[] tokens = id.Split(".".ToCharArray());
@@ -285,12 +285,12 @@ namespace Mercury
                 if (tokens[tokens.Length - 1].Length == 2)
                     EndProcess(id); // do not download this book, it's not en
                 else
-                    DownloadManifest(id, manifest);
+                    DownloadManifest(id, manifestcompare);
             }
             else
             {
                 if (tokens[tokens.Length - 1] == locallanguage)
-                    DownloadManifest(id, manifest);
+                    DownloadManifest(id, manifestcompare);
                 else
                     EndProcess(id);
             }
@@ -590,9 +590,9 @@ namespace Mercury
 
 
         static float timeout = 15f;
-        public static UnityEngine.Coroutine CheckInternet(UnityEngine.MonoBehaviour b, System.Action<bool> statusAction)
+        public static UnityEngine.Coroutine CheckInternet(UnityEngine.MonoBehaviour owner, System.Action<bool> statusAction)
         {
-            return b.StartCoroutine(CheckInternetRoutine(statusAction));
+            return owner.StartCoroutine(CheckInternetRoutine(statusAction));
         }
 
         public static IEnumerator CheckInternetRoutine(System.Action<bool> statusAction)
