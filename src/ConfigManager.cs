@@ -1,7 +1,4 @@
-#region  Imports from JavaScript. You can remove any you don't use. Extra imports is not detrimental to performance.
-// BEWARE that some of these may actually be pulling in JavaScript objects and functions that CAN BE CALLED FROM C# CODE.
-// Move these statements from inside the #region to outside of it to turn off automatic JavaScript-to-C# code porting.
-// For documentation on how to use Exporter and what's supported, please see http://docs.unity3d.com/Documentation/Manual/UsingDLLs.html
+#region Imports
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -518,9 +515,7 @@ public class ConfigManager : MonoBehaviour
         }
 
         string rawValue = hashTable[key] as string;
-        string[] componentSubstrings = rawValue.Split(",\""[0]);
-
-        return componentSubstrings;
+        return rawValue.Split(",\""[0]);
 
     }
 
@@ -545,9 +540,7 @@ public class ConfigManager : MonoBehaviour
         }
 
         // A value that is not an ArrayList returns null, the same as a missing key.
-        ArrayList results = hashTable[key] as ArrayList;
-
-        return results;
+        return hashTable[key] as ArrayList;
 
     }
 
@@ -572,9 +565,7 @@ public class ConfigManager : MonoBehaviour
         }
 
         // Non-string values, such as JSON numbers, come back as null.
-        string s = hashTable[key] as string;
-
-        return s;
+        return hashTable[key] as string;
     }
 
     /// <summary>
@@ -599,9 +590,7 @@ public class ConfigManager : MonoBehaviour
         }
 
         // Only the last extension is removed, so "a.b.png" becomes "a.b".
-        string trimmedString = s.Substring(0, dotPosition);
-
-        return trimmedString;
+        return s.Substring(0, dotPosition);
 
     }
 
@@ -689,9 +678,7 @@ public class ConfigManager : MonoBehaviour
             return null;
         }
 
-        object s = hashTable[key];
-
-        return s;
+        return hashTable[key];
     }
 
     public float floatForKey(string key)
