@@ -21,7 +21,7 @@ public class BBSystemHelper : MonoBehaviour
     }
     
     
-    //returns true if systemVersionOut is higher that systemVersion
+    //returns true if the major OS version is higher than systemVersion
      public static bool systemIsHigherThan(int systemVersion)
      {
          string[] split = SystemInfo.operatingSystem.Split(' ');  // "iPhone OS 7.0.3"
@@ -31,9 +31,9 @@ public class BBSystemHelper : MonoBehaviour
              {
                  // Only the part before the first dot counts, so "7.0.3" gives 7, which is higher
                  // than 6 but not higher than 7.
-                 string[] split2 = s.Split('.');
-                 int versionOut = int.Parse(split2[0]);
-                 if(versionOut > systemVersion) return true;
+                 string[] versionParts = s.Split('.');
+                 int majorVersion = int.Parse(versionParts[0]);
+                 if(majorVersion > systemVersion) return true;
              }
          }
          return false;
@@ -555,12 +555,12 @@ public class BuildTimeConfig : MonoBehaviour
     /// </summary>
     public static string stringWithFlag(string flag)
     {
-        BuildTimeConfig gameObjectWithConfig = FindObjectOfType(typeof(BuildTimeConfig)) as BuildTimeConfig;
-        if(gameObjectWithConfig == null)
+        BuildTimeConfig config = FindObjectOfType(typeof(BuildTimeConfig)) as BuildTimeConfig;
+        if(config == null)
         {
             return string.Empty;
         }
-        return gameObjectWithConfig.argStringForFlag(flag);
+        return config.argStringForFlag(flag);
             
     }
     
