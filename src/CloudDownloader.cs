@@ -293,14 +293,14 @@ public class CloudDownloader : MonoBehaviour
         }
 
         int manifestVersion = versionWithManifest(manifest);
-        int downloaderVersion = config.baseVersion;
+        int baseVersion = config.baseVersion;
 
         if (debug == true)
         {
-            Debug.Log("[CloudDownloader] check manifest version number:" + manifestVersion + "<->" + downloaderVersion);
+            Debug.Log("[CloudDownloader] check manifest version number:" + manifestVersion + "<->" + baseVersion);
         }
 
-        if (manifestVersion <= downloaderVersion)
+        if (manifestVersion <= baseVersion)
         {
             return false;
         }
