@@ -293,14 +293,14 @@ public class CloudDownloader : MonoBehaviour
         }
 
         int manifestVersion = versionWithManifest(manifest);
-        int downloaderVersion = config.baseVersion;
+        int baseVersion = config.baseVersion;
 
         if (debug == true)
         {
-            Debug.Log("[CloudDownloader] check manifest version number:" + manifestVersion + "<->" + downloaderVersion);
+            Debug.Log("[CloudDownloader] check manifest version number:" + manifestVersion + "<->" + baseVersion);
         }
 
-        if (manifestVersion <= downloaderVersion)
+        if (manifestVersion <= baseVersion)
         {
             return false;
         }
@@ -347,9 +347,9 @@ public class CloudDownloader : MonoBehaviour
 
     }
 
-    public string manifestURL(Book config)
+    public string manifestURL(Book book)
     {
-        string fileUrl = bookURL + config.ID + "/manifest.txt";
+        string fileUrl = bookURL + book.ID + "/manifest.txt";
         return fileUrl;
     }
 
