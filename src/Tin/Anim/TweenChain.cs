@@ -184,7 +184,7 @@ namespace Tin.Anim
                                 ObjectMaster.Destroy (Target.gameObject);
                                 AnimMaster.DestroyChain (this);
                             }
-                            // The completion callback fires for Stop and for the zero enum value,
+                            // The completion callback fires for Stop and for None,
                             // but not after Destroy or other end modes.
                             if (end == Curve.CurveArrayEnd.Stop || end == Curve.CurveArrayEnd.None) 
                             {
